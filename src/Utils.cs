@@ -9,7 +9,7 @@ using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-public partial class Utils
+namespace Utils
 {
     public enum TimeAttackRewardType
     {
