@@ -571,7 +571,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in k.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 				{
 					if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-					if (!stub && (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !Serializable(f.FieldType))) continue;
+					if (!stub && (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0 || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !Serializable(f.FieldType))) continue;
 					f.SetValue(dst, CopyValue(f.GetValue(src), map, depth));
 				}
 			}
@@ -583,7 +583,7 @@ namespace UnityEngine
 			if (t.IsArray) return t.GetArrayRank() == 1 && !t.GetElementType().IsArray && Serializable(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
 			if (t.Assembly == typeof(object).Assembly || t.IsAbstract || t.IsInterface || typeof(Delegate).IsAssignableFrom(t)) return false;
-			return (t.IsValueType && t.Assembly == stubs) || t.IsSerializable;
+			return (t.IsValueType && t.Assembly == stubs) || (t.Attributes & TypeAttributes.Serializable) != 0;
 		}
 
 		static object CopyValue(object v, Dictionary<object, object> map, int depth)
@@ -611,7 +611,7 @@ namespace UnityEngine
 				foreach (DictionaryEntry e in dict) n[e.Key] = CopyValue(e.Value, map, depth + 1);
 				return n;
 			}
-			if (t.Assembly == typeof(object).Assembly || !(t.IsSerializable || t.Assembly == stubs)) return v;
+			if (t.Assembly == typeof(object).Assembly || !((t.Attributes & TypeAttributes.Serializable) != 0 || t.Assembly == stubs)) return v;
 			object copy = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
 				? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 			CopyFields(v, copy, map, depth + 1);

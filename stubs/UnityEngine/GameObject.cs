@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -41,7 +40,6 @@ namespace UnityEngine
 		public bool CompareTag(string tag) => _tag == tag;
 		public bool activeSelf => activeSelfFlag;
 		public bool activeInHierarchy => activeSelfFlag && !destroyed && (_transform.parent == null ? !asset : _transform.parent.gameObject.activeInHierarchy);
-		public Scene scene => persistent ? SceneManager.dontDestroyScene : SceneManager.GetActiveScene();
 
 		public void SetActive(bool value)
 		{

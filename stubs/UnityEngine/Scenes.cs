@@ -20,7 +20,6 @@ namespace UnityEngine.SceneManagement
 	public class SceneManager
 	{
 		internal static Scene active;
-		internal static readonly Scene dontDestroyScene = new Scene("DontDestroyOnLoad", -1);
 
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 		public static event Action<Scene, Scene> activeSceneChanged;
