@@ -206,8 +206,18 @@ namespace UnityEngine
 
 	public struct Matrix4x4
 	{
-		public float m00, m11, m22, m33;
-		public static Matrix4x4 Scale(Vector3 v) => new Matrix4x4 { m00 = v.x, m11 = v.y, m22 = v.z, m33 = 1 };
+		float[] m;
+		public float this[int row, int column] => m == null ? 0 : m[row * 4 + column];
+		public static Matrix4x4 identity => new Matrix4x4 { m = new float[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 } };
+		public static Matrix4x4 Scale(Vector3 v) => new Matrix4x4 { m = new float[] { v.x, 0, 0, 0, 0, v.y, 0, 0, 0, 0, v.z, 0, 0, 0, 0, 1 } };
+		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
+		{
+			var r = new Matrix4x4 { m = new float[16] };
+			for (int i = 0; i < 4; i++)
+				for (int j = 0; j < 4; j++)
+					for (int k = 0; k < 4; k++) r.m[i * 4 + j] += a[i, k] * b[k, j];
+			return r;
+		}
 	}
 
 	public struct Mathf
