@@ -82,6 +82,13 @@ namespace UnityEngine
 
 	public sealed partial class Font : Object { }
 
+	public class TextAsset : Object
+	{
+		public TextAsset(string text) { this.text = text; }
+		public string text { get; }
+		public override string ToString() => text;
+	}
+
 	public class YieldInstruction { }
 
 	public sealed class Coroutine : YieldInstruction

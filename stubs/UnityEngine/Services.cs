@@ -165,7 +165,10 @@ namespace UnityEngine
 	public sealed class SystemInfo
 	{
 		const string Product = "/sys/class/dmi/id/product_name";
+		const string MachineId = "/etc/machine-id";
 		public static string deviceModel => File.Exists(Product) ? File.ReadAllText(Product).Trim() : "n/a";
+		public static string deviceUniqueIdentifier => File.Exists(MachineId)
+			? Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(File.ReadAllBytes(MachineId))).ToLowerInvariant() : "n/a";
 	}
 
 	public class GUIUtility
