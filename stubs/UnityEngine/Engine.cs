@@ -38,6 +38,7 @@ namespace UnityEngine
 			foreach (Component c in updateList.Where(c => c.GetType() == type).ToList()) { updateList.Remove(c); c.order = order; Insert(c); }
 		}
 		public static GameObject Prefab(string name) => new GameObject(name) { asset = true };
+		public static void SetPaused(bool paused) => SendToAll("OnApplicationPause", paused);
 		public static void Run(float seconds) { for (int i = Mathf.RoundToInt(seconds / Time.frameStep); i > 0; i--) Step(); }
 
 		public static void Step()
@@ -77,6 +78,7 @@ namespace UnityEngine
 			Time.Reset();
 			Random.InitState(0);
 			Resources.registry.Clear();
+			Resources.blanks.Clear();
 			PlayerPrefs.Reload();
 			Application.Reset();
 		}
@@ -500,6 +502,7 @@ namespace UnityEngine
 			finally { EndDefer(); }
 			SceneManager.Raise(old);
 			SendToAll("OnLevelWasLoaded", SceneManager.active.buildIndex);
+			ProcessDestroys();
 		}
 
 		// Instantiate

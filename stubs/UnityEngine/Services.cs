@@ -128,7 +128,7 @@ namespace UnityEngine
 			dirty = false;
 			File.WriteAllText(FilePath, JsonConvert.SerializeObject(store, Formatting.Indented));
 		}
-		internal static void Reload() { store = null; dirty = false; }
+		internal static void Reload() { Flush(); store = null; }
 	}
 
 	public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -195,6 +195,7 @@ namespace UnityEngine
 	public sealed class Resources
 	{
 		internal static readonly Dictionary<string, Object> registry = new Dictionary<string, Object>();
+		internal static readonly Dictionary<(string, Type), Object> blanks = new Dictionary<(string, Type), Object>();
 		static readonly HashSet<string> art = new HashSet<string> { "Sprite", "Texture2D", "Texture", "AudioClip", "Material", "Font" };
 
 		public static void Register(string path, Object asset)
@@ -207,13 +208,11 @@ namespace UnityEngine
 		{
 			if (registry.TryGetValue(path, out Object o) && o && systemTypeInstance.IsInstanceOfType(o)) return o;
 			if (registry.TryGetValue(path, out o) && o is GameObject g && typeof(Component).IsAssignableFrom(systemTypeInstance)) return g.GetComponent(systemTypeInstance);
-			if (art.Contains(systemTypeInstance.Name) && typeof(Object).IsAssignableFrom(systemTypeInstance))
-			{
-				var blank = (Object)Activator.CreateInstance(systemTypeInstance, true);
-				blank.name = Path.GetFileName(path);
-				return registry[path] = blank;
-			}
-			return null;
+			if (!art.Contains(systemTypeInstance.Name) || !typeof(Object).IsAssignableFrom(systemTypeInstance)) return null;
+			if (!blanks.TryGetValue((path, systemTypeInstance), out o))
+				blanks[(path, systemTypeInstance)] = o = (Object)Activator.CreateInstance(systemTypeInstance, true);
+			o.name = Path.GetFileName(path);
+			return o;
 		}
 		public static Object Load(string path) => Load(path, typeof(Object));
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
