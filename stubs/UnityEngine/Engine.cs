@@ -47,9 +47,8 @@ namespace UnityEngine
 			Time.BeginFrame();
 			foreach (Action a in later.ToArray()) { later.Remove(a); Guard(a); }
 			RunStarts();
-			while (Time.fixedTime + Time.fixedDeltaTime <= Time.time + 1e-5f)
+			while (Time.NextFixedStep())
 			{
-				Time.fixedTime += Time.fixedDeltaTime;
 				Time.inFixedStep = true;
 				Broadcast("FixedUpdate");
 				Time.inFixedStep = false;
@@ -496,7 +495,6 @@ namespace UnityEngine
 			string canonical = scenes.Keys.First(k => string.Equals(k, name, StringComparison.OrdinalIgnoreCase));
 			Scene old = SceneManager.active;
 			SceneManager.active = new Scene(canonical, sceneNames.IndexOf(canonical));
-			Time.levelLoadTime = Time.time;
 			BeginDefer();
 			try { Guard(scenes[canonical]); }
 			finally { EndDefer(); }
@@ -586,7 +584,7 @@ namespace UnityEngine
 			if (t.IsArray) return t.GetArrayRank() == 1 && !t.GetElementType().IsArray && Serializable(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
 			if (t.Assembly == typeof(object).Assembly || t.IsAbstract || t.IsInterface || typeof(Delegate).IsAssignableFrom(t)) return false;
-			return (t.IsValueType && t.Assembly == stubs) || (t.Attributes & TypeAttributes.Serializable) != 0;
+			return t.Assembly == stubs || (t.Attributes & TypeAttributes.Serializable) != 0;
 		}
 
 		static object CopyValue(object v, Dictionary<object, object> map, int depth)

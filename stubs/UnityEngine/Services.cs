@@ -12,17 +12,16 @@ namespace UnityEngine
 	public class Time
 	{
 		public const float frameStep = 1f / 60f;
-		static float _time, _deltaTime, _unscaledTime, _fixedDeltaTime = 0.02f;
-		internal static float fixedTime, levelLoadTime;
+		static double _time, _unscaledTime;
+		static float _deltaTime, _fixedDeltaTime = 0.02f, _timeScale = 1f;
+		internal static double fixedTime;
 		internal static bool inFixedStep;
-		static float _timeScale = 1f;
 
-		public static float time => inFixedStep ? fixedTime : _time;
+		public static float time => (float)(inFixedStep ? fixedTime : _time);
 		public static float deltaTime => inFixedStep ? _fixedDeltaTime : _deltaTime;
-		public static float unscaledTime => _unscaledTime;
+		public static float unscaledTime => (float)_unscaledTime;
 		public static float unscaledDeltaTime { get; private set; }
-		public static float realtimeSinceStartup => _unscaledTime;
-		public static float timeSinceLevelLoad => _time - levelLoadTime;
+		public static float realtimeSinceStartup => (float)_unscaledTime;
 		public static int frameCount { get; private set; }
 		public static float fixedDeltaTime { get => _fixedDeltaTime; set => _fixedDeltaTime = Math.Max(value, 0.0001f); }
 		public static float timeScale
@@ -31,19 +30,26 @@ namespace UnityEngine
 			set { if (value < 0 || value > 100) throw new ArgumentException("Time.timeScale is out of range. Needs to be between 0 and 100."); _timeScale = value; }
 		}
 
+		internal static bool NextFixedStep()
+		{
+			if (fixedTime + _fixedDeltaTime > _time + 1e-9) return false;
+			fixedTime += _fixedDeltaTime;
+			return true;
+		}
+
 		internal static void BeginFrame()
 		{
 			frameCount++;
 			unscaledDeltaTime = frameStep;
-			_unscaledTime += frameStep;
+			_unscaledTime += 1.0 / 60;
 			_deltaTime = frameStep * _timeScale;
-			_time += _deltaTime;
+			_time += _timeScale / 60.0;
 		}
 
 		internal static void Reset()
 		{
-			_time = _deltaTime = _unscaledTime = fixedTime = levelLoadTime = 0;
-			unscaledDeltaTime = 0;
+			_time = _unscaledTime = fixedTime = 0;
+			_deltaTime = unscaledDeltaTime = 0;
 			frameCount = 0;
 			_timeScale = 1;
 			_fixedDeltaTime = 0.02f;
@@ -119,7 +125,6 @@ namespace UnityEngine
 		public static float GetFloat(string key, float defaultValue = 0f) => S.floats.TryGetValue(key, out float v) ? v : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => S.strings.TryGetValue(key, out string v) ? v : defaultValue;
 		public static bool HasKey(string key) => S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key);
-		public static void DeleteKey(string key) => Remove(key);
 		public static void Save() { dirty = true; Flush(); }
 
 		internal static void Flush()
@@ -187,7 +192,6 @@ namespace UnityEngine
 		}
 		public int value;
 		public static int NameToLayer(string layerName) => Array.IndexOf(layers, layerName);
-		public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? layers[layer] ?? "" : "";
 		public static implicit operator int(LayerMask mask) => mask.value;
 		public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
 	}
