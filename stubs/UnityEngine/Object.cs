@@ -130,5 +130,3 @@ namespace UnityEngine.Serialization
 }
 namespace UnityEngine.Assertions { internal static class NamespaceMarker { } }
 namespace UnityEngine.Analytics { internal static class NamespaceMarker { } }
-namespace UnityEngine.SocialPlatforms { internal static class NamespaceMarker { } }
-namespace UnityEngine.Audio { internal static class NamespaceMarker { } }
