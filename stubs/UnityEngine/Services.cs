@@ -104,15 +104,16 @@ namespace UnityEngine
 	{
 		class Store { public Dictionary<string, int> ints = new Dictionary<string, int>(); public Dictionary<string, float> floats = new Dictionary<string, float>(); public Dictionary<string, string> strings = new Dictionary<string, string>(); }
 		static Store store;
+		static string file;
 		static bool dirty;
 
-		static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.json");
 		static Store S
 		{
 			get
 			{
-				if (store == null)
-					store = File.Exists(FilePath) ? JsonConvert.DeserializeObject<Store>(File.ReadAllText(FilePath)) ?? new Store() : new Store();
+				if (store != null) return store;
+				file = Path.Combine(Application.persistentDataPath, "playerprefs.json");
+				store = File.Exists(file) ? JsonConvert.DeserializeObject<Store>(File.ReadAllText(file)) ?? new Store() : new Store();
 				return store;
 			}
 		}
@@ -131,7 +132,7 @@ namespace UnityEngine
 		{
 			if (!dirty || store == null) return;
 			dirty = false;
-			File.WriteAllText(FilePath, JsonConvert.SerializeObject(store, Formatting.Indented));
+			File.WriteAllText(file, JsonConvert.SerializeObject(store, Formatting.Indented));
 		}
 		internal static void Reload() { Flush(); store = null; }
 	}
