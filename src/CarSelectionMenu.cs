@@ -503,7 +503,7 @@ public class CarSelectionMenu : MenuScreenBase
 		// A "shown" event is logged here, and the matching "converted" event is logged in the
 		// IapBought handler.
 		AnalyticsController.GenericAnalyticsEvent ("PopupEventCurrencyShown");
-		menuHandler.ShowPopup (popup, showCurrencyBar : true);
+		menuHandler.ShowPopup (popup);
 	}
 
 	private void HandleEventCurrencyIapAnalytics(string sku, string name, int coinAmount){

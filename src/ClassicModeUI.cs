@@ -220,7 +220,7 @@ public partial class ClassicModeUI : MonoBehaviour
         // ads/recording case.
         Vector3 position5 = _sliderPanelScript.position3;
 
-        if (GameManager.Instance.VideoRecordingManager.isRecordingEnabled)
+        if (GameManager.Instance.VideoRecordingManager.videoRecorder.IsSupported())
 		{
 			Slider.BtnDelegate playReplayBtnDelegate = new Slider.BtnDelegate(PlayReplay);
 			_sliderPanelScript.viewReplayBar.Init(string.Empty, _lman.GetString("watch_replay"), playReplayBtnDelegate);

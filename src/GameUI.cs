@@ -485,7 +485,7 @@ public class GameUI : MonoBehaviour
 			// The mission popup is shown again for the retried match, except in raid boss.
 			if (instance.selectedGameMode != Utils.GameMode.RaidBoss)
 			{
-				panelMissionModeUI.GetComponent<MissionModeUI>().ShowMissionPopUp();
+				panelMissionModeUI.GetComponent<MissionModeUI>().ShowMissionPopUp(false);
 			}
 		}
 		else
@@ -742,7 +742,7 @@ public class GameUI : MonoBehaviour
 	/// </summary>
 	private void OnKeyDown(InputManager.Keys key)
 	{
-		if (key == InputManager.Keys.BACK_BUTTON)
+		if (key == InputManager.Keys.AndroidBackButton)
 		{
 			OnAndroidBackButtonClick();
 		}

@@ -28,7 +28,7 @@ public class InGameDebugMenu : MonoBehaviour {
 		RuntimeMission mission = SingletonBase<MissionManager>.Instance.Mission;
 		if (mission != null)
 		{
-			foreach (EndCondition cond in mission.EndConditions)
+			foreach (Serializer.Mission.EndCondition cond in mission.EndConditions)
 			{
 				// Adds only what is still missing; for example, 10 required with 7 complete adds
 				// 3.

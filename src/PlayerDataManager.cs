@@ -8,6 +8,7 @@ using System.Text;
 using System.IO;
 using System.Linq;
 using System.Globalization;
+using Utils;
 
 public class PlayerDataManager : SingletonBase<PlayerDataManager>
 {

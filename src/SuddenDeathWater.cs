@@ -10,7 +10,7 @@ using UnityEngine;
 public partial class SuddenDeathWater : MonoBehaviour, ISuddenDeath
 
 {
-	public enum WaterType { Water, Acid, PumpkinJuice, Lava, Oil, BrightWater};
+	public enum WaterType { Water, Acid, PumpkinJuice, Lava, Oil, BrightWater, GoingUp};
 
 	public WaterType waterType;
 	/// <summary>

@@ -39,7 +39,7 @@ public class TimeAttackGoalMarkerBehaviour : MonoBehaviour
 		tooltipGameObject.SetActive(false);
 	}
 
-	public void SetRewardImage(Sprite sprite, float size)
+	public void SetRewardImage(Sprite sprite, float size = 1f)
 	{
 		rewardImage.sprite = sprite;
 		// Size is the sprite's bounds times the factor, so a sprite 2 units wide with size 50 gets

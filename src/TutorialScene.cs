@@ -276,7 +276,7 @@ public class TutorialScene : BaseScene
         CarContentInfoScriptable carContentInfo = SingletonBase<ResourceManagerMono>.Instance.GetCarContentInfo(19);
         GameObject prizeMachinePopup = Instantiate(_prizeMachinePopupPrefab, _classicModeUI.transform.parent);
         prizeMachinePopup.SetActive(true);
-        prizeMachinePopup.GetComponent<CoroutineController>().RunAnimations("appear", shouldClearAnimationQueue: false);
+        prizeMachinePopup.GetComponent<CoroutineController>().RunAnimations("appear", bypassQueue: false);
         prizeMachinePopup.GetComponent<BoughtItemDialog>().SetUp("first_car", carContentInfo, carContentInfo.Thumb, 0, true);
         // Iterating a Transform visits direct children only, so the button must sit directly under
         // the popup root with exactly this name, or the match never starts.

@@ -22,6 +22,8 @@ namespace RaidBoss {
 		// How fast the small explosions spawn
 		[SerializeField]
 		private float explosionSpawnRate = 0.25f;
+		[SerializeField]
+		private Vector2 explosionSpawnArea;
 
 		// Detach these parts to fly, cool! :)
 		[SerializeField]
@@ -37,6 +39,8 @@ namespace RaidBoss {
 		private bool RemoveBossCollisionsAfterExplosion;
 		[SerializeField]
 		private GameObject sourceOfExplosionForce;
+		[SerializeField]
+		private Vector2 explosionSourceOffSet;
 		// Detach helmet works like detach parts but not remove hingejoints to avoid decapitations
 		[Header("Detach helmet works like detach parts but not remove hingejoints to avoid decapitations")]
 		[SerializeField]

@@ -40,6 +40,8 @@ namespace RaidBoss
 		[SerializeField]
 		private bool SwitchOrderBackwardsRandomly;
 		[SerializeField]
+		private List<Vector2> SpawnLocations;
+		[SerializeField]
 		private List<bool> flipped;
 		[SerializeField]
 		private List<float> rotation;

@@ -5,6 +5,7 @@
  * and saves through PlayerDataManager when it changes.
  */
 using System;
+using UnityEngine;
 
 namespace Serializer
 {

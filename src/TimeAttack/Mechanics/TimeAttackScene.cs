@@ -11,6 +11,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Utils;
 using UnityEngine.UI;
 
 namespace TimeAttack.Mechanics
@@ -637,12 +638,12 @@ namespace TimeAttack.Mechanics
 			// the previous frame's energy.
 			if (energy < lowEnergyThreshold && oldEnergy > lowEnergyThreshold)
 			{
-				timeAttackUI.setLowfuel(state: true);
+				timeAttackUI.setLowfuel(value: true);
 				_overHeadLowFuelIndicator.SetActive(value: true);
 			}
 			if (energy > lowEnergyThreshold && oldEnergy < lowEnergyThreshold)
 			{
-				timeAttackUI.setLowfuel(state: false);
+				timeAttackUI.setLowfuel(value: false);
 				_overHeadLowFuelIndicator.SetActive(value: false);
 			}
 			if (energy < 0f)
@@ -711,7 +712,7 @@ namespace TimeAttack.Mechanics
 			}
 			// Enemies load as player 2 with AI, at the free point farthest from the player's
 			// helmet, so they do not appear right next to the player.
-			CarBehavior carBehavior = LoadCar((int)carId, num, 2, addAI: true, furthestPossiblePoint);
+			CarBehavior carBehavior = LoadCar((int)carId, num, 2, ai: true, furthestPossiblePoint);
 			TimeAttackCarProperties timeAttackCarProperties = new TimeAttackCarProperties();
 			timeAttackCarProperties.type = type;
 			switch (type)
@@ -840,10 +841,10 @@ namespace TimeAttack.Mechanics
 			StopCoroutines();
 			if (p1Car != null)
 			{
-				p1Car.Helmet.GetComponent<HelmetBehavior>().SetImmunity(immunity: false);
+				p1Car.Helmet.GetComponent<HelmetBehavior>().SetImmunity(value: false);
 			}
 			streakActive = false;
-			timeAttackUI.SetStreakEffects(doEffect: false);
+			timeAttackUI.SetStreakEffects(value: false);
 		}
 
 		private IEnumerator doStreak()
@@ -866,8 +867,8 @@ namespace TimeAttack.Mechanics
 			p1Car.tyreAngularVelocity *= 1.66f;
 			GameObject killStreakMultiplierEffect = (GameObject)UnityEngine.Object.Instantiate(streakEffect, p1Car.Body.transform.position, Quaternion.identity);
 			killStreakMultiplierEffect.transform.parent = p1Car.Body.transform;
-			timeAttackUI.SetStreakEffects(doEffect: true);
-			p1Car.Helmet.GetComponent<HelmetBehavior>().SetImmunity(immunity: true);
+			timeAttackUI.SetStreakEffects(value: true);
+			p1Car.Helmet.GetComponent<HelmetBehavior>().SetImmunity(value: true);
 			// With the default duration of 12, the effect blinks for the last 2 s. Fuel is then
 			// set back to the overcharge line, 22.5 by default, and immunity lasts a further 1.2
 			// s.
@@ -877,9 +878,9 @@ namespace TimeAttack.Mechanics
 			energy = maxEnergy * overchargeThreshold;
 			p1Car.tyreAngularVelocity = tempTAV;
 			killStreakMultiplierEffect.GetComponent<ParticleSystem>().Stop();
-			timeAttackUI.SetStreakEffects(doEffect: false);
+			timeAttackUI.SetStreakEffects(value: false);
 			yield return new WaitForSeconds(1.2f);
-			p1Car.Helmet.GetComponent<HelmetBehavior>().SetImmunity(immunity: false);
+			p1Car.Helmet.GetComponent<HelmetBehavior>().SetImmunity(value: false);
 			streakActive = false;
 			// Set at every streak end, so this holds the elapsed time at the most recent streak's
 			// end.
@@ -950,7 +951,7 @@ namespace TimeAttack.Mechanics
 				new KeyValuePair<string, object>("bosses_killed_last_stage", bossesKilledLastStage.ToString()),
 				new KeyValuePair<string, object>("fuel_collected_last_stage", fuelCollectedAmountLastStage.ToString())
 			};
-			EndRound(shouldFinishMissionConditions: true, "lose", list);
+			EndRound(gameOver: true, "lose", list);
 		}
 
 		protected override void HandleHits()

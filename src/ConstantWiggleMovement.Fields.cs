@@ -1,0 +1,9 @@
+/*
+ * The position ConstantWiggleMovement wiggles around.
+ */
+using UnityEngine;
+
+public partial class ConstantWiggleMovement
+{
+	private Vector3 _startPosition;
+}
