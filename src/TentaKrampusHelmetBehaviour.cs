@@ -40,7 +40,7 @@ public class TentaKrampusHelmetBehaviour : HelmetBehavior
     public Transform carBody;
     private GameObject _carGameObject;
     public Transform carTop;
-    public krampusGun[] guns;
+    public KrampusTurretBehaviour[] guns;
     public ParticleSystem[] thrusters;
     public bool isBossKrampus = true;
     private GameManager gman;

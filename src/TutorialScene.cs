@@ -387,7 +387,7 @@ public class TutorialScene : BaseScene
 
     IEnumerator DelayedPlayerSpawn() {
         yield return new WaitForSecondsRealtime(2f);
-        List<Transform> positions = Level.GetFreeSpawnPositions();
+        List<Vector3> positions = Level.GetFreeSpawnPositions();
         // The integer Random.Range excludes its upper bound, so any of the free positions can be
         // chosen; an empty list would throw here.
         _player = LoadCar(19, 1, 1, false, positions[UnityEngine.Random.Range(0, positions.Count)]); //player phoenix car (special id)
