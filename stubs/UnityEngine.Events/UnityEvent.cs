@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Events (UnityEvent, UnityAction): persistent calls (scene data: target object,
-// method name, optional fixed argument) run first, then listeners added in code, as Unity does.
+// method name, optional fixed argument) run first, then the listeners added in code, as Unity does. Only the
+// persistent calls are copied by Instantiate.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,10 +22,10 @@ namespace UnityEngine.Events
 			public object argument;
 		}
 
-		[SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
-		[NonSerialized] List<Delegate> m_Calls;
+		const BindingFlags AnyMethod = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-		internal List<Delegate> calls => m_Calls ?? (m_Calls = new List<Delegate>());
+		[SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+		[NonSerialized] internal Delegate m_Calls;
 
 		public void AddPersistentListener(Object target, string methodName, object argument = null)
 		{
@@ -33,40 +34,50 @@ namespace UnityEngine.Events
 
 		public int GetPersistentEventCount() => m_PersistentCalls.Count;
 
-		public void RemoveAllListeners() { calls.Clear(); }
+		public void RemoveAllListeners() { m_Calls = null; }
 
-		internal void Run(object[] args, Action<Delegate> runtime)
+		internal void InvokePersistent(object[] args)
 		{
 			foreach (PersistentCall call in m_PersistentCalls.ToArray())
 			{
 				if (call.target == null || string.IsNullOrEmpty(call.methodName)) continue;
-				MethodInfo method = null;
 				object[] given = call.argument != null ? new[] { call.argument } : args;
+				MethodInfo method = null;
 				for (Type t = call.target.GetType(); t != null && method == null; t = t.BaseType)
-					method = t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-						.FirstOrDefault(m => m.Name == call.methodName && m.GetParameters().Length == given.Length)
-						?? t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-						.FirstOrDefault(m => m.Name == call.methodName && m.GetParameters().Length == 0);
+					method = t.GetMethods(AnyMethod).FirstOrDefault(m => m.Name == call.methodName && m.GetParameters().Length == given.Length)
+						?? t.GetMethods(AnyMethod).FirstOrDefault(m => m.Name == call.methodName && m.GetParameters().Length == 0);
 				if (method == null) throw new MissingMethodException(call.target.GetType().Name, call.methodName);
-				method.Invoke(method.IsStatic ? null : call.target, method.GetParameters().Length == 0 ? null : given);
+				try { method.Invoke(method.IsStatic ? null : call.target, method.GetParameters().Length == 0 ? null : given); }
+				catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
 			}
-			foreach (Delegate d in calls.ToArray()) runtime(d);
 		}
 	}
 
 	[Serializable]
 	public class UnityEvent : UnityEventBase
 	{
-		public void AddListener(UnityAction call) { calls.Add(call); }
-		public void RemoveListener(UnityAction call) { calls.RemoveAll(d => d.Equals(call)); }
-		public void Invoke() { Run(new object[0], d => ((UnityAction)d)()); }
+		public void AddListener(UnityAction call) { m_Calls = Delegate.Combine(m_Calls, call); }
+		public void RemoveListener(UnityAction call) { m_Calls = Delegate.RemoveAll(m_Calls, call); }
+
+		public void Invoke()
+		{
+			UnityAction calls = (UnityAction)m_Calls;
+			InvokePersistent(new object[0]);
+			calls?.Invoke();
+		}
 	}
 
 	[Serializable]
 	public abstract class UnityEvent<T0> : UnityEventBase
 	{
-		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { calls.RemoveAll(d => d.Equals(call)); }
-		public void Invoke(T0 arg0) { Run(new object[] { arg0 }, d => ((UnityAction<T0>)d)(arg0)); }
+		public void AddListener(UnityAction<T0> call) { m_Calls = Delegate.Combine(m_Calls, call); }
+		public void RemoveListener(UnityAction<T0> call) { m_Calls = Delegate.RemoveAll(m_Calls, call); }
+
+		public void Invoke(T0 arg0)
+		{
+			UnityAction<T0> calls = (UnityAction<T0>)m_Calls;
+			InvokePersistent(new object[] { arg0 });
+			calls?.Invoke(arg0);
+		}
 	}
 }
