@@ -1,0 +1,15 @@
+// Stand-in for the Everyplay SDK's replay API (Everyplay.MakeRequest), through which replays are fetched: no
+// Everyplay server is reached, so there are no replays; every request fails on a later frame, as it does offline.
+using System.Collections.Generic;
+
+public static class Everyplay
+{
+	public delegate void RequestReadyDelegate(string response);
+
+	public delegate void RequestFailedDelegate(string error);
+
+	public static void MakeRequest(string method, string url, Dictionary<string, object> data, RequestReadyDelegate readyDelegate, RequestFailedDelegate failedDelegate)
+	{
+		SdkCallbacks.Post(() => failedDelegate?.Invoke("Everyplay cannot be reached"));
+	}
+}
