@@ -1197,7 +1197,7 @@ public class BaseScene : MonoBehaviour {
 		CarContentInfoScriptable cis = pool[rand_car] as CarContentInfoScriptable;
 		// A rejection loop: every draw is independent, so the same unavailable entry can come up
 		// several times.
-		while (cis.GameAvailibility == Utils.GameAvailibility.NotAvailableAtAll) {
+		while (cis.GameAvailibility == Utils.UnlockedBy.NotAvailableAtAll) {
 			rand_car = Random.Range(0,pool.Length);
 			cis = pool[rand_car] as CarContentInfoScriptable;
 		}

@@ -40,7 +40,7 @@ public class GameOverPanel : MonoBehaviour
             {
                 buttonSetupObj.SetActive(false);
 
-                if (SingletonBase<GameManager>.Instance.multiplayerSettings.multiplayerMode == Utils.MultiplayerMode.Online)
+                if (SingletonBase<GameManager>.Instance.multiplayerSettings.multiplayerMode == GameManager.MultiplayerMode.Normal)
                 {
                     if (adCounter >= 2)
                     {

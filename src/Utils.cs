@@ -15,7 +15,14 @@ namespace Utils
     {
         Coins,
         Shards,
-        NukeBoost
+        NukeBoost,
+        Car,
+        Helmet,
+        Arena,
+        Bolts,
+        HotBolts,
+        Tickets,
+        HotTickets
     }
 
     [Serializable]
