@@ -10,6 +10,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Utils;
 using UnityEngine.UI;
 
 public class ModeSelectionMenu : MenuScreenBase

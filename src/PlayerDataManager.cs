@@ -1,4 +1,5 @@
 using UnityEngine;
+using Utils;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.Serialization.Formatters.Binary;

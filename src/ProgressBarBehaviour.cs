@@ -7,6 +7,7 @@
  */
 using System.Collections.Generic;
 using UnityEngine;
+using Utils;
 using UnityEngine.UI;
 using System.Linq;
 

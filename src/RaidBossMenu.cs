@@ -10,6 +10,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Utils;
 using UnityEngine.UI;
 
 public class RaidBossMenu : MenuScreenBase
