@@ -14,7 +14,7 @@ public abstract class ThreadedJob
 	private bool IsDone
 	{
 		get { lock (_lock) { return _isDone; } }
-		private set { lock (_lock) { _isDone = value; } }
+		set { lock (_lock) { _isDone = value; } }
 	}
 
 	public void Start()
