@@ -292,6 +292,14 @@ public class MissionManager : SingletonBase<MissionManager>
 
 	public RuntimeMission GetDailyMission(DateTime date, CalendarType type = CalendarType.SuperStar)
 	{
+		return GetCalendar(type).GetCalendarMissionByDate(date.Date);
+	}
+
+	/// <summary>
+	/// The event calendar, or the superstar calendar for every other calendar type.
+	/// </summary>
+	public CalendarManager GetCalendar(CalendarType type)
+	{
 		CalendarType calendarType = type == CalendarType.Event ? CalendarType.Event : CalendarType.SuperStar;
 		CalendarManager calendar;
 		if (!_calendars.TryGetValue(calendarType, out calendar))
@@ -299,7 +307,7 @@ public class MissionManager : SingletonBase<MissionManager>
 			calendar = new CalendarManager(calendarType);
 			_calendars.Add(calendarType, calendar);
 		}
-		return calendar.GetCalendarMissionByDate(date.Date);
+		return calendar;
 	}
 
 	/// <summary>
