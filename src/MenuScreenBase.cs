@@ -16,7 +16,7 @@ using Utils;
 using Serializer;
 using Random = UnityEngine.Random;
 using UnityEngine.Assertions;
-using StaticDataObjects;
+using static StaticDataObjects;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 

@@ -15,7 +15,7 @@ using System.Collections;
 using UnityEngine.SceneManagement;
 using Utils;
 using Serializer;
-using StaticDataObjects;
+using static StaticDataObjects;
 using Object = UnityEngine.Object;
 
 public class MissionMenu : MenuScreenBase
