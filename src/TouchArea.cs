@@ -1,0 +1,83 @@
+/*
+ * Feeds touches to a scrolling area each frame, then runs its ScrollUpdate. A touch (or the mouse,
+ * as id -1) may begin only inside the area's rect, unless allowTouchFromAnywhere; moves, ends and
+ * cancels go on to the subclass for every id, which follows only the touch it accepted. Positions
+ * are in the area's local units. While touchEnabled is off no touch is passed on, but ScrollUpdate
+ * still runs.
+ */
+using UnityEngine;
+
+public abstract class TouchArea : MonoBehaviour
+{
+	public bool touchEnabled = true;
+	public bool allowTouchFromAnywhere;
+
+	RectTransform _rectTransform;
+	Camera _camera;
+
+	protected virtual void Start()
+	{
+		_rectTransform = GetComponent<RectTransform>();
+		var canvas = GetComponentInParent<Canvas>();
+		_camera = canvas != null ? canvas.worldCamera : null;
+	}
+
+	protected virtual void Update()
+	{
+		if (touchEnabled)
+		{
+			for (int i = 0; i < Input.touchCount; i++)
+			{
+				var touch = Input.GetTouch(i);
+				HandleTouch(touch.fingerId, touch.phase, touch.position);
+			}
+			if (Input.GetMouseButtonDown(0))
+			{
+				HandleTouch(-1, TouchPhase.Began, Input.mousePosition);
+			}
+			else if (Input.GetMouseButton(0))
+			{
+				HandleTouch(-1, TouchPhase.Moved, Input.mousePosition);
+			}
+			else if (Input.GetMouseButtonUp(0))
+			{
+				HandleTouch(-1, TouchPhase.Ended, Input.mousePosition);
+			}
+		}
+		ScrollUpdate();
+	}
+
+	void HandleTouch(int id, TouchPhase phase, Vector2 screenPosition)
+	{
+		Vector2 position = screenPosition;
+		if (_rectTransform != null)
+		{
+			RectTransformUtility.ScreenPointToLocalPointInRectangle(_rectTransform, screenPosition, _camera, out position);
+		}
+		switch (phase)
+		{
+			case TouchPhase.Began:
+				if (allowTouchFromAnywhere || _rectTransform == null || _rectTransform.rect.Contains(position))
+				{
+					TouchBegan(id, position);
+				}
+				break;
+			case TouchPhase.Moved:
+			case TouchPhase.Stationary:
+				TouchMoved(id, position);
+				break;
+			case TouchPhase.Ended:
+				TouchEnded(id, position);
+				break;
+			case TouchPhase.Canceled:
+				TouchCanceled(id);
+				break;
+		}
+	}
+
+	public abstract void ScrollUpdate();
+	public abstract void TouchBegan(int id, Vector2 position);
+	public abstract void TouchMoved(int id, Vector2 position);
+	public abstract void TouchEnded(int id, Vector2 position);
+	public abstract void TouchCanceled(int id);
+}
