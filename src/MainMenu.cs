@@ -67,7 +67,7 @@ public class MainMenu : MenuScreenBase
         _lman = LocalizationManager.Instance;
         
         // track mainmenu visited
-        if (PlayerDataManager.Instance.IsTutorialCompleted() || PlayerDataManager.Instance.GetCurrentTutorialStep() != TutorialSteps.StepType.FirstMenuLoad)
+        if (PlayerDataManager.Instance.IsTutorialCompleted() || PlayerDataManager.Instance.GetCurrentTutorialStep() != TutorialSteps.Steps.FirstMenuLoad)
             return;
 
         var parameters = new List<KeyValuePair<string, object>>
