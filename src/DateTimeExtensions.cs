@@ -1,9 +1,5 @@
 /*
-<<<<<<< HEAD
  * Extension methods on DateTime: Copy gives a new value with the same ticks and kind.
-=======
- * DateTime helpers used as extension methods: Copy gives an equal value (same ticks and kind).
->>>>>>> game-enums
  */
 using System;
 
