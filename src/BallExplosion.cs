@@ -4,7 +4,6 @@
  * may also break off.
  */
 using System;
-using FirebaseWrapper;
 using UnityEngine;
 
 public class BallExplosion : MonoBehaviour

@@ -4,7 +4,6 @@
  * entry and plays its appear effect. Null slots are skipped, and once the index passes the end
  * nothing more appears.
  */
-using FirebaseWrapper;
 using UnityEngine;
 using Utils;
 

@@ -4,7 +4,6 @@
  * starting height. On pickup it plays a sound and particles, advances a CollectItems mission
  * condition, and tells the scene and its CollectableHandler. After that it destroys itself.
  */
-using FirebaseWrapper;
 using JetBrains.Annotations;
 using UnityEngine;
 using Utils;

@@ -9,7 +9,6 @@
  * build.
  */
 using UnityEngine;
-using ZalbeLor;
 using System;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;

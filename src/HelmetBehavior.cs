@@ -12,7 +12,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using System.Collections;
 using System;
-using Data;
 using Firebase.Analytics;
 
 public class HelmetBehavior : MonoBehaviour

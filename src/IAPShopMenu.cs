@@ -7,7 +7,6 @@
  * coroutine. OnDisable and Refresh destroy all built children, and a pointer-down on the scroll
  * view stops the snap animation.
  */
-using Stores;
 using System.Collections;
 using System.Collections.Generic;
 using System;

@@ -7,7 +7,6 @@
  */
 using UnityEngine;
 using Utils;
-using Data;
 
 public class KrampusHelmetBehaviour : HelmetBehavior
 {

@@ -5,7 +5,6 @@ using ZENBERA.Menu;
 
 using Tapjoy;
 
-using Part;
 
 
 using MoreMountains.Tools;

@@ -9,8 +9,6 @@
  */
 using System;
 using System.Collections.Generic;
-using FirebaseWrapper;
-using InitScripts;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.Serialization;

@@ -11,7 +11,6 @@ using UnityEngine.UI;
 using System;
 using UnityEngine.EventSystems;
 using System.Text;
-using ZalbeLor;
 using Utils;
 using UnityEngine.SceneManagement;
 
