@@ -1,13 +1,25 @@
 /*
- * The start: does the engine's part for the game's scripts (see README.md).
+ * The start: does the engine's part for the game's scripts. It registers the scene builders,
+ * loads the first scene ("Menu", or the one named on the command line), then reads commands from
+ * standard input, one per line, running the frame loop between them (see README.md).
  */
 using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public static class Program
 {
 	public static int Main(string[] args)
 	{
-		Console.WriteLine("The game's scenes are not built yet.");
+		Scenes.Register();
+		SceneManager.LoadScene(args.Length > 0 ? args[0] : "Menu");
+		Engine.Step();
+		string line;
+		while ((line = Console.ReadLine()) != null) {
+			if (!Commands.Run(line, Console.Out)) {
+				break;
+			}
+		}
 		return 0;
 	}
 }
