@@ -212,7 +212,6 @@ namespace UnityEngine
 			if (now && !wasActive) Activate(g);
 			else if (!now && wasActive) Deactivate(g);
 		}
-		internal static void ParentChanged(GameObject g, bool wasActive) => ActiveChanged(g, wasActive);
 
 		internal static void EnabledChanged(Behaviour b)
 		{

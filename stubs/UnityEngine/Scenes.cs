@@ -7,10 +7,10 @@ namespace UnityEngine.SceneManagement
 
 	public struct Scene
 	{
-		public string name { get; }
+		readonly string _name;
+		public string name => _name ?? "";
 		public int buildIndex { get; }
-		internal Scene(string name, int buildIndex) { this.name = name; this.buildIndex = buildIndex; }
-		public bool IsValid() => name != null;
+		internal Scene(string name, int buildIndex) { _name = name; this.buildIndex = buildIndex; }
 		public static bool operator ==(Scene a, Scene b) => a.name == b.name && a.buildIndex == b.buildIndex;
 		public static bool operator !=(Scene a, Scene b) => !(a == b);
 		public override bool Equals(object o) => o is Scene s && s == this;

@@ -45,7 +45,7 @@ namespace UnityEngine
 				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
 				_localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
 			}
-			Engine.ParentChanged(go, wasActive);
+			Engine.ActiveChanged(go, wasActive);
 		}
 		static float Div(float a, float b) => b == 0 ? a : a / b;
 
