@@ -34,8 +34,7 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
-		readonly HashSet<int> triggers = new HashSet<int>();
+		readonly Dictionary<int, bool> parameters = new Dictionary<int, bool>();
 		float stateLength, stateTime;
 		string pendingEvent;
 
@@ -61,18 +60,18 @@ namespace UnityEngine
 
 		public void SetTrigger(string name)
 		{
-			if (isActiveAndEnabled && !Enter(StringToHash(name))) triggers.Add(StringToHash(name));
+			if (isActiveAndEnabled && !Enter(StringToHash(name))) parameters[StringToHash(name)] = true;
 		}
-		public void ResetTrigger(string name) => triggers.Remove(StringToHash(name));
+		public void ResetTrigger(string name) => parameters[StringToHash(name)] = false;
 
 		public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
 		public void SetBool(int id, bool value)
 		{
-			bools.TryGetValue(id, out bool old);
-			bools[id] = value;
+			parameters.TryGetValue(id, out bool old);
+			parameters[id] = value;
 			if (value && !old) Enter(id);
 		}
-		public bool GetBool(string name) => bools.TryGetValue(StringToHash(name), out bool v) && v;
+		public bool GetBool(string name) => parameters.TryGetValue(StringToHash(name), out bool v) && v;
 
 		public void Play(string stateName)
 		{
