@@ -51,7 +51,7 @@ namespace UnityEngine
 		bool playing, emitting, awakePlayed;
 		internal bool playOnAwake = true, emissionEnabled = true, trailsEnabled;
 		internal int maxCount = 1000;
-		internal float startLifetime = 5;
+		internal float startLifetime = 5, duration = 5;
 		internal MinMaxCurve speed = new MinMaxCurve(5), rateOverTime = new MinMaxCurve(10);
 		public Color startColor { get; set; } = Color.white;
 		public float startSize { get; set; } = 1;
@@ -136,6 +136,7 @@ namespace UnityEngine
 			readonly ParticleSystem ps;
 			internal MainModule(ParticleSystem ps) { this.ps = ps; }
 			public int maxParticles { get => ps.maxCount; set => ps.maxCount = value; }
+			public float duration { get => ps.duration; set => ps.duration = value; }
 			public MinMaxCurve startSpeed { get => ps.speed; set => ps.speed = value; }
 			public bool playOnAwake { get => ps.playOnAwake; set => ps.playOnAwake = value; }
 		}
