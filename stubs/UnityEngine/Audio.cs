@@ -1,12 +1,16 @@
 // Stand-in for the Unity engine (UnityEngine.AudioModule, UnityEngine.Audio): audio sources, clips and mixers that
-// keep their state (clip, volume, pitch, loop, group, playing); no sound device is opened.
+// keep their state (clip, volume, pitch, loop, group, playing); no sound device is opened, and a one-shot ends
+// once its clip (a blank placeholder of no length) has played.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Audio;
 
 namespace UnityEngine
 {
-	public sealed class AudioClip : Object { }
+	public sealed class AudioClip : Object
+	{
+		internal float length;
+	}
 
 	public class AudioBehaviour : Behaviour { }
 
@@ -19,12 +23,14 @@ namespace UnityEngine
 		public bool playOnAwake { get; set; } = true;
 		public AudioMixerGroup outputAudioMixerGroup { get; set; }
 		public bool isPlaying { get; private set; }
-		public void Play() => isPlaying = clip != null;
-		public void Stop() => isPlaying = false;
+		float time;
 		bool awakePlayed;
+		public void Play() { isPlaying = clip != null; time = 0; }
+		public void Stop() => isPlaying = false;
 		internal override void EngineUpdate()
 		{
 			if (!awakePlayed) { awakePlayed = true; if (playOnAwake) Play(); }
+			else if (isPlaying && !loop && (time += Time.unscaledDeltaTime * System.Math.Abs(pitch)) >= (clip != null ? clip.length : 0)) isPlaying = false;
 		}
 	}
 }
