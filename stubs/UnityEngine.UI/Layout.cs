@@ -4,6 +4,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+	[RequireComponent(typeof(RectTransform))]
 	public class LayoutElement : UIBehaviour
 	{
 		[SerializeField] bool m_IgnoreLayout;
@@ -15,6 +16,7 @@ namespace UnityEngine.UI
 		public virtual float preferredHeight { get => m_PreferredHeight; set => m_PreferredHeight = value; }
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public abstract class LayoutGroup : UIBehaviour
 	{
 		[SerializeField] protected RectOffset m_Padding = new RectOffset();
@@ -54,5 +56,6 @@ namespace UnityEngine.UI
 
 	public class Outline : Shadow { }
 
+	[RequireComponent(typeof(Canvas))]
 	public class CanvasScaler : UIBehaviour { }
 }

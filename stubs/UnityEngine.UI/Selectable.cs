@@ -61,6 +61,7 @@ namespace UnityEngine.UI
 		public int value { get => m_Value; set => m_Value = value; }
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class ScrollRect : UIBehaviour
 	{
 		[SerializeField] bool m_Horizontal = true;

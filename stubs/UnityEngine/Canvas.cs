@@ -2,6 +2,7 @@
 // FontStyle, TextAnchor, CharacterInfo and the Font glyph queries (no glyphs are rasterised here).
 namespace UnityEngine
 {
+	[RequireComponent(typeof(RectTransform))]
 	public sealed class Canvas : Behaviour
 	{
 		public int sortingOrder { get; set; }
