@@ -1,4 +1,5 @@
 using UnityEngine;
+using Utils;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -8,6 +9,7 @@ using System.Text;
 using System.IO;
 using System.Linq;
 using System.Globalization;
+using Utils;
 
 public class PlayerDataManager : SingletonBase<PlayerDataManager>
 {

@@ -38,6 +38,7 @@ namespace UnityEngine
 			foreach (Component c in updateList.Where(c => c.GetType() == type).ToList()) { updateList.Remove(c); c.order = order; Insert(c); }
 		}
 		public static GameObject Prefab(string name) => new GameObject(name) { asset = true };
+		public static void SetPaused(bool paused) => SendToAll("OnApplicationPause", paused);
 		public static void Run(float seconds) { for (int i = Mathf.RoundToInt(seconds / Time.frameStep); i > 0; i--) Step(); }
 
 		public static void Step()
@@ -46,9 +47,8 @@ namespace UnityEngine
 			Time.BeginFrame();
 			foreach (Action a in later.ToArray()) { later.Remove(a); Guard(a); }
 			RunStarts();
-			while (Time.fixedTime + Time.fixedDeltaTime <= Time.time + 1e-5f)
+			while (Time.NextFixedStep())
 			{
-				Time.fixedTime += Time.fixedDeltaTime;
 				Time.inFixedStep = true;
 				Broadcast("FixedUpdate");
 				Time.inFixedStep = false;
@@ -77,6 +77,7 @@ namespace UnityEngine
 			Time.Reset();
 			Random.InitState(0);
 			Resources.registry.Clear();
+			Resources.blanks.Clear();
 			PlayerPrefs.Reload();
 			Application.Reset();
 		}
@@ -494,12 +495,12 @@ namespace UnityEngine
 			string canonical = scenes.Keys.First(k => string.Equals(k, name, StringComparison.OrdinalIgnoreCase));
 			Scene old = SceneManager.active;
 			SceneManager.active = new Scene(canonical, sceneNames.IndexOf(canonical));
-			Time.levelLoadTime = Time.time;
 			BeginDefer();
 			try { Guard(scenes[canonical]); }
 			finally { EndDefer(); }
 			SceneManager.Raise(old);
 			SendToAll("OnLevelWasLoaded", SceneManager.active.buildIndex);
+			ProcessDestroys();
 		}
 
 		// Instantiate
@@ -571,7 +572,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in k.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 				{
 					if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-					if (!stub && (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !Serializable(f.FieldType))) continue;
+					if (!stub && (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0 || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !Serializable(f.FieldType))) continue;
 					f.SetValue(dst, CopyValue(f.GetValue(src), map, depth));
 				}
 			}
@@ -583,7 +584,7 @@ namespace UnityEngine
 			if (t.IsArray) return t.GetArrayRank() == 1 && !t.GetElementType().IsArray && Serializable(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
 			if (t.Assembly == typeof(object).Assembly || t.IsAbstract || t.IsInterface || typeof(Delegate).IsAssignableFrom(t)) return false;
-			return (t.IsValueType && t.Assembly == stubs) || t.IsSerializable;
+			return t.Assembly == stubs || (t.Attributes & TypeAttributes.Serializable) != 0;
 		}
 
 		static object CopyValue(object v, Dictionary<object, object> map, int depth)
@@ -611,7 +612,7 @@ namespace UnityEngine
 				foreach (DictionaryEntry e in dict) n[e.Key] = CopyValue(e.Value, map, depth + 1);
 				return n;
 			}
-			if (t.Assembly == typeof(object).Assembly || !(t.IsSerializable || t.Assembly == stubs)) return v;
+			if (t.Assembly == typeof(object).Assembly || !((t.Attributes & TypeAttributes.Serializable) != 0 || t.Assembly == stubs)) return v;
 			object copy = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
 				? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 			CopyFields(v, copy, map, depth + 1);
