@@ -1,0 +1,67 @@
+// Stand-in for Unity's UnityWebRequest (UnityEngine.Networking, UnityWebRequest module): a request reaches only this
+// machine (localhost, 127.0.0.1) or the host named by the GAME_WEB_HOST setting; any other host fails as offline.
+using System;
+using System.Net.Http;
+
+namespace UnityEngine.Networking
+{
+	public class UnityWebRequestAsyncOperation : AsyncOperation
+	{
+		public UnityWebRequest webRequest { get; internal set; }
+	}
+
+	public class UnityWebRequest : IDisposable
+	{
+		readonly string url, method;
+		readonly byte[] body;
+		readonly string contentType;
+
+		public string error { get; private set; }
+		public bool isNetworkError { get; private set; }
+		public bool isHttpError { get; private set; }
+		public long responseCode { get; private set; }
+
+		UnityWebRequest(string url, string method, byte[] body, string contentType)
+		{
+			this.url = url; this.method = method; this.body = body; this.contentType = contentType;
+		}
+
+		public static UnityWebRequest Post(string uri, WWWForm formData) =>
+			new UnityWebRequest(uri, "POST", formData.data, formData.headers["Content-Type"]);
+
+		public UnityWebRequestAsyncOperation SendWebRequest()
+		{
+			Uri uri;
+			string allowed = Environment.GetEnvironmentVariable("GAME_WEB_HOST");
+			if (!Uri.TryCreate(url, UriKind.Absolute, out uri) || !(uri.IsLoopback || (!string.IsNullOrEmpty(allowed) && uri.Host == allowed)))
+				Fail("Cannot resolve destination host");
+			else
+			{
+				try
+				{
+					using (var http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) })
+					using (var request = new HttpRequestMessage(new HttpMethod(method), uri))
+					{
+						if (body != null)
+						{
+							request.Content = new ByteArrayContent(body);
+							request.Content.Headers.TryAddWithoutValidation("Content-Type", contentType);
+						}
+						using (HttpResponseMessage response = http.Send(request))
+						{
+							responseCode = (long)response.StatusCode;
+							isHttpError = responseCode >= 400;
+							if (isHttpError) error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
+						}
+					}
+				}
+				catch (Exception) { Fail("Cannot connect to destination host"); }
+			}
+			return new UnityWebRequestAsyncOperation { webRequest = this, isDone = true, progress = 1f };
+		}
+
+		void Fail(string message) { isNetworkError = true; error = message; responseCode = 0; }
+
+		public void Dispose() { }
+	}
+}
