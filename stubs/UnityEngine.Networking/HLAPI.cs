@@ -139,6 +139,7 @@ namespace UnityEngine.Networking
 		public bool isLocalPlayer => identity != null && identity.isLocalPlayer;
 		public bool hasAuthority => identity != null && identity.hasAuthority;
 		public NetworkInstanceId netId => identity != null ? identity.netId : default(NetworkInstanceId);
+		public NetworkConnection connectionToClient => identity != null ? identity.connectionToClient : null;
 		public uint syncVarDirtyBits { get; private set; }
 
 		public void SetDirtyBit(uint dirtyBit) => syncVarDirtyBits |= dirtyBit;

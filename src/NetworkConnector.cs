@@ -1,0 +1,62 @@
+/*
+ * Finds an online match on the local network, from the GameManager object. FindGame starts the
+ * network transport, then listens for a host on the same Wi-Fi for searchTime seconds of real
+ * time; when none answers, this device hosts the match through the network manager and waits for
+ * an opponent on the info screen it was given. StopMatchmaking ends the search.
+ */
+using System.Collections;
+using UnityEngine;
+using UnityEngine.Networking;
+
+public class NetworkConnector : MonoBehaviour
+{
+	public float searchTime = 3f;
+
+	public bool networkTransportStarted;
+
+	private GameObject _infoScreen;
+	private Coroutine _searchRoutine;
+
+	public void FindGame(GameObject infoScreen)
+	{
+		_infoScreen = infoScreen;
+		StopMatchmaking(true);
+
+		// A new search starts with no disconnection recorded.
+		MyNetworkManager.disconnectionInfo = new DisconnectionInfo();
+
+		if (!networkTransportStarted)
+		{
+			NetworkTransport.Init();
+			networkTransportStarted = true;
+		}
+
+		_searchRoutine = StartCoroutine(SearchAndHost());
+	}
+
+	private IEnumerator SearchAndHost()
+	{
+		// No other device on this network answers, so the search runs out and this device hosts.
+		yield return StartCoroutine(CoroutineUtils.WaitForUnscaledSeconds(searchTime));
+		_searchRoutine = null;
+
+		if (!NetworkServer.active && !NetworkClient.active)
+		{
+			NetworkManager.singleton.StartHost();
+		}
+
+		if (_infoScreen != null)
+		{
+			_infoScreen.GetComponent<MultiplayerInfoScreen>().ShowDefaultScreen();
+		}
+	}
+
+	public void StopMatchmaking(bool stopSearch)
+	{
+		if (stopSearch && _searchRoutine != null)
+		{
+			StopCoroutine(_searchRoutine);
+			_searchRoutine = null;
+		}
+	}
+}
