@@ -276,7 +276,7 @@ public class TutorialScene : BaseScene
         CarContentInfoScriptable carContentInfo = SingletonBase<ResourceManagerMono>.Instance.GetCarContentInfo(19);
         GameObject prizeMachinePopup = Instantiate(_prizeMachinePopupPrefab, _classicModeUI.transform.parent);
         prizeMachinePopup.SetActive(true);
-        prizeMachinePopup.GetComponent<CoroutineController>().RunAnimations("appear", shouldClearAnimationQueue: false);
+        prizeMachinePopup.GetComponent<CoroutineController>().RunAnimations("appear", bypassQueue: false);
         prizeMachinePopup.GetComponent<BoughtItemDialog>().SetUp("first_car", carContentInfo, carContentInfo.Thumb, 0, true);
         // Iterating a Transform visits direct children only, so the button must sit directly under
         // the popup root with exactly this name, or the match never starts.
@@ -387,7 +387,7 @@ public class TutorialScene : BaseScene
 
     IEnumerator DelayedPlayerSpawn() {
         yield return new WaitForSecondsRealtime(2f);
-        List<Transform> positions = Level.GetFreeSpawnPositions();
+        List<Vector3> positions = Level.GetFreeSpawnPositions();
         // The integer Random.Range excludes its upper bound, so any of the free positions can be
         // chosen; an empty list would throw here.
         _player = LoadCar(19, 1, 1, false, positions[UnityEngine.Random.Range(0, positions.Count)]); //player phoenix car (special id)
