@@ -1,6 +1,7 @@
 // Stand-in for the Everyplay SDK's replay API (Everyplay.MakeRequest), through which replays are fetched: no
 // Everyplay server is reached, so there are no replays; every request fails on a later frame, as it does offline.
 using System.Collections.Generic;
+using UnityEngine;
 
 public static class Everyplay
 {
@@ -10,6 +11,6 @@ public static class Everyplay
 
 	public static void MakeRequest(string method, string url, Dictionary<string, object> data, RequestReadyDelegate readyDelegate, RequestFailedDelegate failedDelegate)
 	{
-		SdkCallbacks.Post(() => failedDelegate?.Invoke("Everyplay cannot be reached"));
+		Engine.Later(() => failedDelegate?.Invoke("Everyplay cannot be reached"));
 	}
 }

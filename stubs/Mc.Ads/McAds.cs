@@ -2,6 +2,8 @@
 // local mediation with nothing to download. Setup reports both networks ready; a placement loads when asked, and
 // showing it plays the whole ad at once, calling the listener on a later frame as the SDK would: shown, rewarded
 // (rewarded videos) and dismissed.
+using UnityEngine;
+
 namespace Mc.Ads
 {
 	public interface ConfiguratorListener
@@ -55,12 +57,12 @@ namespace Mc.Ads
 
 		public static void SetupMoPub(string adUnitId)
 		{
-			SdkCallbacks.Post(() => listener?.OnMoPubInitialized());
+			Engine.Later(() => listener?.OnMoPubInitialized());
 		}
 
 		public static void SetupTapjoy(string sdkKey)
 		{
-			SdkCallbacks.Post(() => listener?.OnTapJoyInitialized(true));
+			Engine.Later(() => listener?.OnTapJoyInitialized(true));
 		}
 	}
 
@@ -91,7 +93,7 @@ namespace Mc.Ads
 			if (loading || ready)
 				return;
 			loading = true;
-			SdkCallbacks.Post(() =>
+			Engine.Later(() =>
 			{
 				loading = false;
 				ready = true;
@@ -103,7 +105,7 @@ namespace Mc.Ads
 		{
 			bool wasReady = ready;
 			ready = false;
-			SdkCallbacks.Post(() => Played(wasReady));
+			Engine.Later(() => Played(wasReady));
 		}
 
 		internal abstract void Loaded();

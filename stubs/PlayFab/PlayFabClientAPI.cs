@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using PlayFab.ClientModels;
+using UnityEngine;
 
 namespace PlayFab
 {
@@ -26,7 +27,7 @@ namespace PlayFab
 	{
 		public static void ValidateGooglePlayPurchase(ValidateGooglePlayPurchaseRequest request, Action<ValidateGooglePlayPurchaseResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
 		{
-			SdkCallbacks.Post(() => errorCallback?.Invoke(new PlayFabError
+			Engine.Later(() => errorCallback?.Invoke(new PlayFabError
 			{
 				HttpCode = 503,
 				HttpStatus = "ServiceUnavailable",

@@ -170,7 +170,7 @@ namespace UnityEngine.Purchasing
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
 		{
 			var store = new UnpaidStore(listener, builder.products);
-			SdkCallbacks.Post(() =>
+			Engine.Later(() =>
 			{
 				if (store.products.all.Length == 0)
 					listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
@@ -195,7 +195,7 @@ namespace UnityEngine.Purchasing
 		{
 			if (product == null)
 				return;
-			SdkCallbacks.Post(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
+			Engine.Later(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
 		}
 
 		public T GetExtension<T>() where T : IStoreExtension
@@ -205,7 +205,7 @@ namespace UnityEngine.Purchasing
 
 		public void RestoreTransactions(Action<bool> callback)
 		{
-			SdkCallbacks.Post(() => callback(true));
+			Engine.Later(() => callback(true));
 		}
 	}
 }

@@ -36,7 +36,7 @@ namespace UnityEngine
 
 		public static void ForceUpdate()
 		{
-			SdkCallbacks.Post(() =>
+			Engine.Later(() =>
 			{
 				settings = Load();
 				Updated?.Invoke();
