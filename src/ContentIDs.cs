@@ -2,7 +2,8 @@
  * Ids of the game's content (cars, helmets, arenas, arena parts, ammo, effects) and its content
  * classifications. Ids are saved as ints and compared with literal numbers in the code: the start
  * content is cars 7, 8, 9, 11, 15, helmets 1, 5, 13, 14, 24 and arenas 1, 2, 7, 19, 21; the
- * starter pack holds car 1, helmet 105 and arena 116; the tutorial drives car 19 with helmet 1.
+ * starter pack holds car 1, helmet 105 and arena 116; the tutorial drives car 19 with helmet 1;
+ * car and helmet 25 count as unicorn kills; helmet 999 is the golden helmet sold in the store.
  */
 public enum CarID
 {
@@ -12,13 +13,15 @@ public enum CarID
 	bobcat_tractor = 8,
 	tractor = 9,
 	ambulance = 11,
-	phoenix = 19
+	phoenix = 19,
+	unicorn = 25
 }
 
 public enum HelmetID
 {
 	None = 0,
 	biker = 1,
+	unicorn = 25,
 	golden = 999
 }
 

@@ -76,6 +76,8 @@ public class ContentInfoScriptable : ScriptableObject
         private set => _thumb = value;
     }
 
+    public Sprite Icon => _thumb;
+
     public GameObject Prefab
     {
         get => _prefab;
