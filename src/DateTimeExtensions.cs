@@ -1,5 +1,5 @@
 /*
- * DateTime helpers used as extension methods: Copy gives an equal value (same ticks and kind).
+ * Extension methods on DateTime: Copy gives a new value with the same ticks and kind.
  */
 using System;
 
