@@ -435,8 +435,8 @@ public class GameUI : MonoBehaviour
 					new KeyValuePair<string, object>("game_id", GameManager.Instance.GenerateMatchID()),
 					new KeyValuePair<string, object>("game_mode", str2),
 					new KeyValuePair<string, object>("game_start_cause", "Retry"),
-					new KeyValuePair<string, object>("vehicle_selection", (MatchSettings.Instance.P1Car == CarID.None) ? "random" : Enum.GetName(typeof(CarID), MatchSettings.Instance.P1Car)),
-					new KeyValuePair<string, object>("vehicle_selection_rarity", (MatchSettings.Instance.P1Car == CarID.None) ? "random" : ResourceManagerMono.Instance.GetCarContentInfo(MatchSettings.Instance.P1Car).Rarity.ToString())
+					new KeyValuePair<string, object>("vehicle_selection", (MatchSettings.Instance.P1Car == (int)CarID.None) ? "random" : Enum.GetName(typeof(CarID), MatchSettings.Instance.P1Car)),
+					new KeyValuePair<string, object>("vehicle_selection_rarity", (MatchSettings.Instance.P1Car == (int)CarID.None) ? "random" : ResourceManagerMono.Instance.GetCarContentInfo(MatchSettings.Instance.P1Car).Rarity.ToString())
 				};
 			} else if (instance.currentMissionType == Utils.MissionType.Calendar) {
 				// mission_goal_target takes the first description replace string, or "-" when
@@ -515,9 +515,9 @@ public class GameUI : MonoBehaviour
 				new KeyValuePair<string, object>("game_mode", str),
 				new KeyValuePair<string, object>("game_start_cause", "Retry"),
 				new KeyValuePair<string, object>("last_game_mode", instance.lastGameMode.ToString()),
-				new KeyValuePair<string, object>("vehicle_selection", (MatchSettings.Instance.P1Car == CarID.None) ? "random" : Enum.GetName(typeof(CarID), MatchSettings.Instance.P1Car)),
-				new KeyValuePair<string, object>("arena_selection", (MatchSettings.Instance.level == LevelID.None) ? "random" : Enum.GetName(typeof(LevelID), MatchSettings.Instance.level)),
-                new KeyValuePair<string, object>("helmet_selection", (MatchSettings.Instance.p1Helmet == HelmetID.None) ? "random" : Enum.GetName(typeof(HelmetID), MatchSettings.Instance.p1Helmet))
+				new KeyValuePair<string, object>("vehicle_selection", (MatchSettings.Instance.P1Car == (int)CarID.None) ? "random" : Enum.GetName(typeof(CarID), MatchSettings.Instance.P1Car)),
+				new KeyValuePair<string, object>("arena_selection", (MatchSettings.Instance.level == (int)LevelID.None) ? "random" : Enum.GetName(typeof(LevelID), MatchSettings.Instance.level)),
+                new KeyValuePair<string, object>("helmet_selection", (MatchSettings.Instance.p1Helmet == (int)HelmetID.None) ? "random" : Enum.GetName(typeof(HelmetID), MatchSettings.Instance.p1Helmet))
 			};
 			AnalyticsController.GenericAnalyticsEvent("GameStarted", parameters_matchup);
 		}

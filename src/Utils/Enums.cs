@@ -368,10 +368,9 @@ namespace Utils
 		BossRaid
 	}
 
-	public enum SetCarOrHelmet
+	// Passed as the dialog's int argument: a shown item is neither set as car nor as helmet.
+	public static class SetCarOrHelmet
 	{
-		NoAction,
-		SetCar,
-		SetHelmet
+		public const int NoAction = 0;
 	}
 }
