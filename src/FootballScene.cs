@@ -287,7 +287,7 @@ public class FootballScene : ClassicScene
             {
                 foreach (var condition in SingletonBase<MissionManager>.Instance.Mission.EndConditions)
                 {
-                    if (condition.type == global::Utils.EndConditionType.LoseRounds)
+                    if (condition.type == global::Serializer.Mission.EndConditionType.LoseRounds)
                     {
                         EndGame();
                     }

@@ -9,6 +9,7 @@
  */
 using System;
 using System.Linq;
+using Serializer;
 using UnityEngine;
 using Utils;
 
@@ -49,20 +50,20 @@ public class MissionGenerator
 				template.collectableObject = theme.collectableObject;
 				template.collectablesSpawnInOrder = theme.collectablesSpawnInOrder != null && layout < theme.collectablesSpawnInOrder.Length && theme.collectablesSpawnInOrder[layout];
 				template.itemsToCollect = 5 + rounds;
-				template.endConditions = new[] { new EndCondition(true, EndConditionType.CollectItems, template.itemsToCollect), new EndCondition(false, EndConditionType.LoseRounds, 1) };
+				template.endConditions = new[] { new Mission.EndCondition(true, Mission.EndConditionType.CollectItems, template.itemsToCollect), new Mission.EndCondition(false, Mission.EndConditionType.LoseRounds, 1) };
 				template.missionDescription = "mission_collect_items";
 			}
 			else if (theme.hasTag(MissionGeneratorTags.Koth))
 			{
 				template.gameMode = GameMode.Koth;
 				template.scoreToEndGame = 5 * rounds;
-				template.endConditions = new[] { new EndCondition(true, EndConditionType.KothScore, template.scoreToEndGame), new EndCondition(false, EndConditionType.LoseRounds, 1) };
+				template.endConditions = new[] { new Mission.EndCondition(true, Mission.EndConditionType.KothScore, template.scoreToEndGame), new Mission.EndCondition(false, Mission.EndConditionType.LoseRounds, 1) };
 				template.missionDescription = "mission_koth_score";
 			}
 		}
 		if (template.endConditions == null)
 		{
-			template.endConditions = new[] { new EndCondition(true, EndConditionType.WinRounds, rounds), new EndCondition(false, EndConditionType.LoseGames, 1) };
+			template.endConditions = new[] { new Mission.EndCondition(true, Mission.EndConditionType.WinRounds, rounds), new Mission.EndCondition(false, Mission.EndConditionType.LoseGames, 1) };
 			template.missionDescription = "mission_win_rounds";
 		}
 		template.missionDescriptionReplaceStrings = new[] { template.endConditions[0].amountRequired.ToString() };

@@ -63,7 +63,7 @@ public class MissionManager : SingletonBase<MissionManager>
 	public void SetUp(RuntimeMission mission, DateTime date = default(DateTime))
 	{
 		Mission = mission;
-		mission.Reset();
+		mission.Reset(true);
 		if (date != default(DateTime))
 		{
 			mission.Date = date;
@@ -82,12 +82,17 @@ public class MissionManager : SingletonBase<MissionManager>
 
 	public void IncreaseConditionTypeBy(EndConditionType type, int amount = 1)
 	{
+		IncreaseConditionTypeBy((Serializer.Mission.EndConditionType)type, amount);
+	}
+
+	public void IncreaseConditionTypeBy(Serializer.Mission.EndConditionType type, int amount)
+	{
 		if (Mission != null) Mission.IncreaseConditionTypeBy(type, amount);
 	}
 
 	public void SetConditionTypeUpTo(EndConditionType type, int amount)
 	{
-		if (Mission != null) Mission.SetConditionTypeUpTo(type, amount);
+		if (Mission != null) Mission.SetConditionTypeUpTo((Serializer.Mission.EndConditionType)type, amount);
 	}
 
 	public bool IsCurrentlyComplete()
@@ -102,46 +107,17 @@ public class MissionManager : SingletonBase<MissionManager>
 
 	public int CoinRewardAmount()
 	{
-		return CoinRewardAmount(Mission);
+		return Mission.CoinRewardAmount(false);
 	}
 
-	/// <summary>
-	/// Coins plus the rarity's coins (first time or grind); a daily mission not yet completed adds 25.
-	/// </summary>
 	public int CoinRewardAmount(RuntimeMission mission)
 	{
-		return CoinReward(mission, false);
+		return mission.CoinRewardAmount(false);
 	}
 
 	public int CoinRewardAmountWithAd()
 	{
-		return CoinReward(Mission, true);
-	}
-
-	int CoinReward(RuntimeMission mission, bool withAd)
-	{
-		bool completed = IsMissionCompleted(mission.MissionID);
-		int amount = 0;
-		foreach (Reward reward in mission.Rewards)
-		{
-			if (reward.type == (withAd ? RewardType.CoinsWithAdReward : RewardType.Coins))
-			{
-				amount += reward.value;
-			}
-			else if (reward.type == RewardType.CoinsByRarity)
-			{
-				amount += completed ? RewardValues.GetGrindCoinRewardForRarity(mission.Rarity) : RewardValues.Get1TimeCoinRewardForRarity(mission.Rarity);
-				if (withAd)
-				{
-					amount += completed ? RewardValues.GetGrindVideoBonusForRarity(mission.Rarity) : RewardValues.Get1TimeVideoBonusForRarity(mission.Rarity);
-				}
-			}
-		}
-		if (mission.MissionID > 20100 && !completed)
-		{
-			amount += 25;
-		}
-		return amount;
+		return Mission.CoinRewardAmount(true);
 	}
 
 	public void GiveRewards(RuntimeMission mission, bool giveCoins)

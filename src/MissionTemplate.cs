@@ -5,7 +5,6 @@
  * optional hardcore template is the harder twin of the mission. RuntimeMission copies a template
  * for play; the asset itself is never changed at runtime.
  */
-using System;
 using UnityEngine;
 using Utils;
 
@@ -32,7 +31,7 @@ public class MissionTemplate : ScriptableObject
 	public bool summonP2CarsAndHelmetsInOrder;
 	public bool useMultipleCarsSelectedByPlayer;
 
-	public EndCondition[] endConditions;
+	public Serializer.Mission.EndCondition[] endConditions;
 	public Reward[] rewards;
 	public MissionTemplate hardcoreVersion;
 
@@ -48,9 +47,7 @@ public class MissionTemplate : ScriptableObject
 	public bool collectablesSpawnInOrder;
 	public GameObject customItemSpawnerLayout;
 	public float spawnInterval;
-	public bool useCustomSpawnInterval;
 	public float customSpawnInterval;
-	public bool useAlternativeCarPool;
 	public int spawnEnemies = -1;
 	public int scoreToEndGame;
 	public int specificCarToKill;
@@ -79,26 +76,4 @@ public class MissionTemplate : ScriptableObject
 	public float timeAttackOverchargeThreshold, timeAttackOverchargeAreaMultiplier, timeAttackStreakDuration, timeAttackMultiplierDecreasePerStreak;
 
 	public CountryCodes[] Restrictions { get { return _restrictions; } }
-}
-
-/// <summary>
-/// One goal of a mission in play: a victory condition is met when amountComplete reaches
-/// amountRequired, a loss condition fails the mission at that point.
-/// </summary>
-[Serializable]
-public class EndCondition
-{
-	public bool victoryCondition = true;
-	public EndConditionType type;
-	public int amountRequired;
-	[NonSerialized] public int amountComplete;
-
-	public EndCondition() { }
-
-	public EndCondition(bool victoryCondition, EndConditionType type, int amountRequired)
-	{
-		this.victoryCondition = victoryCondition;
-		this.type = type;
-		this.amountRequired = amountRequired;
-	}
 }

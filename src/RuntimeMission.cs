@@ -1,12 +1,10 @@
 /*
  * The mission a match plays, built from a MissionTemplate. Texts, pools and match rules are read
- * from the template; what play changes (ids given to calendar missions, pools and rewards set by
- * menus, spawn toggles, the player 2 pool index, the date) and the progress of each end
- * condition live here. Counting follows the rules of Serializer.Mission: a met victory condition
- * completes the mission once every victory condition is met and no loss condition is, a met loss
- * condition fails it.
+ * from the template. Its progress is a Serializer.Mission: the end conditions, the counting, the
+ * coin rewards and the state play changes (ids given to calendar missions, the date, spawn
+ * toggles, the player 2 pool index) live there, so a mission in play follows the same rules as
+ * the saved missions. Pools and rewards that menus replace are kept here.
  */
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -16,30 +14,34 @@ using Utils;
 public class RuntimeMission
 {
 	readonly MissionTemplate _t;
-	readonly EndCondition[] _endConditions;
-	MissionPoolType _missionPoolType;
-	bool _completed;
+	readonly Mission _progress;
 
 	public RuntimeMission(MissionTemplate template)
 	{
 		_t = template;
-		Id = template.id;
-		_endConditions = (template.endConditions ?? new EndCondition[0]).Select(c => new EndCondition(c.victoryCondition, c.type, c.amountRequired)).ToArray();
+		_progress = Mission.MissionWithAction(m =>
+		{
+			m.id = template.id;
+			m.missionName = template.missionName;
+			m.rarity = template.rarity;
+			m.endConditions = (template.endConditions ?? new Mission.EndCondition[0]).Select(c => new Mission.EndCondition(c.victoryCondition, c.type, c.amountRequired)).ToArray();
+		});
 		Rewards = (template.rewards ?? new Reward[0]).Select(r => new Reward(r.type, r.value)).ToArray();
 		LevelPool = template.levelPool;
 		CarPoolP1 = template.carPoolP1;
+		CarPoolP2 = template.carPoolP2;
 		HelmetPoolP1 = template.helmetPoolP1;
+		HelmetPoolP2 = template.helmetPoolP2;
 		timeAttackReward = template.timeAttackReward;
 		if (template.hardcoreVersion != null)
 		{
 			HardcoreVersion = new RuntimeMission(template.hardcoreVersion);
-			HardcoreVersion.IsHardCoreVersion = true;
+			HardcoreVersion._progress.isHardcoreVersion = true;
 		}
-		Reset();
 	}
 
-	public int Id { get; private set; }
-	public int MissionID => Id;
+	public int Id => _progress.id;
+	public int MissionID => _progress.id;
 	public string MissionName => _t.missionName;
 	public string MissionDescrption => _t.missionDescription;
 	public string[] MissionDescriptionReplaceStrings => _t.missionDescriptionReplaceStrings;
@@ -49,39 +51,39 @@ public class RuntimeMission
 	public MissionTheme MissionTheme => _t.missionTheme;
 	public bool EpicBorder => _t.epicBorder;
 	public CountryCodes[] Restrictions => _t.Restrictions;
-	public DateTime Date { get; set; }
-	public bool IsGeneratedMission { get; set; }
+	public System.DateTime Date { get { return _progress.date; } set { _progress.date = value; } }
+	public bool IsGeneratedMission { get { return _progress.isRandomMission; } set { _progress.isRandomMission = value; } }
 	public bool IsSuperstarMission { get; private set; }
-	public bool IsHardCoreVersion { get; private set; }
+	public bool IsHardCoreVersion => _progress.isHardcoreVersion;
 	public RuntimeMission HardcoreVersion { get; private set; }
 	public TimeAttackEvent TimeAttackType { get; set; }
 
 	public MissionPoolType MissionPoolType
 	{
-		get { return _missionPoolType; }
+		get { return _progress.poolId; }
 		set
 		{
-			_missionPoolType = value;
+			_progress.poolId = value;
 			if (HardcoreVersion != null) HardcoreVersion.MissionPoolType = value;
 		}
 	}
 
 	public LevelID[] LevelPool { get; set; }
 	public CarID[] CarPoolP1 { get; set; }
-	public CarID[] CarPoolP2 => _t.carPoolP2;
+	public CarID[] CarPoolP2 { get; set; }
 	public CarID[] AlternativeCarPoolP2 => _t.alternativeCarPoolP2;
 	public HelmetID[] HelmetPoolP1 { get; set; }
-	public HelmetID[] HelmetPoolP2 => _t.helmetPoolP2;
-	public int P2PoolIndex { get; set; }
+	public HelmetID[] HelmetPoolP2 { get; set; }
+	public int P2PoolIndex { get { return _progress.p2PoolIndex; } set { _progress.p2PoolIndex = value; } }
 	public bool SummonP2CarsAndHelmetsInOrder => _t.summonP2CarsAndHelmetsInOrder;
 	public bool UseMultipleCarsSelectedByPlayer => _t.useMultipleCarsSelectedByPlayer;
-	public bool UseAlternativeCarPool { get; set; }
-	public bool UseCustomSpawnInterval { get; set; }
+	public bool UseAlternativeCarPool { get { return _progress.useAlternativeCarPool; } set { _progress.useAlternativeCarPool = value; } }
+	public bool UseCustomSpawnInterval { get { return _progress.useCustomSpawnInterval; } set { _progress.useCustomSpawnInterval = value; } }
 	public float CustomSpawnInterval => _t.customSpawnInterval;
 	public float SpawnInterval => _t.spawnInterval;
 	public int SpawnEnemies => _t.spawnEnemies;
 
-	public IEnumerable<EndCondition> EndConditions => _endConditions;
+	public IEnumerable<Mission.EndCondition> EndConditions => _progress.endConditions;
 	public Reward[] Rewards { get; set; }
 	public TimeAttackReward[] timeAttackReward { get; set; }
 
@@ -131,76 +133,44 @@ public class RuntimeMission
 	public float TimeAttackStreakDuration => _t.timeAttackStreakDuration;
 	public float TimeAttackMultiplierDecreasePerStreak => _t.timeAttackMultiplierDecreasePerStreak;
 
-	public bool IsComplete => _completed;
+	public bool IsComplete => _progress.completed;
 
 	/// <summary>
 	/// Gives a calendar mission its date-based id and marks it as a superstar mission.
 	/// </summary>
 	public void SetToSuperStar(int missionID)
 	{
-		Id = missionID;
+		_progress.id = missionID;
 		IsSuperstarMission = true;
 	}
 
-	public void Reset()
+	/// <summary>
+	/// Clears the counts (and the spawn toggles); a new play also clears the completion.
+	/// </summary>
+	public void Reset(bool newPlay = false)
 	{
-		foreach (EndCondition cond in _endConditions)
-		{
-			cond.amountComplete = 0;
-		}
-		_completed = false;
-		UseAlternativeCarPool = _t.useAlternativeCarPool;
-		UseCustomSpawnInterval = _t.useCustomSpawnInterval;
+		_progress.Reset();
+		_progress.completed &= !newPlay;
 	}
 
-	public void IncreaseConditionTypeBy(EndConditionType type, int amount)
+	public void IncreaseConditionTypeBy(Mission.EndConditionType type, int amount)
 	{
-		foreach (EndCondition cond in Matching(type))
-		{
-			cond.amountComplete += amount;
-		}
-		CheckConditions();
+		_progress.IncreaseConditionTypeBy(type, amount);
 	}
 
-	public void SetConditionTypeUpTo(EndConditionType type, int amount)
+	public void SetConditionTypeUpTo(Mission.EndConditionType type, int amount)
 	{
-		foreach (EndCondition cond in Matching(type))
-		{
-			cond.amountComplete = Math.Max(cond.amountComplete, amount);
-		}
-		CheckConditions();
+		_progress.SetConditionTypeUpTo(type, amount);
 	}
 
 	public bool HasFailed()
 	{
-		return _endConditions.Any(c => !c.victoryCondition && c.amountComplete >= c.amountRequired);
+		return _progress.HasFailed();
 	}
 
-	IEnumerable<EndCondition> Matching(EndConditionType type)
+	public int CoinRewardAmount(bool withAd)
 	{
-		return _endConditions.Where(c => c.type == type || type == EndConditionType.AllConditions
-			|| (type == EndConditionType.AllWinConditions && c.victoryCondition)
-			|| (type == EndConditionType.AllLossConditions && !c.victoryCondition));
-	}
-
-	void CheckConditions()
-	{
-		if (_completed)
-		{
-			return;
-		}
-		if (HasFailed())
-		{
-			AnalyticsController.GenericAnalyticsEvent("MissionFailed", new List<KeyValuePair<string, object>>
-			{
-				new KeyValuePair<string, object>("Mission_name", IsGeneratedMission ? "GeneratedMission_" + Date.Year + "-" + Date.Month + "-" + Date.Day : MissionName)
-			}, 0, true);
-			return;
-		}
-		_completed = _endConditions.Where(c => c.victoryCondition).All(c => c.amountComplete >= c.amountRequired);
-		if (_completed)
-		{
-			Debug.Log("Mission completed: " + MissionName);
-		}
+		_progress.rewards = Rewards.Select(r => new Mission.Reward((Mission.RewardType)r.type, r.value)).ToArray();
+		return withAd ? _progress.CoinRewardAmountWithAd() : _progress.CoinRewardAmount();
 	}
 }
