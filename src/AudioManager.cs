@@ -76,12 +76,17 @@ public class AudioManager : SingletonBase<AudioManager>
 		FXPlayOneShot(name, volume, pitch, 0f, ignoreListenerPause);
 	}
 
+	public void PlayRandomFXOneShot(params string[] names)
+	{
+		PlayRandomFXOneShot(names, 1f);
+	}
+
 	public void PlayRandomFXOneShot(string[] names, bool ignoreListenerPause)
 	{
 		PlayRandomFXOneShot(names, 1f, 1f, 0f, ignoreListenerPause);
 	}
 
-	public void PlayRandomFXOneShot(string[] names, float volume = 1f, float pitch = 1f, float delay = 0f, bool ignoreListenerPause = false)
+	public void PlayRandomFXOneShot(string[] names, float volume, float pitch = 1f, float delay = 0f, bool ignoreListenerPause = false)
 	{
 		FXPlayOneShot(names[Random.Range(0, names.Length)], volume, pitch, delay, ignoreListenerPause);
 	}
