@@ -1,9 +1,9 @@
 /*
- * The inventory's scrolling list of collection pages, each page tagged with its level theme by a
- * CollectionPageInfo. Start spawns one theme tab per theme on the pages, in page order. Scrolling
- * raises OnCategoryChange with the theme of the page in view whenever that theme changes, and
- * ScrollTo brings the first page of a theme into view. Slots open their item dialog through
- * DialogManager and mark themselves as ActiveSlot.
+ * The inventory's horizontally scrolling list of collection pages, each tagged with its level
+ * theme by a CollectionPageInfo. Start spawns one theme tab per theme on the pages, in page order.
+ * Each frame the theme of the page in view is checked, and OnCategoryChange is raised whenever it
+ * changes; ScrollTo brings the first page of a theme into view. Slots open their item dialog
+ * through DialogManager and mark themselves as ActiveSlot.
  */
 using System;
 using System.Collections.Generic;
@@ -34,7 +34,7 @@ public class InventoryScrollView : MonoBehaviour
 
 	void Start()
 	{
-		_pages.AddRange(_scrollRect.content.GetComponentsInChildren<CollectionPageInfo>());
+		_pages.AddRange(_scrollRect.GetComponentsInChildren<CollectionPageInfo>());
 		var themes = new List<LevelTheme>();
 		foreach (var page in _pages)
 		{
@@ -47,7 +47,10 @@ public class InventoryScrollView : MonoBehaviour
 				}
 			}
 		}
-		_scrollRect.onValueChanged.AddListener(position => UpdateCategory());
+	}
+
+	void Update()
+	{
 		UpdateCategory();
 	}
 
@@ -68,25 +71,16 @@ public class InventoryScrollView : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Pages run along the scroll direction, so page i of n sits at normalized position i / (n - 1).
+	/// Pages run left to right, so page i of n sits at normalized position i / (n - 1).
 	/// </summary>
 	private void SetPageInView(int index)
 	{
-		float position = _pages.Count > 1 ? (float)index / (_pages.Count - 1) : 0f;
-		if (_scrollRect.vertical)
-		{
-			_scrollRect.verticalNormalizedPosition = 1f - position;
-		}
-		else
-		{
-			_scrollRect.horizontalNormalizedPosition = position;
-		}
+		_scrollRect.horizontalNormalizedPosition = _pages.Count > 1 ? (float)index / (_pages.Count - 1) : 0f;
 	}
 
 	private int PageInView()
 	{
-		float position = _scrollRect.vertical ? 1f - _scrollRect.verticalNormalizedPosition : _scrollRect.horizontalNormalizedPosition;
-		return Mathf.Clamp(Mathf.RoundToInt(position * (_pages.Count - 1)), 0, _pages.Count - 1);
+		return Mathf.Clamp(Mathf.RoundToInt(_scrollRect.horizontalNormalizedPosition * (_pages.Count - 1)), 0, _pages.Count - 1);
 	}
 
 	private void UpdateCategory()

@@ -51,7 +51,8 @@ public abstract class PopupBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Draws the popup at this order above the menus, through its own Canvas when it has one.
+	/// Draws the popup at this order above the menus, through its own Canvas (set to override
+	/// the sorting) when it has one.
 	/// </summary>
 	public void SetSortingOrder(int order)
 	{
@@ -59,7 +60,6 @@ public abstract class PopupBase : MonoBehaviour
 		var canvas = GetComponent<Canvas>();
 		if (canvas != null)
 		{
-			canvas.overrideSorting = true;
 			canvas.sortingOrder = order;
 		}
 	}

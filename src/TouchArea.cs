@@ -1,9 +1,8 @@
 /*
- * Feeds touches to a scrolling area each frame, then runs its ScrollUpdate. A touch (or the mouse,
- * as id -1) may begin only inside the area's rect, unless allowTouchFromAnywhere; moves, ends and
- * cancels go on to the subclass for every id, which follows only the touch it accepted. Positions
- * are in the area's local units. While touchEnabled is off no touch is passed on, but ScrollUpdate
- * still runs.
+ * Feeds touches to a scrolling area each frame, then runs its ScrollUpdate. A touch may begin only
+ * inside the area's rect, unless allowTouchFromAnywhere; moves, ends and cancels go on to the
+ * subclass for every id, which follows only the touch it accepted. Positions are in the area's
+ * local units. While touchEnabled is off no touch is passed on, but ScrollUpdate still runs.
  */
 using UnityEngine;
 
@@ -30,18 +29,6 @@ public abstract class TouchArea : MonoBehaviour
 			{
 				var touch = Input.GetTouch(i);
 				HandleTouch(touch.fingerId, touch.phase, touch.position);
-			}
-			if (Input.GetMouseButtonDown(0))
-			{
-				HandleTouch(-1, TouchPhase.Began, Input.mousePosition);
-			}
-			else if (Input.GetMouseButton(0))
-			{
-				HandleTouch(-1, TouchPhase.Moved, Input.mousePosition);
-			}
-			else if (Input.GetMouseButtonUp(0))
-			{
-				HandleTouch(-1, TouchPhase.Ended, Input.mousePosition);
 			}
 		}
 		ScrollUpdate();
