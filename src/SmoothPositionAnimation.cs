@@ -28,7 +28,8 @@ public class SmoothPositionAnimation : MonoBehaviour
 		// Unscaled time, so the slide also plays while the game is paused.
 		for (float t = 0f; t < duration; t += Time.unscaledDeltaTime)
 		{
-			transform.localPosition = Vector3.Lerp(startPosition, endPosition, Mathf.SmoothStep(0f, 1f, t / duration));
+			float f = t / duration;
+			transform.localPosition = Vector3.Lerp(startPosition, endPosition, f * f * (3f - 2f * f));
 			yield return null;
 		}
 		transform.localPosition = endPosition;
