@@ -1,10 +1,10 @@
 /*
  * Plays the game's sounds by name. Clips are loaded once from "Audio/<name>" and kept. Effects
  * play as one-shots on a small set of AudioSources on this object (a busy source is not cut off;
- * another one is added), with volume, pitch and an optional delay; a random one-shot picks one of
- * the names. Music loops on its own source and ChangeMusic swaps it by name, starting with
+ * another one is added), with volume, pitch and an optional delay, and if asked only when the same
+ * sound is not already playing; a random one-shot picks one of the names. Music loops on its own source and ChangeMusic swaps it by name, starting with
  * basicMusicFile. Effects and music can be muted apart, and start muted when the player turned
- * them off in the settings. Mixer parameters are set on audioMixer.
+ * them off in the settings; a muted source plays at no volume. Mixer parameters are set on audioMixer.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -25,7 +25,7 @@ public class AudioManager : SingletonBase<AudioManager>
 	{
 		_musicSource = gameObject.AddComponent<AudioSource>();
 		_musicSource.loop = true;
-		_musicSource.mute = PlayerPrefs.GetInt("MusicEnabled", 1) == 0;
+		_musicSource.volume = PlayerPrefs.GetInt("MusicEnabled", 1) == 0 ? 0f : 1f;
 		_fxMuted = PlayerPrefs.GetInt("SoundFXEnabled", 1) == 0;
 		ChangeMusic(basicMusicFile);
 	}
@@ -41,12 +41,12 @@ public class AudioManager : SingletonBase<AudioManager>
 		return clip;
 	}
 
-	public void FXPlayOneShot(string name, bool ignoreListenerPause)
+	public void FXPlayOneShot(string name, bool onlyIfNotPlaying)
 	{
-		FXPlayOneShot(name, 1f, 1f, 0f, ignoreListenerPause);
+		FXPlayOneShot(name, 1f, 1f, 0f, onlyIfNotPlaying);
 	}
 
-	public void FXPlayOneShot(string name, float volume = 1f, float pitch = 1f, float delay = 0f, bool ignoreListenerPause = false)
+	public void FXPlayOneShot(string name, float volume = 1f, float pitch = 1f, float delay = 0f, bool onlyIfNotPlaying = false)
 	{
 		AudioClip clip = GetAudioClip(name);
 		if (clip == null)
@@ -55,7 +55,11 @@ public class AudioManager : SingletonBase<AudioManager>
 		}
 		if (delay > 0f)
 		{
-			StartCoroutine(PlayLater(name, volume, pitch, delay, ignoreListenerPause));
+			StartCoroutine(PlayLater(name, volume, pitch, delay, onlyIfNotPlaying));
+			return;
+		}
+		if (onlyIfNotPlaying && _fxSources.Exists(s => s.isPlaying && s.clip == clip))
+		{
 			return;
 		}
 		AudioSource source = _fxSources.Find(s => !s.isPlaying);
@@ -64,16 +68,16 @@ public class AudioManager : SingletonBase<AudioManager>
 			source = gameObject.AddComponent<AudioSource>();
 			_fxSources.Add(source);
 		}
-		source.mute = _fxMuted;
+		source.clip = clip;
+		source.volume = _fxMuted ? 0f : volume;
 		source.pitch = pitch;
-		source.ignoreListenerPause = ignoreListenerPause;
-		source.PlayOneShot(clip, volume);
+		source.Play();
 	}
 
-	IEnumerator PlayLater(string name, float volume, float pitch, float delay, bool ignoreListenerPause)
+	IEnumerator PlayLater(string name, float volume, float pitch, float delay, bool onlyIfNotPlaying)
 	{
 		yield return new WaitForSeconds(delay);
-		FXPlayOneShot(name, volume, pitch, 0f, ignoreListenerPause);
+		FXPlayOneShot(name, volume, pitch, 0f, onlyIfNotPlaying);
 	}
 
 	public void PlayRandomFXOneShot(params string[] names)
@@ -81,14 +85,14 @@ public class AudioManager : SingletonBase<AudioManager>
 		PlayRandomFXOneShot(names, 1f);
 	}
 
-	public void PlayRandomFXOneShot(string[] names, bool ignoreListenerPause)
+	public void PlayRandomFXOneShot(string[] names, bool onlyIfNotPlaying)
 	{
-		PlayRandomFXOneShot(names, 1f, 1f, 0f, ignoreListenerPause);
+		PlayRandomFXOneShot(names, 1f, 1f, 0f, onlyIfNotPlaying);
 	}
 
-	public void PlayRandomFXOneShot(string[] names, float volume, float pitch = 1f, float delay = 0f, bool ignoreListenerPause = false)
+	public void PlayRandomFXOneShot(string[] names, float volume, float pitch = 1f, float delay = 0f, bool onlyIfNotPlaying = false)
 	{
-		FXPlayOneShot(names[Random.Range(0, names.Length)], volume, pitch, delay, ignoreListenerPause);
+		FXPlayOneShot(names[Random.Range(0, names.Length)], volume, pitch, delay, onlyIfNotPlaying);
 	}
 
 	public void ChangeMusic(string name)
@@ -104,12 +108,12 @@ public class AudioManager : SingletonBase<AudioManager>
 
 	public void MuteMusic()
 	{
-		_musicSource.mute = true;
+		_musicSource.volume = 0f;
 	}
 
 	public void UnMuteMusic()
 	{
-		_musicSource.mute = false;
+		_musicSource.volume = 1f;
 	}
 
 	public void MuteFX()
@@ -125,9 +129,9 @@ public class AudioManager : SingletonBase<AudioManager>
 	void SetFXMute(bool mute)
 	{
 		_fxMuted = mute;
-		foreach (AudioSource source in _fxSources)
+		if (mute)
 		{
-			source.mute = mute;
+			_fxSources.ForEach(s => s.volume = 0f);
 		}
 	}
 
