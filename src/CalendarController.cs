@@ -1,10 +1,10 @@
 /*
- * Lays out a calendar month on the calendar screen each time it is shown. The grid's day slots
- * start on the Monday column of the month's first day; cells before it and after the last day stay
- * empty, except that the month's chests fill the cells right after the last day. A slot that
- * starts an unlock (a rewarded video or event tickets) is kept as pending with its mission id;
- * resolving it adds the id to the player's unlocked daily or event missions, saves, and lets the
- * slot open its mission card.
+ * Lays out a calendar month on the calendar screen each time it is shown. The day slots below it,
+ * in order, form the grid: the days start on the Monday column of the month's first day, the
+ * month's chests fill the cells right after the last day, and the other cells stay empty. A slot
+ * that starts an unlock (a rewarded video or event tickets) is kept as pending with its mission
+ * id; resolving it adds the id to the player's unlocked daily or event missions, saves, and lets
+ * the slot open its mission card.
  */
 using System;
 using Serializer;
@@ -14,7 +14,6 @@ using Utils;
 public class CalendarController : MonoBehaviour
 {
 	public CalendarType calendarType = CalendarType.SuperStar;
-	public DACalendarSlot[] slots;
 	public DailyMissionCard dailyMissionCard;
 
 	int _pendingMissionID;
@@ -33,6 +32,7 @@ public class CalendarController : MonoBehaviour
 		int chests = calendar.GetChestAmountInMonth(month);
 		int[] unlockAmounts = calendar.GetUnlockAmountsForChests(month);
 		RuntimeMission[] chestMissions = calendar.GetChestMissions(month);
+		DACalendarSlot[] slots = GetComponentsInChildren<DACalendarSlot>(true);
 
 		for (int i = 0; i < slots.Length; i++)
 		{

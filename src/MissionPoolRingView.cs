@@ -27,6 +27,7 @@ public class MissionPoolRingView : ScrollViewBehavior
 		itemCount = _pools.Count;
 		OnItemSelected -= PoolSelected;
 		OnItemSelected += PoolSelected;
+		CurrentItem = 0;
 	}
 
 	public override GameObject ObjectAtIndex(int index, bool loadIfNotInCache)

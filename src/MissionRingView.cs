@@ -2,11 +2,13 @@
  * The ring of mission cards of the selected stadium, normal or hardcore. Each card is built from
  * missionCardPrefab when it first comes into view and shows the mission's localized name and
  * number, greyed while the mission is locked and ticked once completed. The card in the middle is
- * the selected one: it becomes MissionManager's current mission. ALL_MISSIONS_OPEN (debug tools)
+ * the selected one: it becomes MissionManager's current mission. The cards are rebuilt for the
+ * current stadium each time the ring is shown. ALL_MISSIONS_OPEN (debug tools)
  * lets locked missions be played.
  */
 using System.Collections.Generic;
 using System.Linq;
+using Serializer;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -27,7 +29,8 @@ public class MissionRingView : ScrollViewBehavior
 			Destroy(card);
 		}
 		_cards.Clear();
-		List<RuntimeMission> missions = SingletonBase<GameManager>.Instance.CurrentMissionPool.missions;
+		MissionPool pool = SingletonBase<GameManager>.Instance.CurrentMissionPool;
+		List<RuntimeMission> missions = pool != null && pool.missions != null ? pool.missions : new List<RuntimeMission>();
 		_missions = hardcoreMissionsOn ? missions.Where(m => m.HardcoreVersion != null).Select(m => m.HardcoreVersion).ToList() : missions;
 		itemCount = _missions.Count;
 		OnItemSelected -= MissionSelected;
@@ -59,7 +62,25 @@ public class MissionRingView : ScrollViewBehavior
 	{
 	}
 
+	protected override void OnEnable()
+	{
+		base.OnEnable();
+		Rebuild();
+	}
+
+	void Rebuild()
+	{
+		CreateList();
+		ItemCountChanged();
+		Refresh();
+	}
+
 	void MissionSelected(GameObject item, ScrollViewBehavior sender)
+	{
+		SelectCurrent();
+	}
+
+	void SelectCurrent()
 	{
 		if (CurrentItem < _missions.Count)
 		{
@@ -69,17 +90,16 @@ public class MissionRingView : ScrollViewBehavior
 
 	public void RefreshCards()
 	{
-		RefreshCardsWithoutMovingToBeginning();
+		Rebuild();
 		CurrentItem = 0;
+		SelectCurrent();
 	}
 
 	public void RefreshCardsWithoutMovingToBeginning()
 	{
-		int current = CurrentItem;
-		CreateList();
-		ItemCountChanged();
-		Refresh();
-		CurrentItem = current;
+		Rebuild();
+		CurrentItem = CurrentItem;
+		SelectCurrent();
 	}
 
 	/// <summary>
