@@ -3,8 +3,8 @@
  * missionCardPrefab when it first comes into view and shows the mission's localized name and
  * number, greyed while the mission is locked and ticked once completed. The card in the middle is
  * the selected one: it becomes MissionManager's current mission. The cards are rebuilt for the
- * current stadium each time the ring is shown. ALL_MISSIONS_OPEN (debug tools)
- * lets locked missions be played.
+ * current stadium each time the ring is shown. ALL_MISSIONS_OPEN (debug tools) lets locked
+ * missions be played.
  */
 using System.Collections.Generic;
 using System.Linq;
