@@ -1,8 +1,8 @@
 /*
- * Fetches one community replay from the Everyplay video API for a query: it requests the list of
- * videos, takes the first (or, with randomVideo, any one) of them, then downloads its thumbnail.
- * VideoUrl, Username and Texture then describe it and LoadComplete is raised; a failed request or
- * an empty list raises LoadFailed instead.
+ * Fetches one community replay through the Everyplay replay API for a query: it requests the list
+ * of videos, takes the first (or, with randomVideo, any one) of them, then downloads its
+ * thumbnail. VideoUrl, Username and Texture then describe it and LoadComplete is raised; a failed
+ * request, an empty list or a missing thumbnail raises LoadFailed instead.
  */
 using System;
 using System.Collections;
@@ -12,8 +12,6 @@ using UnityEngine.Networking;
 
 public class EveryplayVideoFetcher : MonoBehaviour
 {
-	public string videosUrl = "https://api.everyplay.com/videos?";
-
 	public event Action<EveryplayVideoFetcher> LoadComplete;
 	public event Action<EveryplayVideoFetcher> LoadFailed;
 
@@ -23,29 +21,19 @@ public class EveryplayVideoFetcher : MonoBehaviour
 
 	public void FetchVideoWithFullQuery(string query, bool randomVideo)
 	{
-		StartCoroutine(Fetch(videosUrl + query, randomVideo));
+		Everyplay.MakeRequest("get", "/videos?" + query, null,
+			response => StartCoroutine(LoadVideo(JSON.Parse(response), randomVideo)),
+			error => Failed());
 	}
 
-	IEnumerator Fetch(string url, bool randomVideo)
+	IEnumerator LoadVideo(JSONNode videos, bool randomVideo)
 	{
-		JSONNode video = null;
-		using (var request = UnityWebRequest.Get(url))
-		{
-			yield return request.SendWebRequest();
-			if (string.IsNullOrEmpty(request.error))
-			{
-				var videos = JSON.Parse(request.downloadHandler.text);
-				if (videos != null && videos.Count > 0)
-				{
-					video = videos[randomVideo ? UnityEngine.Random.Range(0, videos.Count) : 0];
-				}
-			}
-		}
-		if (video == null)
+		if (videos == null || videos.Count == 0)
 		{
 			Failed();
 			yield break;
 		}
+		JSONNode video = videos[randomVideo ? UnityEngine.Random.Range(0, videos.Count) : 0];
 		VideoUrl = video["url"];
 		Username = video["user"]["username"];
 		using (var request = UnityWebRequestTexture.GetTexture(video["thumbnail_url"]))

@@ -1,7 +1,7 @@
 /*
  * A query for community replays of one mission: how many, sorted by which element (creation
  * time, likes, views, or a custom metadata field) and direction, plus extra metadata filters
- * given as JSON members. QueryString turns it into the query part of the replay API's address.
+ * given as JSON members. QueryString turns it into the query of an Everyplay videos request.
  */
 using System;
 using System.Text;
