@@ -6,7 +6,7 @@
  */
 using System;
 using System.Collections;
-using SimpleJSON;
+using CalbeDex.SimpleJSON;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -22,7 +22,7 @@ public class EveryplayVideoFetcher : MonoBehaviour
 	public void FetchVideoWithFullQuery(string query, bool randomVideo)
 	{
 		Everyplay.MakeRequest("get", "/videos?" + query, null,
-			response => StartCoroutine(LoadVideo(JSON.Parse(response), randomVideo)),
+			response => StartCoroutine(LoadVideo(JSONNode.Parse(response), randomVideo)),
 			error => Failed());
 	}
 
