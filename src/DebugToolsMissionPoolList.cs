@@ -22,7 +22,7 @@ public class DebugToolsMissionPoolList : MonoBehaviour
 		{
 			MissionPool shownPool = pool;
 			Button button = Instantiate(poolButtonPrefab, content);
-			button.GetComponentInChildren<Text>().text = pool.nameKey != null ? SingletonBase<LocalizationManager>.Instance.GetString(pool.nameKey) : pool.id.ToString();
+			button.GetComponentInChildren<Text>(true).text = pool.nameKey != null ? SingletonBase<LocalizationManager>.Instance.GetString(pool.nameKey) : pool.id.ToString();
 			button.onClick.AddListener(() => missionList.ShowPool(shownPool));
 		}
 	}

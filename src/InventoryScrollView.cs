@@ -34,7 +34,7 @@ public class InventoryScrollView : MonoBehaviour
 
 	void Start()
 	{
-		_pages.AddRange(_scrollRect.GetComponentsInChildren<CollectionPageInfo>());
+		_pages.AddRange(_scrollRect.GetComponentsInChildren<CollectionPageInfo>(true));
 		var themes = new List<LevelTheme>();
 		foreach (var page in _pages)
 		{

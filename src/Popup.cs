@@ -88,7 +88,7 @@ public class Popup : PopupBase
 		}
 		if (!string.IsNullOrEmpty(label))
 		{
-			buttonObj.GetComponentInChildren<Text>().text = label;
+			buttonObj.GetComponentInChildren<Text>(true).text = label;
 		}
 		var button = buttonObj.GetComponent<Button>();
 		if (button != null)
