@@ -82,6 +82,13 @@ namespace UnityEngine
 
 	public sealed partial class Font : Object { }
 
+	public class TextAsset : Object
+	{
+		public TextAsset(string text) { this.text = text; }
+		public string text { get; }
+		public override string ToString() => text;
+	}
+
 	public class YieldInstruction { }
 
 	public sealed class Coroutine : YieldInstruction
@@ -106,7 +113,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string menuName { get; set; } public string fileName { get; set; } public int order { get; set; } }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
@@ -124,5 +130,3 @@ namespace UnityEngine.Serialization
 }
 namespace UnityEngine.Assertions { internal static class NamespaceMarker { } }
 namespace UnityEngine.Analytics { internal static class NamespaceMarker { } }
-namespace UnityEngine.SocialPlatforms { internal static class NamespaceMarker { } }
-namespace UnityEngine.Audio { internal static class NamespaceMarker { } }
