@@ -3,6 +3,8 @@ using System.Runtime.Serialization.Formatters.Binary;
 using Serializer;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class SaveDataTests
 {
 #pragma warning disable SYSLIB0011
