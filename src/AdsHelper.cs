@@ -205,7 +205,7 @@ public class AdsHelper : SingletonBase<AdsHelper> {
 		ActiveNetwork.Show (from, GiveHotTicketAdReward, HotTicketAdFailure, AdClosed);
 	}
 
-	public void ShowRewardedAd (Utils.AdRewardType adRewardType, string from, int coinAmount, int showedCoins = 0, string placementId = null) {
+	public void ShowRewardedAd (Utils.AdRewardType adRewardType, string from, int coinAmount = 0, int showedCoins = 0, string placementId = null) {
         if (!IsAdReady()) {
             return;
         }

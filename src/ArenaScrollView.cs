@@ -212,7 +212,7 @@ public class ArenaScrollView : ScrollViewBehavior
         CarSelectionScrollViewItem viewItemScript = newListItem.GetComponent<CarSelectionScrollViewItem>();
 
         // The fifth argument is true for the random entry and for arenas not yet opened.
-        viewItemScript.CreateScrollViewItem(name, sprites, hasButton, sprites.Length > 1, objectId == 0 || PlayerDataManager.Instance.PlayerData.openLevelIds.Contains(objectId) == false, ScrollViewBehavior.ListType.Levels);
+        viewItemScript.CreateScrollViewItem(name, sprites, hasButton, sprites.Length > 1, objectId == 0 || PlayerDataManager.Instance.PlayerData.openLevelIds.Contains(objectId) == false, Utils.ItemType.Level, true);
         viewItemScript.objectId = objectId;
 
         //Show score for KOTH mode

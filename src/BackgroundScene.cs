@@ -452,4 +452,12 @@ public class BackgroundScene : BaseScene
             LoadCar((int)sceneCars[carIndex2], (int)sceneHelmets[index2], 2, true, possibleSpawnPositions[sPositionIndex]);
         }
     }
+
+    /// <summary>
+    /// Spawns the arena element that ResourceManagerMono serves under the id at the position.
+    /// </summary>
+    private GameObject SpawnViaResourceManager(ArenaElementID id, Vector3 position)
+    {
+        return Instantiate(ResourceManagerMono.Instance.GetArenaElementInfo(id).Prefab, position, Quaternion.identity) as GameObject;
+    }
 }

@@ -47,7 +47,7 @@ public class BgScreen : MonoBehaviour
 
 	public float GetRecordingDuration()
 	{
-		return _recording.Count * Time.fixedDeltaTime;
+		return _recording.Count * Time.unscaledDeltaTime;
 	}
 
 	public void StartPlayback()
@@ -62,19 +62,19 @@ public class BgScreen : MonoBehaviour
 		_camera.orthographicSize = followSize;
 		foreach (Vector3 frame in frames) {
 			transform.position = frame;
-			yield return new WaitForFixedUpdate();
+			yield return null;
 		}
 		_playingBack = false;
 	}
 
-	private void FixedUpdate()
+	private void LateUpdate()
 	{
 		if (_target == null || _playingBack) {
 			return;
 		}
 		transform.position = new Vector3(_target.position.x, _target.position.y, transform.position.z);
 		_recording.Add(transform.position);
-		if (_recording.Count > recordingLength / Time.fixedDeltaTime) {
+		if (_recording.Count > recordingLength / Time.unscaledDeltaTime) {
 			_recording.RemoveAt(0);
 		}
 	}

@@ -69,14 +69,14 @@ public class InfoButtonActions : MonoBehaviour {
 		InfoScrollDialog info = go.GetComponent<InfoScrollDialog>();
 
 		info.SetUp(
-			sprites: spriteList.ToArray(),
-			textKeysSprites: locKeyList.ToArray(),
-			spriteScales: spriteScaleList.ToArray(),
-			spriteColors: new string[spriteScaleList.Count],
-			dialogHeaderStringKey: "x_chance_to_win_y_items",
-			isPopup: true,
-			isVisualDetailsVisible: true,
-			formatArgsArray: new[] { "5", LocalizationManager.Instance.GetString("chinese_new_year") }
+			spriteList.ToArray(),
+			locKeyList.ToArray(),
+			spriteScaleList.ToArray(),
+			new string[spriteScaleList.Count],
+			"x_chance_to_win_y_items",
+			true,
+			true,
+			new[] { "5", LocalizationManager.Instance.GetString("chinese_new_year") }
 		);
 
 		// Parenting with worldPositionStays false and resetting the scale to 1 keeps the dialog's

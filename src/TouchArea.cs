@@ -12,13 +12,10 @@ public abstract class TouchArea : MonoBehaviour
 	public bool allowTouchFromAnywhere;
 
 	RectTransform _rectTransform;
-	Camera _camera;
 
 	protected virtual void Start()
 	{
 		_rectTransform = GetComponent<RectTransform>();
-		var canvas = GetComponentInParent<Canvas>();
-		_camera = canvas != null ? canvas.worldCamera : null;
 	}
 
 	protected virtual void Update()
@@ -36,11 +33,7 @@ public abstract class TouchArea : MonoBehaviour
 
 	void HandleTouch(int id, TouchPhase phase, Vector2 screenPosition)
 	{
-		Vector2 position = screenPosition;
-		if (_rectTransform != null)
-		{
-			RectTransformUtility.ScreenPointToLocalPointInRectangle(_rectTransform, screenPosition, _camera, out position);
-		}
+		Vector2 position = _rectTransform != null ? (Vector2)_rectTransform.InverseTransformPoint(screenPosition) : screenPosition;
 		switch (phase)
 		{
 			case TouchPhase.Began:

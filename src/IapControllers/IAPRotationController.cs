@@ -44,7 +44,7 @@ namespace IapControllers
 		/// The whole pipeline runs per call, so the result follows current player data, today's
 		/// date and remote settings. A category with no active offer yields an empty array.
 		/// </summary>
-		public IAPContentInfo[] GetIAPList(Utils.IAPTabCategory category)
+		public List<IAPContentInfo> GetIAPList(Utils.IAPTabCategory category)
 		{
 			UpdateSetList();
 			CreateIapDictionary();
@@ -53,10 +53,10 @@ namespace IapControllers
 			{
 
 				var items = OrderIapList(TabDictionary[category]);
-				return items;
+				return new List<IAPContentInfo>(items);
 			}
 
-			return new IAPContentInfo[0];
+			return new List<IAPContentInfo>();
 		}
 
 		/// <summary>

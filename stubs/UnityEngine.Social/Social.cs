@@ -13,6 +13,11 @@ namespace UnityEngine
 		{
 		}
 
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
+		{
+			callback?.Invoke(false);
+		}
+
 		class LocalUser : ILocalUser
 		{
 			public bool authenticated
