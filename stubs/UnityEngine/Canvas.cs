@@ -5,6 +5,8 @@ namespace UnityEngine
 	[RequireComponent(typeof(RectTransform))]
 	public sealed class Canvas : Behaviour
 	{
+		public Camera worldCamera { get; set; }
+		public bool overrideSorting { get; set; }
 		public int sortingOrder { get; set; }
 
 		public static void ForceUpdateCanvases() { }
