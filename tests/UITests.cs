@@ -50,4 +50,28 @@ public class UITests
 		Click(button);
 		Assert.Equal(1, clicks);
 	}
+
+	[Fact]
+	public void ShortDragCancelsTheTriggerUntilTheDragEnds()
+	{
+		Engine.Reset();
+		var steer = new GameObject("Steer", typeof(EventTrigger), typeof(CancelableTrigger));
+		var trigger = steer.GetComponent<EventTrigger>();
+		var entry = new EventTrigger.Entry { eventID = EventTriggerType.PointerClick };
+		int clicks = 0;
+		entry.callback.AddListener(data => clicks++);
+		trigger.triggers.Add(entry);
+		Engine.Step();
+
+		var pointer = new PointerEventData(null) { position = new Vector2(100, 100) };
+		ExecuteEvents.Execute(steer, pointer, ExecuteEvents.beginDragHandler);
+		pointer.position = new Vector2(104, 100);
+		ExecuteEvents.Execute(steer, pointer, ExecuteEvents.dragHandler);
+		ExecuteEvents.Execute(steer, pointer, ExecuteEvents.pointerClickHandler);
+		Assert.Equal(0, clicks);
+
+		ExecuteEvents.Execute(steer, pointer, ExecuteEvents.endDragHandler);
+		ExecuteEvents.Execute(steer, pointer, ExecuteEvents.pointerClickHandler);
+		Assert.Equal(1, clicks);
+	}
 }
