@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-[Collection("engine")]
+[Collection("Engine")]
 public class UITests
 {
 	static void Click(GameObject button) =>
