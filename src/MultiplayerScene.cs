@@ -29,6 +29,11 @@ public class MultiplayerScene : ClassicScene
 	/// </summary>
 	public bool WaitForPlayers { get; set; }
 
+	/// <summary>
+	/// Set once the round's cars are spawned; a car loaded after that (a respawn) is spawned at once.
+	/// </summary>
+	private bool _carsSpawned;
+
 	protected override void Start()
 	{
 		Initialize();
@@ -79,6 +84,7 @@ public class MultiplayerScene : ClassicScene
 			return;
 		}
 
+		_carsSpawned = false;
 		base.RestartRound();
 		StartCoroutine(SpawnCars());
 	}
@@ -99,6 +105,10 @@ public class MultiplayerScene : ClassicScene
 		carObject.AddComponent<NetworkIdentity>().localPlayerAuthority = true;
 		carObject.AddComponent<AdvancedSyncTransform>().playerNumber = player;
 		ClientScene.RegisterPrefab(carObject, NetworkHash128.Parse("Car" + player));
+		if (_carsSpawned)
+		{
+			NetworkServer.Spawn(carObject);
+		}
 		return car;
 	}
 
@@ -113,6 +123,7 @@ public class MultiplayerScene : ClassicScene
 		MyNetworkManager.Players.ForEach(x => { x.readyForCars = false; });
 
 		cars.ForEach(x => { NetworkServer.Spawn(x.gameObject); });
+		_carsSpawned = true;
 
 		// The countdown runs in real time, since the round is paused until it ends.
 		for (int secondsLeft = countdownSeconds; secondsLeft >= -1; secondsLeft--)

@@ -1,10 +1,12 @@
 /*
  * Finds an online match on the local network, from the GameManager object. FindGame starts the
  * network transport, then listens for a host on the same Wi-Fi for searchTime seconds of real
- * time; when none answers, this device hosts the match through the network manager and waits for
- * an opponent on the info screen it was given. StopMatchmaking ends the search.
+ * time; when none answers, this device hosts the match through the network manager, marks its
+ * lobby player ready to begin and waits for an opponent; if hosting fails, the info screen it was
+ * given shows the network error. StopMatchmaking ends the search.
  */
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -40,14 +42,17 @@ public class NetworkConnector : MonoBehaviour
 		yield return StartCoroutine(CoroutineUtils.WaitForUnscaledSeconds(searchTime));
 		_searchRoutine = null;
 
-		if (!NetworkServer.active && !NetworkClient.active)
+		if (!NetworkServer.active && !NetworkClient.active && NetworkManager.singleton.StartHost() == null)
 		{
-			NetworkManager.singleton.StartHost();
+			_infoScreen.GetComponent<MultiplayerInfoScreen>().ShowDisconnectedScreen();
+			yield break;
 		}
 
-		if (_infoScreen != null)
+		// The host is ready to begin as soon as the lobby has its opponent.
+		NetworkLobbyPlayer localLobbyPlayer = FindObjectsOfType<NetworkLobbyPlayer>().FirstOrDefault(x => x.isLocalPlayer);
+		if (localLobbyPlayer != null)
 		{
-			_infoScreen.GetComponent<MultiplayerInfoScreen>().ShowDefaultScreen();
+			localLobbyPlayer.SendReadyToBeginMessage();
 		}
 	}
 
