@@ -45,7 +45,7 @@ namespace UnityEngine
 				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
 				_localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
 			}
-			Engine.ParentChanged(go, wasActive);
+			Engine.ActiveChanged(go, wasActive);
 		}
 		static float Div(float a, float b) => b == 0 ? a : a / b;
 
@@ -56,8 +56,6 @@ namespace UnityEngine
 			_parent.children.Remove(this);
 			_parent.children.Insert(Mathf.Clamp(index, 0, _parent.children.Count), this);
 		}
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
 
 		public Transform Find(string n)
 		{
@@ -103,7 +101,6 @@ namespace UnityEngine
 			Vector3 v = Quaternion.Inverse(_localRotation) * (inParent - _localPosition);
 			return new Vector3(Div(v.x, _localScale.x), Div(v.y, _localScale.y), Div(v.z, _localScale.z));
 		}
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
 		public void Translate(Vector3 translation, Space relativeTo = Space.Self) =>
 			position += relativeTo == Space.World ? translation : rotation * translation;
