@@ -114,7 +114,6 @@ namespace UnityEngine.Networking
 		public static void Shutdown() => IsStarted = false;
 	}
 
-	[DisallowMultipleComponent]
 	public sealed class NetworkIdentity : MonoBehaviour
 	{
 		public bool localPlayerAuthority;
