@@ -7,9 +7,30 @@ using System;
 
 public static class HelperMethods
 {
+	// The same rarity texts as the item dialogs (BoughtItemDialog, ItemRewardDialog).
 	public static string GetRarityString(Rarity rarity)
 	{
-		return SingletonBase<LocalizationManager>.Instance.GetString(rarity.ToString().ToLowerInvariant());
+		string key;
+		switch (rarity)
+		{
+			case Rarity.Rare:
+				key = "rare_rarity";
+				break;
+			case Rarity.Legendary:
+				key = "legendary_rarity";
+				break;
+			case Rarity.IAP:
+				key = "premium_rarity";
+				break;
+			case Rarity.Achievement:
+			case Rarity.Boss:
+				key = "achievement_rarity";
+				break;
+			default:
+				key = "common_rarity";
+				break;
+		}
+		return SingletonBase<LocalizationManager>.Instance.GetString(key);
 	}
 
 	public static CountryCodes StringToCountryCode(string countryCode)

@@ -9,9 +9,10 @@ namespace Utils
 {
 	public static class GlobalConstants
 	{
-		// CameraResizer: half the width over a 16:9 aspect gives an orthographic size of 288.
-		public const float LevelWidthInPixels = 1024f;
-		public const float LevelHeightInPixels = 768f;
+		// The spike walls stand at x = ±275 and objects past ±260 are brought back, so the level
+		// is a little wider than 550; its height gives it a 4:3 shape (a plain choice).
+		public const float LevelWidthInPixels = 552f;
+		public const float LevelHeightInPixels = 414f;
 		// Unity's default physics step; explosion forces are scaled by Time.fixedDeltaTime / this.
 		public const float FixedDeltaTime = 0.02f;
 		// Scales the cars' tuning fields; 1 keeps them as set on the prefabs.
