@@ -12,17 +12,16 @@ namespace UnityEngine
 	public class Time
 	{
 		public const float frameStep = 1f / 60f;
-		static float _time, _deltaTime, _unscaledTime, _fixedDeltaTime = 0.02f;
-		internal static float fixedTime, levelLoadTime;
+		static double _time, _unscaledTime;
+		static float _deltaTime, _fixedDeltaTime = 0.02f, _timeScale = 1f;
+		internal static double fixedTime;
 		internal static bool inFixedStep;
-		static float _timeScale = 1f;
 
-		public static float time => inFixedStep ? fixedTime : _time;
+		public static float time => (float)(inFixedStep ? fixedTime : _time);
 		public static float deltaTime => inFixedStep ? _fixedDeltaTime : _deltaTime;
-		public static float unscaledTime => _unscaledTime;
+		public static float unscaledTime => (float)_unscaledTime;
 		public static float unscaledDeltaTime { get; private set; }
-		public static float realtimeSinceStartup => _unscaledTime;
-		public static float timeSinceLevelLoad => _time - levelLoadTime;
+		public static float realtimeSinceStartup => (float)_unscaledTime;
 		public static int frameCount { get; private set; }
 		public static float fixedDeltaTime { get => _fixedDeltaTime; set => _fixedDeltaTime = Math.Max(value, 0.0001f); }
 		public static float timeScale
@@ -31,19 +30,26 @@ namespace UnityEngine
 			set { if (value < 0 || value > 100) throw new ArgumentException("Time.timeScale is out of range. Needs to be between 0 and 100."); _timeScale = value; }
 		}
 
+		internal static bool NextFixedStep()
+		{
+			if (fixedTime + _fixedDeltaTime > _time + 1e-9) return false;
+			fixedTime += _fixedDeltaTime;
+			return true;
+		}
+
 		internal static void BeginFrame()
 		{
 			frameCount++;
 			unscaledDeltaTime = frameStep;
-			_unscaledTime += frameStep;
+			_unscaledTime += 1.0 / 60;
 			_deltaTime = frameStep * _timeScale;
-			_time += _deltaTime;
+			_time += _timeScale / 60.0;
 		}
 
 		internal static void Reset()
 		{
-			_time = _deltaTime = _unscaledTime = fixedTime = levelLoadTime = 0;
-			unscaledDeltaTime = 0;
+			_time = _unscaledTime = fixedTime = 0;
+			_deltaTime = unscaledDeltaTime = 0;
 			frameCount = 0;
 			_timeScale = 1;
 			_fixedDeltaTime = 0.02f;
@@ -98,15 +104,16 @@ namespace UnityEngine
 	{
 		class Store { public Dictionary<string, int> ints = new Dictionary<string, int>(); public Dictionary<string, float> floats = new Dictionary<string, float>(); public Dictionary<string, string> strings = new Dictionary<string, string>(); }
 		static Store store;
+		static string file;
 		static bool dirty;
 
-		static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.json");
 		static Store S
 		{
 			get
 			{
-				if (store == null)
-					store = File.Exists(FilePath) ? JsonConvert.DeserializeObject<Store>(File.ReadAllText(FilePath)) ?? new Store() : new Store();
+				if (store != null) return store;
+				file = Path.Combine(Application.persistentDataPath, "playerprefs.json");
+				store = File.Exists(file) ? JsonConvert.DeserializeObject<Store>(File.ReadAllText(file)) ?? new Store() : new Store();
 				return store;
 			}
 		}
@@ -119,16 +126,15 @@ namespace UnityEngine
 		public static float GetFloat(string key, float defaultValue = 0f) => S.floats.TryGetValue(key, out float v) ? v : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => S.strings.TryGetValue(key, out string v) ? v : defaultValue;
 		public static bool HasKey(string key) => S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key);
-		public static void DeleteKey(string key) => Remove(key);
 		public static void Save() { dirty = true; Flush(); }
 
 		internal static void Flush()
 		{
 			if (!dirty || store == null) return;
 			dirty = false;
-			File.WriteAllText(FilePath, JsonConvert.SerializeObject(store, Formatting.Indented));
+			File.WriteAllText(file, JsonConvert.SerializeObject(store, Formatting.Indented));
 		}
-		internal static void Reload() { store = null; dirty = false; }
+		internal static void Reload() { Flush(); store = null; }
 	}
 
 	public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -165,7 +171,10 @@ namespace UnityEngine
 	public sealed class SystemInfo
 	{
 		const string Product = "/sys/class/dmi/id/product_name";
+		const string MachineId = "/etc/machine-id";
 		public static string deviceModel => File.Exists(Product) ? File.ReadAllText(Product).Trim() : "n/a";
+		public static string deviceUniqueIdentifier => File.Exists(MachineId)
+			? Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(File.ReadAllBytes(MachineId))).ToLowerInvariant() : "n/a";
 	}
 
 	public class GUIUtility
@@ -184,7 +193,6 @@ namespace UnityEngine
 		}
 		public int value;
 		public static int NameToLayer(string layerName) => Array.IndexOf(layers, layerName);
-		public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? layers[layer] ?? "" : "";
 		public static implicit operator int(LayerMask mask) => mask.value;
 		public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
 	}
@@ -192,6 +200,7 @@ namespace UnityEngine
 	public sealed class Resources
 	{
 		internal static readonly Dictionary<string, Object> registry = new Dictionary<string, Object>();
+		internal static readonly Dictionary<(string, Type), Object> blanks = new Dictionary<(string, Type), Object>();
 		static readonly HashSet<string> art = new HashSet<string> { "Sprite", "Texture2D", "Texture", "AudioClip", "Material", "Font" };
 
 		public static void Register(string path, Object asset)
@@ -204,13 +213,11 @@ namespace UnityEngine
 		{
 			if (registry.TryGetValue(path, out Object o) && o && systemTypeInstance.IsInstanceOfType(o)) return o;
 			if (registry.TryGetValue(path, out o) && o is GameObject g && typeof(Component).IsAssignableFrom(systemTypeInstance)) return g.GetComponent(systemTypeInstance);
-			if (art.Contains(systemTypeInstance.Name) && typeof(Object).IsAssignableFrom(systemTypeInstance))
-			{
-				var blank = (Object)Activator.CreateInstance(systemTypeInstance, true);
-				blank.name = Path.GetFileName(path);
-				return registry[path] = blank;
-			}
-			return null;
+			if (!art.Contains(systemTypeInstance.Name) || !typeof(Object).IsAssignableFrom(systemTypeInstance)) return null;
+			if (!blanks.TryGetValue((path, systemTypeInstance), out o))
+				blanks[(path, systemTypeInstance)] = o = (Object)Activator.CreateInstance(systemTypeInstance, true);
+			o.name = Path.GetFileName(path);
+			return o;
 		}
 		public static Object Load(string path) => Load(path, typeof(Object));
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
