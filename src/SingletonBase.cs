@@ -1,6 +1,6 @@
 /*
  * Base of the game's scene managers. Awake registers the first copy as the instance and keeps
- * its object alive across scene loads; a copy that a later scene brings destroys itself before
+ * its (root) object alive across scene loads; a copy that a later scene brings destroys itself before
  * its OnAwake runs. Registration happens before OnAwake, so overrides that skip base.OnAwake()
  * are still registered. Instance looks the object up when Awake has not run yet and answers null
  * when there is none: managers are placed in scenes, never created here.
@@ -31,7 +31,7 @@ public abstract class SingletonBase<T> : MonoBehaviour where T : MonoBehaviour
 			return;
 		}
 		instance = this as T;
-		DontDestroyOnLoad(transform.root.gameObject);
+		DontDestroyOnLoad(gameObject);
 		OnAwake();
 	}
 
