@@ -126,8 +126,9 @@ public class MissionManager : SingletonBase<MissionManager>
 	}
 
 	/// <summary>
-	/// Records the current mission as completed. With openNext the pool's next mission (or next
-	/// hardcore mission) opens. Statistics count a mission only the first time.
+	/// Records the current mission as completed (a calendar mission also among the completed daily
+	/// missions). With openNext the pool's next mission (or next hardcore mission) opens.
+	/// Statistics count a mission only the first time.
 	/// </summary>
 	public void CompleteMission(bool openNext)
 	{
@@ -139,6 +140,7 @@ public class MissionManager : SingletonBase<MissionManager>
 		PlayerDataObject data = SingletonBase<PlayerDataManager>.Instance.PlayerData;
 		bool firstTime = !IsMissionCompleted(mission.MissionID);
 		CompleteMission(mission.MissionID);
+		if (mission.IsSuperstarMission) data.completedDailyMissions.Add(mission.MissionID);
 		if (firstTime)
 		{
 			data.statistics.missionCompleted++;
