@@ -260,6 +260,10 @@ public class MissionManager : SingletonBase<MissionManager>
 	/// </summary>
 	public int GetSequentialMissionNumber(RuntimeMission mission)
 	{
+		if (Array.IndexOf(StadiumManager.availableStadiums, mission.MissionPoolType) < 0)
+		{
+			return 0;
+		}
 		RuntimeMission[] missions = StadiumManager.GetStadiumMissions(mission.MissionPoolType);
 		for (int i = 0; i < missions.Length; i++)
 		{
