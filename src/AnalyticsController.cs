@@ -1,8 +1,8 @@
 /*
  * Hands the game's analytics events to Firebase Analytics. Event parameters become Firebase
- * parameters (whole numbers, decimals or text) and a non-zero value is sent as "value". Events
- * are sent only with the player's consent to data collection, except those the caller marks to
- * go regardless (the consent answer itself, age, payments, failures). Errors are logged as well.
+ * parameters (whole numbers, decimals or text) and a non-zero value is sent as "value". A player
+ * in the EU must have consented to data collection, except for events the caller marks to go
+ * regardless (the consent answer itself, age, payments, failures). Errors are logged as well.
  * A bought IAP is reported and announced to the IapBought listeners.
  */
 using System;
@@ -19,7 +19,7 @@ public class AnalyticsController : SingletonBase<AnalyticsController>
 
 	public static void GenericAnalyticsEvent(string EventName, List<KeyValuePair<string, object>> parameters = null, float value = 0f, bool sendWithoutConsent = false)
 	{
-		if (!sendWithoutConsent && !DataCollectionSettings.IsConsentGivenForDataCollection)
+		if (!sendWithoutConsent && !DataCollectionSettings.IsConsentGivenForDataCollection && DataCollectionSettings.IsUserEUCitizen())
 		{
 			return;
 		}
