@@ -160,8 +160,7 @@ namespace UnityEngine
 			{
 				float a = (connectedBody != null ? connectedBody.transform.eulerAngles.z : 0) - transform.eulerAngles.z;
 				reference ??= a;
-				float d = (a - reference.Value) % 360;
-				return d > 180 ? d - 360 : d < -180 ? d + 360 : d;
+				return Mathf.DeltaAngle(reference.Value, a);
 			}
 		}
 	}
@@ -225,7 +224,7 @@ namespace UnityEngine
 			Colliders(layerMask).Where(c => c.OverlapsCircle(point, radius)).ToArray();
 
 		public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers) =>
-			Colliders(layerMask).Where(c => c.OverlapsBox(new Vector2(Math.Min(pointA.x, pointB.x), Math.Min(pointA.y, pointB.y)), new Vector2(Math.Max(pointA.x, pointB.x), Math.Max(pointA.y, pointB.y)))).ToArray();
+			Colliders(layerMask).Where(c => c.OverlapsBox(Vector2.Min(pointA, pointB), Vector2.Max(pointA, pointB))).ToArray();
 
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
