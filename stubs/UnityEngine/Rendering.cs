@@ -49,9 +49,9 @@ namespace UnityEngine
 	{
 		readonly List<Particle> particles = new List<Particle>();
 		bool playing, emitting, awakePlayed;
-		internal bool playOnAwake = true, emissionEnabled = true, trailsEnabled;
+		internal bool playOnAwake = true, loop = true, emissionEnabled = true, trailsEnabled;
 		internal int maxCount = 1000;
-		internal float startLifetime = 5, duration = 5;
+		internal float startLifetime = 5, duration = 5, elapsed;
 		internal MinMaxCurve speed = new MinMaxCurve(5), rateOverTime = new MinMaxCurve(10);
 		public Color startColor { get; set; } = Color.white;
 		public float startSize { get; set; } = 1;
@@ -68,7 +68,7 @@ namespace UnityEngine
 		IEnumerable<ParticleSystem> Family(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
 		public void Play(bool withChildren = true)
 		{
-			foreach (ParticleSystem p in Family(withChildren)) p.playing = p.emitting = true;
+			foreach (ParticleSystem p in Family(withChildren)) { if (!p.emitting) p.elapsed = 0; p.playing = p.emitting = true; }
 		}
 		public void Stop(bool withChildren = true)
 		{
@@ -95,7 +95,7 @@ namespace UnityEngine
 		{
 			foreach (ParticleSystem p in Family(withChildren))
 			{
-				if (restart) { p.particles.Clear(); p.playing = p.emitting = true; }
+				if (restart) { p.particles.Clear(); p.elapsed = 0; p.playing = p.emitting = true; }
 				p.Age(t);
 			}
 		}
@@ -108,6 +108,7 @@ namespace UnityEngine
 				p.position += p.velocity * t;
 				if (p.remainingLifetime <= 0) particles.RemoveAt(i); else particles[i] = p;
 			}
+			if (emitting && !loop && (elapsed += t) >= duration) emitting = false;
 			if (!emitting && particles.Count == 0) playing = false;
 		}
 		internal override void EngineUpdate()
@@ -139,6 +140,7 @@ namespace UnityEngine
 			public float duration { get => ps.duration; set => ps.duration = value; }
 			public MinMaxCurve startSpeed { get => ps.speed; set => ps.speed = value; }
 			public bool playOnAwake { get => ps.playOnAwake; set => ps.playOnAwake = value; }
+			public bool loop { get => ps.loop; set => ps.loop = value; }
 		}
 
 		public struct EmissionModule
