@@ -2,7 +2,8 @@
  * Feeds touches to a scrolling area each frame, then runs its ScrollUpdate. A touch may begin only
  * inside the area's rect, unless allowTouchFromAnywhere; moves, ends and cancels go on to the
  * subclass for every id, which follows only the touch it accepted. Positions are in the area's
- * local units. While touchEnabled is off no touch is passed on, but ScrollUpdate still runs.
+ * local units (the menus' canvas overlays the screen, so a screen point is a canvas point). While
+ * touchEnabled is off no touch is passed on, but ScrollUpdate still runs.
  */
 using UnityEngine;
 
@@ -12,13 +13,10 @@ public abstract class TouchArea : MonoBehaviour
 	public bool allowTouchFromAnywhere;
 
 	RectTransform _rectTransform;
-	Camera _camera;
 
 	protected virtual void Start()
 	{
 		_rectTransform = GetComponent<RectTransform>();
-		var canvas = GetComponentInParent<Canvas>();
-		_camera = canvas != null ? canvas.worldCamera : null;
 	}
 
 	protected virtual void Update()
@@ -27,39 +25,30 @@ public abstract class TouchArea : MonoBehaviour
 		{
 			for (int i = 0; i < Input.touchCount; i++)
 			{
-				var touch = Input.GetTouch(i);
-				HandleTouch(touch.fingerId, touch.phase, touch.position);
+				Touch touch = Input.GetTouch(i);
+				Vector2 position = transform.InverseTransformPoint(touch.position);
+				switch (touch.phase)
+				{
+					case TouchPhase.Began:
+						if (allowTouchFromAnywhere || _rectTransform == null || _rectTransform.rect.Contains(position))
+						{
+							TouchBegan(touch.fingerId, position);
+						}
+						break;
+					case TouchPhase.Moved:
+					case TouchPhase.Stationary:
+						TouchMoved(touch.fingerId, position);
+						break;
+					case TouchPhase.Ended:
+						TouchEnded(touch.fingerId, position);
+						break;
+					case TouchPhase.Canceled:
+						TouchCanceled(touch.fingerId);
+						break;
+				}
 			}
 		}
 		ScrollUpdate();
-	}
-
-	void HandleTouch(int id, TouchPhase phase, Vector2 screenPosition)
-	{
-		Vector2 position = screenPosition;
-		if (_rectTransform != null)
-		{
-			RectTransformUtility.ScreenPointToLocalPointInRectangle(_rectTransform, screenPosition, _camera, out position);
-		}
-		switch (phase)
-		{
-			case TouchPhase.Began:
-				if (allowTouchFromAnywhere || _rectTransform == null || _rectTransform.rect.Contains(position))
-				{
-					TouchBegan(id, position);
-				}
-				break;
-			case TouchPhase.Moved:
-			case TouchPhase.Stationary:
-				TouchMoved(id, position);
-				break;
-			case TouchPhase.Ended:
-				TouchEnded(id, position);
-				break;
-			case TouchPhase.Canceled:
-				TouchCanceled(id);
-				break;
-		}
 	}
 
 	public abstract void ScrollUpdate();
