@@ -1,10 +1,11 @@
 /*
  * Plays the game's sounds by name. Clips are loaded once from "Audio/<name>" and kept. Effects
- * play as one-shots on a small set of AudioSources on this object (a busy source is not cut off;
- * another one is added), with volume, pitch and an optional delay, and if asked only when the same
- * sound is not already playing; a random one-shot picks one of the names. Music loops on its own source and ChangeMusic swaps it by name, starting with
- * basicMusicFile. Effects and music can be muted apart, and start muted when the player turned
- * them off in the settings; a muted source plays at no volume. Mixer parameters are set on audioMixer.
+ * play as one-shots on up to 16 AudioSources on this object (a free one, else the busy ones are
+ * cut off in turn), with volume, pitch and an optional delay, and if asked only when the same
+ * sound is not already playing; a random one-shot picks one of the names. Music loops on its own
+ * source and ChangeMusic swaps it by name, starting with basicMusicFile. Effects and music can be
+ * muted apart, and start muted when the player turned them off in the settings; a muted source
+ * plays at no volume. Mixer parameters are set on audioMixer.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -17,7 +18,10 @@ public class AudioManager : SingletonBase<AudioManager>
 	public string basicMusicFile = "menu_music";
 
 	readonly Dictionary<string, AudioClip> _clips = new Dictionary<string, AudioClip>();
+	const int MaxFXSources = 16;
+
 	readonly List<AudioSource> _fxSources = new List<AudioSource>();
+	int _nextBusySource;
 	AudioSource _musicSource;
 	bool _fxMuted;
 
@@ -63,10 +67,14 @@ public class AudioManager : SingletonBase<AudioManager>
 			return;
 		}
 		AudioSource source = _fxSources.Find(s => !s.isPlaying);
-		if (source == null)
+		if (source == null && _fxSources.Count < MaxFXSources)
 		{
 			source = gameObject.AddComponent<AudioSource>();
 			_fxSources.Add(source);
+		}
+		else if (source == null)
+		{
+			source = _fxSources[_nextBusySource++ % MaxFXSources];
 		}
 		source.clip = clip;
 		source.volume = _fxMuted ? 0f : volume;
