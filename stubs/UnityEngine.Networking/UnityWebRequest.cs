@@ -20,6 +20,7 @@ namespace UnityEngine.Networking
 		public bool isNetworkError { get; private set; }
 		public bool isHttpError { get; private set; }
 		public long responseCode { get; private set; }
+		internal byte[] downloaded;
 
 		UnityWebRequest(string url, string method, byte[] body, string contentType)
 		{
@@ -52,6 +53,7 @@ namespace UnityEngine.Networking
 							responseCode = (long)response.StatusCode;
 							isHttpError = responseCode >= 400;
 							if (isHttpError) error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
+							else downloaded = response.Content.ReadAsByteArrayAsync().Result;
 						}
 					}
 				}
@@ -63,5 +65,18 @@ namespace UnityEngine.Networking
 		void Fail(string message) { isNetworkError = true; error = message; responseCode = 0; }
 
 		public void Dispose() { }
+
+		internal static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET", null, null);
+	}
+
+	public static class UnityWebRequestTexture
+	{
+		public static UnityWebRequest GetTexture(string uri) => UnityWebRequest.Get(uri);
+	}
+
+	// No image decoding here: a downloaded image is a blank texture, as missing art is.
+	public static class DownloadHandlerTexture
+	{
+		public static Texture2D GetContent(UnityWebRequest www) => www.downloaded != null ? new Texture2D() : null;
 	}
 }
