@@ -8,6 +8,8 @@ static class JsonText
 {
 	internal static JToken Parse(string json)
 	{
+		if (string.IsNullOrWhiteSpace(json))
+			return null;
 		using (var reader = new JsonTextReader(new StringReader(json)) { DateParseHandling = DateParseHandling.None, FloatParseHandling = FloatParseHandling.Double })
 		{
 			return JToken.ReadFrom(reader);
