@@ -22,15 +22,27 @@ namespace UnityEngine
 		public bool loop { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public AudioMixerGroup outputAudioMixerGroup { get; set; }
+		public bool mute { get; set; }
+		public bool ignoreListenerPause { get; set; }
 		public bool isPlaying { get; private set; }
+		AudioClip current;
+		bool once, awakePlayed;
 		float time;
-		bool awakePlayed;
-		public void Play() { isPlaying = clip != null; time = 0; }
+		public void Play() => Begin(clip, false);
+		public void PlayOneShot(AudioClip clip, float volumeScale = 1) => Begin(clip, true);
 		public void Stop() => isPlaying = false;
+		void Begin(AudioClip c, bool oneShot)
+		{
+			if (c == null) return;
+			current = c;
+			once = oneShot;
+			isPlaying = true;
+			time = 0;
+		}
 		internal override void EngineUpdate()
 		{
 			if (!awakePlayed) { awakePlayed = true; if (playOnAwake) Play(); }
-			else if (isPlaying && !loop && (time += Time.unscaledDeltaTime * System.Math.Abs(pitch)) >= (clip != null ? clip.length : 0)) isPlaying = false;
+			else if (isPlaying && (once || !loop) && (time += Time.unscaledDeltaTime * System.Math.Abs(pitch)) >= current.length) isPlaying = false;
 		}
 	}
 }
