@@ -1,9 +1,8 @@
 /*
- * Feeds touches to a scrolling area each frame, then runs its ScrollUpdate. A touch (or the mouse,
- * as id -1) may begin only inside the area's rect, unless allowTouchFromAnywhere; moves, ends and
- * cancels go on to the subclass for every id, which follows only the touch it accepted. Positions
- * are in the area's local units. While touchEnabled is off no touch is passed on, but ScrollUpdate
- * still runs.
+ * Feeds touches to a scrolling area each frame, then runs its ScrollUpdate. A touch may begin only
+ * inside the area's rect, unless allowTouchFromAnywhere; moves, ends and cancels go on to the
+ * subclass for every id, which follows only the touch it accepted. Positions are in the area's
+ * local units. While touchEnabled is off no touch is passed on, but ScrollUpdate still runs.
  */
 using UnityEngine;
 
@@ -13,13 +12,10 @@ public abstract class TouchArea : MonoBehaviour
 	public bool allowTouchFromAnywhere;
 
 	RectTransform _rectTransform;
-	Camera _camera;
 
 	protected virtual void Start()
 	{
 		_rectTransform = GetComponent<RectTransform>();
-		var canvas = GetComponentInParent<Canvas>();
-		_camera = canvas != null ? canvas.worldCamera : null;
 	}
 
 	protected virtual void Update()
@@ -31,29 +27,13 @@ public abstract class TouchArea : MonoBehaviour
 				var touch = Input.GetTouch(i);
 				HandleTouch(touch.fingerId, touch.phase, touch.position);
 			}
-			if (Input.GetMouseButtonDown(0))
-			{
-				HandleTouch(-1, TouchPhase.Began, Input.mousePosition);
-			}
-			else if (Input.GetMouseButton(0))
-			{
-				HandleTouch(-1, TouchPhase.Moved, Input.mousePosition);
-			}
-			else if (Input.GetMouseButtonUp(0))
-			{
-				HandleTouch(-1, TouchPhase.Ended, Input.mousePosition);
-			}
 		}
 		ScrollUpdate();
 	}
 
 	void HandleTouch(int id, TouchPhase phase, Vector2 screenPosition)
 	{
-		Vector2 position = screenPosition;
-		if (_rectTransform != null)
-		{
-			RectTransformUtility.ScreenPointToLocalPointInRectangle(_rectTransform, screenPosition, _camera, out position);
-		}
+		Vector2 position = _rectTransform != null ? (Vector2)_rectTransform.InverseTransformPoint(screenPosition) : screenPosition;
 		switch (phase)
 		{
 			case TouchPhase.Began:
