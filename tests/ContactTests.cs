@@ -1,7 +1,6 @@
 using UnityEngine;
 using Xunit;
 
-[Collection("Engine")]
 public class ContactTests
 {
 	static (GameObject, Collider2D, Rigidbody2D) Ball()
