@@ -80,6 +80,8 @@ namespace UnityEngine
 			Resources.blanks.Clear();
 			PlayerPrefs.Reload();
 			Application.Reset();
+			Physics2D.Reset();
+			Input.Reset();
 		}
 
 		internal static void Later(Action a) => later.Add(a);

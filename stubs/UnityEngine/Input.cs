@@ -38,5 +38,6 @@ namespace UnityEngine
 			if (!pressed) buttonsHeld.Remove(buttonName);
 		}
 		public static void SetAxis(string axisName, float value) => axes[axisName] = value;
+		internal static void Reset() { touches.Clear(); keyDownFrame.Clear(); buttonDownFrame.Clear(); buttonsHeld.Clear(); axes.Clear(); }
 	}
 }

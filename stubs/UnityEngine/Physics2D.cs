@@ -210,6 +210,7 @@ namespace UnityEngine
 		public const int DefaultRaycastLayers = ~(1 << 2);
 		public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
 		static readonly HashSet<(Collider2D, Collider2D)> ignored = new HashSet<(Collider2D, Collider2D)>();
+		internal static void Reset() { ignored.Clear(); gravity = new Vector2(0, -9.81f); }
 
 		public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true)
 		{
