@@ -52,4 +52,39 @@ public class ContactTests
 		Assert.True(Physics2D.SimulateContact(sensorCollider, ballCollider));
 		Assert.Equal(1, effect.particleCount);
 	}
+
+	// Awake has run (singleton registered, lists made) but not Start: the match start-up is not part of this flow.
+	static T Dormant<T>(string name) where T : Behaviour
+	{
+		var g = new GameObject(name);
+		g.SetActive(false);
+		var c = g.AddComponent<T>();
+		c.enabled = false;
+		g.SetActive(true);
+		return c;
+	}
+
+	[Fact]
+	public void BallInTheGoalScoresForThePlayer()
+	{
+		System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", System.IO.Directory.CreateTempSubdirectory().FullName);
+		Engine.Reset();
+		var gameManager = Dormant<GameManager>("GameManager");
+		var audio = new GameObject("AudioManager").AddComponent<AudioManager>();
+		Dormant<FootballScene>(Loader.SCENE_MANAGER_NAME).slowmotionSpeed = 0.5f;
+		var (ball, ballCollider, _) = Ball();
+		var counter = new GameObject("ScoreCounter").AddComponent<ScoreCounter>();
+		counter.ball = ball;
+		var goal = new GameObject("Goal").AddComponent<FootballGoal>();
+		goal.game = counter;
+		var goalCollider = goal.gameObject.AddComponent<CircleCollider2D>();
+		goalCollider.isTrigger = true;
+		Engine.Step();
+
+		Assert.True(Physics2D.SimulateContact(goalCollider, ballCollider));
+		Assert.Equal(1, gameManager.footballScore1);
+		Assert.Equal(0, gameManager.footballScore2);
+		Assert.Equal(0.5f, Time.timeScale);
+		Assert.Contains(audio.GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name == "Whistle1");
+	}
 }
