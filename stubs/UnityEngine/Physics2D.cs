@@ -160,8 +160,7 @@ namespace UnityEngine
 			{
 				float a = (connectedBody != null ? connectedBody.transform.eulerAngles.z : 0) - transform.eulerAngles.z;
 				reference ??= a;
-				float d = (a - reference.Value) % 360;
-				return d > 180 ? d - 360 : d < -180 ? d + 360 : d;
+				return Mathf.DeltaAngle(reference.Value, a);
 			}
 		}
 	}
@@ -211,6 +210,7 @@ namespace UnityEngine
 		public const int DefaultRaycastLayers = ~(1 << 2);
 		public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
 		static readonly HashSet<(Collider2D, Collider2D)> ignored = new HashSet<(Collider2D, Collider2D)>();
+		internal static void Reset() { ignored.Clear(); gravity = new Vector2(0, -9.81f); }
 
 		public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true)
 		{
@@ -225,7 +225,7 @@ namespace UnityEngine
 			Colliders(layerMask).Where(c => c.OverlapsCircle(point, radius)).ToArray();
 
 		public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers) =>
-			Colliders(layerMask).Where(c => c.OverlapsBox(new Vector2(Math.Min(pointA.x, pointB.x), Math.Min(pointA.y, pointB.y)), new Vector2(Math.Max(pointA.x, pointB.x), Math.Max(pointA.y, pointB.y)))).ToArray();
+			Colliders(layerMask).Where(c => c.OverlapsBox(Vector2.Min(pointA, pointB), Vector2.Max(pointA, pointB))).ToArray();
 
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
