@@ -32,8 +32,6 @@ namespace UnityEngine.Events
 			m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
 		}
 
-		public int GetPersistentEventCount() => m_PersistentCalls.Count;
-
 		public void RemoveAllListeners() { m_Calls = null; }
 
 		internal void InvokePersistent(object[] args)
@@ -57,7 +55,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { m_Calls = Delegate.Combine(m_Calls, call); }
-		public void RemoveListener(UnityAction call) { m_Calls = Delegate.RemoveAll(m_Calls, call); }
 
 		public void Invoke()
 		{
@@ -71,7 +68,6 @@ namespace UnityEngine.Events
 	public abstract class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { m_Calls = Delegate.Combine(m_Calls, call); }
-		public void RemoveListener(UnityAction<T0> call) { m_Calls = Delegate.RemoveAll(m_Calls, call); }
 
 		public void Invoke(T0 arg0)
 		{

@@ -9,15 +9,14 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine.Networking
 {
-	[AttributeUsage(AttributeTargets.Field)] public class SyncVarAttribute : Attribute { public string hook; }
-	[AttributeUsage(AttributeTargets.Method)] public class CommandAttribute : Attribute { public int channel; }
-	[AttributeUsage(AttributeTargets.Method)] public class ClientRpcAttribute : Attribute { public int channel; }
+	[AttributeUsage(AttributeTargets.Field)] public class SyncVarAttribute : Attribute { }
+	[AttributeUsage(AttributeTargets.Method)] public class CommandAttribute : Attribute { }
+	[AttributeUsage(AttributeTargets.Method)] public class ClientRpcAttribute : Attribute { }
 
 	public struct NetworkInstanceId
 	{
 		readonly uint m_Value;
 		public NetworkInstanceId(uint value) { m_Value = value; }
-		public uint Value => m_Value;
 		public bool IsEmpty() => m_Value == 0;
 		public static bool operator ==(NetworkInstanceId a, NetworkInstanceId b) => a.m_Value == b.m_Value;
 		public static bool operator !=(NetworkInstanceId a, NetworkInstanceId b) => a.m_Value != b.m_Value;
@@ -38,7 +37,6 @@ namespace UnityEngine.Networking
 			return h;
 		}
 		static int Hex(char c) => c >= '0' && c <= '9' ? c - '0' : c >= 'a' && c <= 'f' ? c - 'a' + 10 : c >= 'A' && c <= 'F' ? c - 'A' + 10 : 0;
-		public bool IsValid() => bytes != null && bytes.Any(b => b != 0);
 		public override string ToString() => bytes == null ? new string('0', 32) : string.Concat(bytes.Select(b => b.ToString("x2")));
 		public override bool Equals(object obj) => obj is NetworkHash128 o && o.ToString() == ToString();
 		public override int GetHashCode() => ToString().GetHashCode();
@@ -49,11 +47,8 @@ namespace UnityEngine.Networking
 		readonly MemoryStream stream = new MemoryStream();
 		readonly BinaryWriter w;
 		public NetworkWriter() { w = new BinaryWriter(stream); }
-		public byte[] ToArray() { w.Flush(); return stream.ToArray(); }
 		public void Write(bool value) => w.Write((byte)(value ? 1 : 0));
 		public void Write(byte value) => w.Write(value);
-		public void Write(int value) => w.Write(value);
-		public void Write(float value) => w.Write(value);
 		public void Write(Vector3 value) { w.Write(value.x); w.Write(value.y); w.Write(value.z); }
 		public void WritePackedUInt32(uint value)
 		{
@@ -69,11 +64,8 @@ namespace UnityEngine.Networking
 	{
 		readonly BinaryReader r;
 		public NetworkReader(byte[] buffer) { r = new BinaryReader(new MemoryStream(buffer)); }
-		public NetworkReader(NetworkWriter writer) : this(writer.ToArray()) { }
 		public byte ReadByte() => r.ReadByte();
 		public bool ReadBoolean() => r.ReadByte() != 0;
-		public int ReadInt32() => r.ReadInt32();
-		public float ReadSingle() => r.ReadSingle();
 		public Vector3 ReadVector3() => new Vector3(r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
 		public uint ReadPackedUInt32()
 		{
@@ -117,15 +109,13 @@ namespace UnityEngine.Networking
 	public sealed class NetworkIdentity : MonoBehaviour
 	{
 		public bool localPlayerAuthority;
-		internal bool server, client;
+		internal bool server;
 		public NetworkInstanceId netId { get; internal set; }
 		public NetworkHash128 assetId { get; internal set; }
 		public NetworkConnection connectionToClient { get; internal set; }
 		public short playerControllerId { get; internal set; } = -1;
 		public bool isServer => server && NetworkServer.active;
-		public bool isClient => client;
 		public bool isLocalPlayer { get; internal set; }
-		public bool hasAuthority => isLocalPlayer || (isServer && !localPlayerAuthority);
 		internal NetworkBehaviour[] behaviours => GetComponents<NetworkBehaviour>();
 	}
 
@@ -135,15 +125,11 @@ namespace UnityEngine.Networking
 		NetworkIdentity view;
 		NetworkIdentity identity => view != null ? view : (view = GetComponent<NetworkIdentity>());
 		public bool isServer => identity != null && identity.isServer;
-		public bool isClient => identity != null && identity.isClient;
 		public bool isLocalPlayer => identity != null && identity.isLocalPlayer;
-		public bool hasAuthority => identity != null && identity.hasAuthority;
-		public NetworkInstanceId netId => identity != null ? identity.netId : default(NetworkInstanceId);
 		public NetworkConnection connectionToClient => identity != null ? identity.connectionToClient : null;
 		public uint syncVarDirtyBits { get; private set; }
 
 		public void SetDirtyBit(uint dirtyBit) => syncVarDirtyBits |= dirtyBit;
-		public void ClearAllDirtyBits() => syncVarDirtyBits = 0;
 		protected void SetSyncVar<T>(T value, ref T fieldValue, uint dirtyBit)
 		{
 			if (value == null ? fieldValue == null : value.Equals(fieldValue)) return;
@@ -209,11 +195,7 @@ namespace UnityEngine.Networking
 			objects[id.netId] = id;
 			id.server = true;
 			foreach (NetworkBehaviour b in id.behaviours) b.OnStartServer();
-			if (NetworkClient.active && localClientActive)
-			{
-				id.client = true;
-				foreach (NetworkBehaviour b in id.behaviours) b.OnStartClient();
-			}
+			if (NetworkClient.active && localClientActive) foreach (NetworkBehaviour b in id.behaviours) b.OnStartClient();
 		}
 
 		public static void Destroy(GameObject obj)
@@ -272,8 +254,6 @@ namespace UnityEngine.Networking
 		public static string networkSceneName = "";
 
 		public bool dontDestroyOnLoad = true;
-		public string networkAddress = "localhost";
-		public int networkPort = 7777;
 		public string onlineScene = "";
 		public string offlineScene = "";
 		public GameObject playerPrefab;
@@ -312,7 +292,7 @@ namespace UnityEngine.Networking
 			return true;
 		}
 
-		// A pure client looks for a server at networkAddress; no host runs outside this process, so the connection fails.
+		// A pure client looks for a server; no host runs outside this process, so the connection fails.
 		public NetworkClient StartClient()
 		{
 			client = new NetworkClient();
@@ -369,7 +349,6 @@ namespace UnityEngine.Networking
 		public virtual void OnStopServer() { }
 		public virtual void OnStopClient() { }
 		public virtual void OnServerConnect(NetworkConnection conn) { }
-		public virtual void OnServerDisconnect(NetworkConnection conn) { }
 		public virtual void OnServerReady(NetworkConnection conn) { conn.isReady = true; }
 		public virtual void OnServerSceneChanged(string sceneName) { }
 
@@ -414,7 +393,6 @@ namespace UnityEngine.Networking
 		public override void OnStopHost() => OnLobbyStopHost();
 		public override void OnStartClient(NetworkClient lobbyClient) => OnLobbyStartClient(lobbyClient);
 		public override void OnStopClient() => OnLobbyStopClient();
-		public override void OnServerDisconnect(NetworkConnection conn) => OnLobbyServerDisconnect(conn);
 		public override void OnClientDisconnect(NetworkConnection conn) => OnLobbyClientDisconnect(conn);
 
 		public override void OnStartServer()

@@ -25,7 +25,6 @@ namespace UnityEngine.UI
 		public Transition transition { get => m_Transition; set => m_Transition = value; }
 		public SpriteState spriteState { get => m_SpriteState; set => m_SpriteState = value; }
 		public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-		public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
 		public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
 
 		public virtual bool IsInteractable() => m_Interactable;

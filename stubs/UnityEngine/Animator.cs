@@ -26,8 +26,6 @@ namespace UnityEngine
 	public class AnimatorOverrideController : RuntimeAnimatorController
 	{
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-		public AnimatorOverrideController() { }
-		public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
 		internal override bool Find(int id, out (float length, string method) state) =>
 			base.Find(id, out state) || runtimeAnimatorController != null && runtimeAnimatorController.Find(id, out state);
 	}
@@ -71,7 +69,6 @@ namespace UnityEngine
 			parameters[id] = value;
 			if (value && !old) Enter(id);
 		}
-		public bool GetBool(string name) => parameters.TryGetValue(StringToHash(name), out bool v) && v;
 
 		public void Play(string stateName)
 		{

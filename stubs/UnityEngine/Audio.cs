@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.AudioModule, UnityEngine.Audio): audio sources, clips and mixers that
-// keep their state (clip, volume, pitch, loop, group, playing); no sound device is opened, and a one-shot ends
-// once its clip (a blank placeholder of no length) has played.
+// keep their state (clip, volume, pitch, loop, group, playing); no sound device is opened, and a clip that does not
+// loop (a blank placeholder of no length) ends once it has played.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Audio;
@@ -22,27 +22,22 @@ namespace UnityEngine
 		public bool loop { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public AudioMixerGroup outputAudioMixerGroup { get; set; }
-		public bool mute { get; set; }
-		public bool ignoreListenerPause { get; set; }
 		public bool isPlaying { get; private set; }
 		AudioClip current;
-		bool once, awakePlayed;
+		bool awakePlayed;
 		float time;
-		public void Play() => Begin(clip, false);
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1) => Begin(clip, true);
 		public void Stop() => isPlaying = false;
-		void Begin(AudioClip c, bool oneShot)
+		public void Play()
 		{
-			if (c == null) return;
-			current = c;
-			once = oneShot;
+			if (clip == null) return;
+			current = clip;
 			isPlaying = true;
 			time = 0;
 		}
 		internal override void EngineUpdate()
 		{
 			if (!awakePlayed) { awakePlayed = true; if (playOnAwake) Play(); }
-			else if (isPlaying && (once || !loop) && (time += Time.unscaledDeltaTime * System.Math.Abs(pitch)) >= current.length) isPlaying = false;
+			else if (isPlaying && !loop && (time += Time.unscaledDeltaTime * System.Math.Abs(pitch)) >= current.length) isPlaying = false;
 		}
 	}
 }
@@ -63,6 +58,5 @@ namespace UnityEngine.Audio
 		}
 		public AudioMixerGroup[] FindMatchingGroups(string subPath) => groups.Where(g => g.name.Contains(subPath)).ToArray();
 		public bool SetFloat(string name, float value) { parameters[name] = value; return true; }
-		public bool GetFloat(string name, out float value) => parameters.TryGetValue(name, out value);
 	}
 }

@@ -5,8 +5,6 @@ namespace UnityEngine
 	[RequireComponent(typeof(RectTransform))]
 	public sealed class Canvas : Behaviour
 	{
-		public Camera worldCamera { get; set; }
-		public bool overrideSorting { get; set; }
 		public int sortingOrder { get; set; }
 
 		public static void ForceUpdateCanvases() { }
@@ -21,8 +19,6 @@ namespace UnityEngine
 	{
 		public int left { get; set; }
 		public int right { get; set; }
-		public int top { get; set; }
-		public int bottom { get; set; }
 	}
 
 	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }

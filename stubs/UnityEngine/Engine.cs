@@ -132,7 +132,7 @@ namespace UnityEngine
 		{
 			if (g.destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+				foreach (Type t in new[] { r.m_Type0, r.m_Type1 })
 					if (t != null && !t.IsAbstract && g.GetComponent(t) == null) AddComponent(g, t);
 			if (typeof(Transform).IsAssignableFrom(type))
 			{
@@ -450,7 +450,6 @@ namespace UnityEngine
 			invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time, rate = rate });
 		}
 		internal static void CancelInvoke(MonoBehaviour owner, string method) => invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-		internal static bool IsInvoking(MonoBehaviour owner, string method) => invokes.Any(i => i.owner == (object)owner && (method == null || i.method == method));
 
 		static void RunInvokes()
 		{

@@ -13,7 +13,6 @@ namespace UnityEngine
 		readonly int id = ++nextId;
 
 		public virtual string name { get => _name; set => _name = value ?? ""; }
-		public int GetInstanceID() => id;
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 		public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
 		public override int GetHashCode() => id;
@@ -27,9 +26,7 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent, false, null, null);
 		public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object => (T)Engine.Clone(original, parent, instantiateInWorldSpace, null, null);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, null, true, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Engine.Clone(original, parent, true, position, rotation);
 		public static Object Instantiate(Object original) => Engine.Clone(original, null, false, null, null);
-		public static Object Instantiate(Object original, Transform parent) => Engine.Clone(original, parent, false, null, null);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Clone(original, null, true, position, rotation);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Engine.Clone(original, parent, true, position, rotation);
 
@@ -40,7 +37,6 @@ namespace UnityEngine
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 		public static Object FindObjectOfType(Type type) => Engine.FindObjects(type).FirstOrDefault();
 		public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindObjects(typeof(T)).Cast<T>().ToArray();
-		public static Object[] FindObjectsOfType(Type type) => Engine.FindObjects(type).ToArray();
 	}
 
 	public class ScriptableObject : Object
@@ -71,8 +67,6 @@ namespace UnityEngine
 		public Vector3 center, extents;
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
 		public Vector3 size => extents * 2;
-		public Vector3 min => center - extents;
-		public Vector3 max => center + extents;
 	}
 
 	public partial class Material : Object
@@ -116,17 +110,12 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0, m_Type1;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
 		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
 	}
 }
 
-namespace UnityEngine.Serialization
-{
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string oldName) { } }
-}
+namespace UnityEngine.Serialization { internal static class NamespaceMarker { } }
 namespace UnityEngine.Assertions { internal static class NamespaceMarker { } }
 namespace UnityEngine.Analytics { internal static class NamespaceMarker { } }

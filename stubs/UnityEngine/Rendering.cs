@@ -139,8 +139,6 @@ namespace UnityEngine
 			public int maxParticles { get => ps.maxCount; set => ps.maxCount = value; }
 			public float duration { get => ps.duration; set => ps.duration = value; }
 			public MinMaxCurve startSpeed { get => ps.speed; set => ps.speed = value; }
-			public bool playOnAwake { get => ps.playOnAwake; set => ps.playOnAwake = value; }
-			public bool loop { get => ps.loop; set => ps.loop = value; }
 		}
 
 		public struct EmissionModule
