@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.InputLegacyModule): keys, buttons and axes that the host sets (no touch screen: no touches) from
-// typed commands through the stand-in-only setters; a press counts as "down" in the next frame only.
+// Stand-in for the Unity engine (UnityEngine.InputLegacyModule): keys, buttons and axes that the host sets from typed
+// commands through the stand-in-only setters (no touch screen: no touches); a press counts as "down" in the next frame only.
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine core): Time, Application, PlayerPrefs, Debug, Random, Screen, SystemInfo,
-// Resources, LayerMask, AnimationCurve, Matrix4x4, GUIUtility, WWWForm, AndroidJava* and the Profiler.
+// Resources, LayerMask, AnimationCurve, GUIUtility, WWWForm, AndroidJava* and the Profiler.
 using System;
 using System.Collections.Generic;
 using System.IO;
