@@ -31,9 +31,6 @@ namespace Mc.Ads
 	public static class Configurator
 	{
 		static ConfiguratorListener listener;
-		internal static bool userConsentGDPR;
-		internal static bool loggingEnabled;
-		internal static string userId;
 
 		public static void SetListener(ConfiguratorListener configuratorListener)
 		{
@@ -42,17 +39,14 @@ namespace Mc.Ads
 
 		public static void SetUserConsentGDPR(bool consent)
 		{
-			userConsentGDPR = consent;
 		}
 
 		public static void SetLoggingEnabled(bool enabled)
 		{
-			loggingEnabled = enabled;
 		}
 
 		public static void SetUserId(string id)
 		{
-			userId = id;
 		}
 
 		public static void SetupMoPub(string adUnitId)
@@ -69,13 +63,11 @@ namespace Mc.Ads
 	public abstract class Placement
 	{
 		internal const string MoPub = "MoPub";
-		internal readonly string AdUnitId;
 		bool loading;
 		bool ready;
 
 		internal Placement(string adUnitId)
 		{
-			AdUnitId = adUnitId;
 		}
 
 		public bool IsLoading()

@@ -2,14 +2,7 @@
 // still constructs; src names it without Soomla's namespace, so it stands in the global namespace.
 public class VirtualCurrency
 {
-	public string Name;
-	public string Description;
-	public string ItemId;
-
 	public VirtualCurrency(string name, string description, string itemId)
 	{
-		Name = name;
-		Description = description;
-		ItemId = itemId;
 	}
 }

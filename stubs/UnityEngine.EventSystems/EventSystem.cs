@@ -36,8 +36,7 @@ namespace UnityEngine.EventSystems
 
 	public class BaseEventData : AbstractEventData
 	{
-		readonly EventSystem m_EventSystem;
-		public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
+		public BaseEventData(EventSystem eventSystem) { }
 	}
 
 	public class PointerEventData : BaseEventData

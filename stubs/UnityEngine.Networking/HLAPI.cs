@@ -84,7 +84,6 @@ namespace UnityEngine.Networking
 	public class NetworkConnection
 	{
 		public int connectionId;
-		public bool isReady;
 		internal readonly List<NetworkIdentity> players = new List<NetworkIdentity>();
 		public NetworkConnection(int connectionId) { this.connectionId = connectionId; }
 	}
@@ -101,9 +100,8 @@ namespace UnityEngine.Networking
 
 	public sealed class NetworkTransport
 	{
-		public static bool IsStarted { get; private set; }
-		public static void Init() => IsStarted = true;
-		public static void Shutdown() => IsStarted = false;
+		public static void Init() { }
+		public static void Shutdown() { }
 	}
 
 	public sealed class NetworkIdentity : MonoBehaviour
@@ -111,7 +109,6 @@ namespace UnityEngine.Networking
 		public bool localPlayerAuthority;
 		internal bool server;
 		public NetworkInstanceId netId { get; internal set; }
-		public NetworkHash128 assetId { get; internal set; }
 		public NetworkConnection connectionToClient { get; internal set; }
 		public short playerControllerId { get; internal set; } = -1;
 		public bool isServer => server && NetworkServer.active;
@@ -153,7 +150,6 @@ namespace UnityEngine.Networking
 
 	public class NetworkLobbyPlayer : NetworkBehaviour
 	{
-		public byte slot;
 		public bool readyToBegin;
 
 		public void SendReadyToBeginMessage()
@@ -235,14 +231,9 @@ namespace UnityEngine.Networking
 
 	public class ClientScene
 	{
-		static readonly Dictionary<NetworkHash128, GameObject> prefabs = new Dictionary<NetworkHash128, GameObject>();
-
 		public static void RegisterPrefab(GameObject prefab, NetworkHash128 newAssetId)
 		{
-			NetworkIdentity id = prefab.GetComponent<NetworkIdentity>();
-			if (id == null) { Debug.LogError("Could not register '" + prefab.name + "' since it contains no NetworkIdentity component"); return; }
-			id.assetId = newAssetId;
-			prefabs[newAssetId] = prefab;
+			if (prefab.GetComponent<NetworkIdentity>() == null) Debug.LogError("Could not register '" + prefab.name + "' since it contains no NetworkIdentity component");
 		}
 
 		public static GameObject FindLocalObject(NetworkInstanceId netId) => NetworkServer.FindLocalObject(netId);
@@ -259,7 +250,6 @@ namespace UnityEngine.Networking
 		public GameObject playerPrefab;
 		public bool autoCreatePlayer = true;
 		public NetworkClient client;
-		public bool isNetworkActive;
 
 		public int numPlayers => NetworkServer.connections.Sum(c => c.players.Count(p => p != null));
 
@@ -286,7 +276,6 @@ namespace UnityEngine.Networking
 		public bool StartServer()
 		{
 			NetworkServer.active = true;
-			isNetworkActive = true;
 			OnStartServer();
 			if (!string.IsNullOrEmpty(onlineScene) && onlineScene != SceneManager.GetActiveScene().name) ServerChangeScene(onlineScene);
 			return true;
@@ -296,7 +285,6 @@ namespace UnityEngine.Networking
 		public NetworkClient StartClient()
 		{
 			client = new NetworkClient();
-			isNetworkActive = true;
 			OnStartClient(client);
 			Debug.LogError("UNet Client Disconnect Error: Timeout");
 			OnClientDisconnect(new NetworkConnection(0));
@@ -315,7 +303,6 @@ namespace UnityEngine.Networking
 			if (!NetworkServer.active) return;
 			OnStopServer();
 			NetworkServer.Shutdown();
-			isNetworkActive = client != null;
 			if (!string.IsNullOrEmpty(offlineScene)) ServerChangeScene(offlineScene);
 		}
 
@@ -323,13 +310,11 @@ namespace UnityEngine.Networking
 		{
 			OnStopClient();
 			if (client != null) { client.Shutdown(); client = null; }
-			isNetworkActive = NetworkServer.active;
 			NetworkServer.DestroyAllClientObjects();
 		}
 
 		public virtual void ServerChangeScene(string newSceneName)
 		{
-			foreach (NetworkConnection c in NetworkServer.connections) c.isReady = false;
 			networkSceneName = newSceneName;
 			SceneManager.sceneLoaded += FinishLoadScene;
 			SceneManager.LoadScene(newSceneName);
@@ -349,7 +334,7 @@ namespace UnityEngine.Networking
 		public virtual void OnStopServer() { }
 		public virtual void OnStopClient() { }
 		public virtual void OnServerConnect(NetworkConnection conn) { }
-		public virtual void OnServerReady(NetworkConnection conn) { conn.isReady = true; }
+		public virtual void OnServerReady(NetworkConnection conn) { }
 		public virtual void OnServerSceneChanged(string sceneName) { }
 
 		public virtual void OnServerAddPlayer(NetworkConnection conn, short playerControllerId)
@@ -422,7 +407,6 @@ namespace UnityEngine.Networking
 			GameObject lobbyPlayer = OnLobbyServerCreateLobbyPlayer(conn, playerControllerId);
 			if (lobbyPlayer == null) lobbyPlayer = Instantiate(lobbyPlayerPrefab.gameObject, Vector3.zero, Quaternion.identity);
 			NetworkLobbyPlayer lp = lobbyPlayer.GetComponent<NetworkLobbyPlayer>();
-			lp.slot = (byte)slot;
 			lobbySlots[slot] = lp;
 			DontDestroyOnLoad(lobbyPlayer);
 			NetworkServer.AddPlayerForConnection(conn, lobbyPlayer, playerControllerId);

@@ -7,7 +7,6 @@ namespace UnityEngine.Networking
 {
 	public class UnityWebRequestAsyncOperation : AsyncOperation
 	{
-		public UnityWebRequest webRequest { get; internal set; }
 	}
 
 	public class UnityWebRequest : IDisposable
@@ -59,7 +58,7 @@ namespace UnityEngine.Networking
 				}
 				catch (Exception) { Fail("Cannot connect to destination host"); }
 			}
-			return new UnityWebRequestAsyncOperation { webRequest = this, isDone = true, progress = 1f };
+			return new UnityWebRequestAsyncOperation { isDone = true, progress = 1f };
 		}
 
 		void Fail(string message) { isNetworkError = true; error = message; responseCode = 0; }

@@ -77,7 +77,6 @@ namespace UnityEngine.Purchasing
 	{
 		public string id { get; internal set; }
 		public string storeSpecificId { get; internal set; }
-		public ProductType type { get; internal set; }
 	}
 
 	public class ProductMetadata
@@ -152,7 +151,7 @@ namespace UnityEngine.Purchasing
 
 		public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
 		{
-			products.Add(new ProductDefinition { id = id, storeSpecificId = id, type = type });
+			products.Add(new ProductDefinition { id = id, storeSpecificId = id });
 			return this;
 		}
 	}
