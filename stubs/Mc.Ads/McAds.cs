@@ -66,10 +66,6 @@ namespace Mc.Ads
 		bool loading;
 		bool ready;
 
-		internal Placement(string adUnitId)
-		{
-		}
-
 		public bool IsLoading()
 		{
 			return loading;
@@ -106,10 +102,6 @@ namespace Mc.Ads
 
 	public class RewardedVideosPlacement : Placement
 	{
-		internal RewardedVideosPlacement(string adUnitId) : base(adUnitId)
-		{
-		}
-
 		internal override void Loaded()
 		{
 			RewardedVideos.listener?.OnRewardedVideoLoaded(this, MoPub, true);
@@ -130,10 +122,6 @@ namespace Mc.Ads
 
 	public class InterstitialsPlacement : Placement
 	{
-		internal InterstitialsPlacement(string adUnitId) : base(adUnitId)
-		{
-		}
-
 		internal override void Loaded()
 		{
 			Interstitials.listener?.OnInterstitialLoaded(this, MoPub, true);
@@ -161,7 +149,7 @@ namespace Mc.Ads
 
 		public static RewardedVideosPlacement CreteMoPubPlacement(string adUnitId)
 		{
-			return new RewardedVideosPlacement(adUnitId);
+			return new RewardedVideosPlacement();
 		}
 	}
 
@@ -176,7 +164,7 @@ namespace Mc.Ads
 
 		public static InterstitialsPlacement CreateMoPubPlacement(string adUnitId)
 		{
-			return new InterstitialsPlacement(adUnitId);
+			return new InterstitialsPlacement();
 		}
 	}
 }

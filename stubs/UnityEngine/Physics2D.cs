@@ -191,7 +191,7 @@ namespace UnityEngine
 
 	public class Collision2D
 	{
-		internal Collider2D collider, otherCollider;
+		internal Collider2D collider;
 		public GameObject gameObject => collider.attachedRigidbody != null ? collider.attachedRigidbody.gameObject : collider.gameObject;
 		public Transform transform => gameObject.transform;
 		public ContactPoint2D[] contacts { get; internal set; }
@@ -259,7 +259,7 @@ namespace UnityEngine
 		{
 			object arg = trigger ? other : new Collision2D
 			{
-				collider = other, otherCollider = self,
+				collider = other,
 				contacts = new[] { new ContactPoint2D { point = p } },
 				relativeVelocity = (otherBody != null ? otherBody.velocity : Vector2.zero) - (body != null ? body.velocity : Vector2.zero)
 			};
