@@ -1,10 +1,9 @@
 /*
- * One place in the collection's page order: the category whose pages stand there.
+ * One entry of the collection page order asset (CollectionPageOrder); the game reads none of it.
  */
 using System;
 
 [Serializable]
 public class CollectionPageOrderEntry
 {
-	public CollectionCategoryScriptable category;
 }
