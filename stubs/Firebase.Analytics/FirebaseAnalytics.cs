@@ -1,16 +1,40 @@
-// Stand-in for Firebase Analytics (Firebase.Analytics): no Firebase service is reached, so an event is logged
-// nowhere.
+// Stand-in for Firebase Analytics (Firebase.Analytics): nothing is sent; the events and their parameters are kept,
+// in order, in LoggedEvents.
+using System.Collections.Generic;
+
 namespace Firebase.Analytics
 {
 	public class Parameter
 	{
-		public Parameter(string parameterName, string parameterValue) { }
-		public Parameter(string parameterName, long parameterValue) { }
-		public Parameter(string parameterName, double parameterValue) { }
+		public readonly string Name;
+		public readonly object Value;
+
+		public Parameter(string parameterName, string parameterValue)
+		{
+			Name = parameterName;
+			Value = parameterValue;
+		}
+
+		public Parameter(string parameterName, long parameterValue)
+		{
+			Name = parameterName;
+			Value = parameterValue;
+		}
+
+		public Parameter(string parameterName, double parameterValue)
+		{
+			Name = parameterName;
+			Value = parameterValue;
+		}
 	}
 
 	public static class FirebaseAnalytics
 	{
-		public static void LogEvent(string name, params Parameter[] parameters) { }
+		public static readonly List<KeyValuePair<string, Parameter[]>> LoggedEvents = new List<KeyValuePair<string, Parameter[]>>();
+
+		public static void LogEvent(string name, params Parameter[] parameters)
+		{
+			LoggedEvents.Add(new KeyValuePair<string, Parameter[]>(name, parameters));
+		}
 	}
 }
