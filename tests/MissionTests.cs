@@ -1,6 +1,5 @@
 using System;
-using System.IO;
-using System.Reflection;
+using static GameSetup;
 using Serializer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,21 +10,7 @@ using Xunit;
 [Collection("Engine")]
 public class MissionTests : IDisposable
 {
-	static readonly TextWriter stderr = Console.Error;
-	static readonly StringWriter log = new StringWriter();
-
-	public void Dispose() => Console.SetError(stderr);
-
-	static void Set(object target, string field, object value) =>
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-
-	static void Start()
-	{
-		Engine.Reset();
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Directory.CreateTempSubdirectory().FullName);
-		log.GetStringBuilder().Clear();
-		Console.SetError(log);
-	}
+	public void Dispose() => Stop();
 
 	static MissionTemplate Template(int id, params Serializer.Mission.EndCondition[] conditions)
 	{
@@ -36,37 +21,6 @@ public class MissionTests : IDisposable
 		template.rewards = new[] { new Reward(Utils.RewardType.Coins, 50), new Reward(Utils.RewardType.Keys, 3) };
 		return template;
 	}
-
-	static MissionLayout Layout(MissionPoolType stadium, params MissionTemplate[] missions)
-	{
-		var layout = ScriptableObject.CreateInstance<MissionLayout>();
-		Set(layout, "_stadiumType", stadium);
-		Set(layout, "_missions", missions);
-		layout.UnlockAmountForChests = new int[0];
-		layout.ChestMissions = new MissionTemplate[0];
-		return layout;
-	}
-
-	// The managers of the first scene (PlayerDataManager starts first), with the given missions in the classic stadium.
-	static void Managers(params MissionTemplate[] classic)
-	{
-		var content = ScriptableObject.CreateInstance<ContentInfoReferences>();
-		var stadiums = new MissionLayout[8];
-		for (int i = 0; i < stadiums.Length; i++) stadiums[i] = Layout((MissionPoolType)i, i == 0 ? classic : new MissionTemplate[0]);
-		Set(content, "_stadiumLayouts", stadiums);
-		Set(content, "_calendarLayouts", new MissionLayout[0]);
-		Engine.SetExecutionOrder(typeof(PlayerDataManager), -200);
-		Engine.SetExecutionOrder(typeof(GameManager), -100);
-		new GameObject("GameManager", typeof(GameManager));
-		new GameObject("RemoteSettingsManager", typeof(RemoteSettingsManager));
-		Set(new GameObject("ResourceManager", typeof(ResourceManagerMono)).GetComponent<ResourceManagerMono>(), "_contentInfoReferencesAsset", content);
-		new GameObject("PlayerDataManager", typeof(PlayerDataManager));
-		new GameObject("MissionManager", typeof(MissionManager));
-		new GameObject("LocalizationManager", typeof(LocalizationManager));
-		new GameObject("AdsHelper", typeof(AdsHelper));
-	}
-
-	static void AssertNoException() => Assert.False(log.ToString().Contains("Exception: "), log.ToString());
 
 	[Fact]
 	public void SecondCopyOfAManagerGivesWayAndTheFirstSurvivesTheLoad()
