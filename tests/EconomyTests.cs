@@ -13,19 +13,24 @@ public class EconomyTests : IDisposable
 
 	static PlayerDataObject Data => PlayerDataManager.Instance.PlayerData;
 
-	// Boots the managers in a fresh save folder; a second boot in that folder is a returning player.
-	static void Boot(bool returning = false)
+	// Boots the managers in a fresh save folder; Reboot boots them again on that save, as for a returning player.
+	static void Boot()
 	{
 		Start();
 		Managers();
 		Engine.Run(3);
-		if (!returning) return;
+	}
+
+	static void Reboot()
+	{
 		string folder = Application.persistentDataPath;
 		Engine.Reset();
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder);
 		Managers();
 		Engine.Run(3);
 	}
+
+	static GameManager Game => GameManager.Instance;
 
 	// Helmets as the content asset lists them; the level counts every helmet the player owns beyond the start ones.
 	static void Helmets(UnlockedBy unlockedBy, Rarity rarity, int firstId, int count)
@@ -91,7 +96,8 @@ public class EconomyTests : IDisposable
 	[Fact]
 	public void ReturningPlayerGetsTheFirstDaysCoinsAndTheCountdown()
 	{
-		Boot(returning: true);
+		Boot();
+		Reboot();
 		DailyRewardPopup popup = RewardPopup();
 		Assert.Same(popup, Data.dailyReward.TryGetDailyRewardPopup(popup));
 		popup.gameObject.SetActive(true);
@@ -107,5 +113,141 @@ public class EconomyTests : IDisposable
 		Assert.True(popup.spinButton.activeSelf);
 		Assert.StartsWith("next_reward_in ", popup.timeUntilRewardObj.transform.Find("Label").GetComponent<Text>().text);
 		AssertNoException();
+	}
+
+	[Fact]
+	public void StreakGrowsDailyWaitsWithinTheDayAndRestartsAfterAMissedDay()
+	{
+		Boot();
+		Assert.Null(Data.dailyReward.TryGetDailyRewardPopup(RewardPopup()));
+		Reboot();
+		DailyRewardPopup popup = RewardPopup();
+		var noon = new DateTime(2026, 3, 10, 12, 0, 0);
+		Game.today = noon;
+		Assert.NotNull(Data.dailyReward.TryGetDailyRewardPopup(popup));
+		Game.today = noon.AddHours(11);
+		Assert.Null(Data.dailyReward.TryGetDailyRewardPopup(popup));
+		Game.today = noon.AddHours(20);
+		Assert.NotNull(Data.dailyReward.TryGetDailyRewardPopup(popup));
+		Assert.Equal(2, Data.dailyReward.consecutiveDays);
+		Assert.Equal("150", Label(popup, 0, 2, "RewardLabel"));
+
+		Game.today = noon.AddDays(3);
+		Assert.NotNull(Data.dailyReward.TryGetDailyRewardPopup(popup));
+		Assert.Equal(1, Data.dailyReward.consecutiveDays);
+	}
+
+	[Fact]
+	public void EveryFifthDayGivesAnItemAndBoltsForOneAlreadyOwned()
+	{
+		Boot();
+		Reboot();
+		Helmets(UnlockedBy.SlotMachine, Rarity.Rare, 200, 1);
+		for (int owned = 0; owned < 2; owned++)
+		{
+			Data.dailyReward.consecutiveDays = 4;
+			Data.dailyReward.previousRewardDate = Game.today.Date.AddDays(-1);
+			Data.dailyReward.nextRewardTime = Game.today.Date;
+			DailyRewardPopup popup = RewardPopup();
+			Data.dailyReward.TryGetDailyRewardPopup(popup);
+			popup.gameObject.SetActive(true);
+			Engine.Run(4);
+			Assert.Equal("?", Label(popup, 0, 5, "RewardLabel"));
+			Assert.Equal("6", Label(popup, 2, 1, "DayLabel"));
+		}
+		Assert.Contains(200, Data.openHelmetIds);
+		Assert.Equal(50 + GlobalConstants.DUPLICATE_RARE_RARITY_DUST, Data.bolts);
+		Assert.Equal(0, Data.coins);
+		AssertNoException();
+	}
+
+	[Fact]
+	public void LevelOnePlayerGetsTheDailyChallengeAndWinningItQueuesItsReward()
+	{
+		Boot();
+		Helmets(UnlockedBy.SlotMachine, Rarity.Legendary, 200, 2);
+		Game.AddItemToPlayersCollection(ItemType.Helmet, 200);
+		Game.AddItemToPlayersCollection(ItemType.Helmet, 201);
+		var match = new GameObject("MatchSettings", typeof(MatchSettings)).GetComponent<MatchSettings>();
+		match.p2AIOn = true;
+		Game.UpdateDailyChallenge();
+		DailyChallenge challenge = Game.CurrentDailyChallenge;
+		Assert.Equal("win_x_games", challenge.descriptionKey);
+		Assert.Equal(Game.GetServerOrDeviceTime().Date.AddDays(1), challenge.deadline);
+
+		var scene = new GameObject("Scene");
+		scene.SetActive(false);
+		scene.AddComponent<BaseScene>().IncreaseMissionEndCondition(Utils.EndConditionType.WinGames, 3);
+
+		Assert.Equal("3/3", challenge.status + "/" + challenge.requirement);
+		Assert.Same(challenge, Assert.Single(Data.pendingAchievementPopups));
+		Assert.Equal(1, Data.statistics.DailyChallengesCompleted);
+		Assert.Equal(new[] { challenge.IdKey() }, Data.completedDailyChallenges);
+		AssertNoException();
+	}
+
+	[Fact]
+	public void NoChallengeBelowLevelOneAndAChallengeLastsUntilItsDeadline()
+	{
+		Boot();
+		Data.previousDailyChallenges.Add("old");
+		Game.UpdateDailyChallenge();
+		Assert.Null(Game.CurrentDailyChallenge);
+		Assert.Empty(Data.previousDailyChallenges);
+
+		Helmets(UnlockedBy.SlotMachine, Rarity.Legendary, 200, 2);
+		Game.AddItemToPlayersCollection(ItemType.Helmet, 200);
+		Game.AddItemToPlayersCollection(ItemType.Helmet, 201);
+		Game.UpdateDailyChallenge();
+		DailyChallenge first = Game.CurrentDailyChallenge;
+		Game.UpdateDailyChallenge();
+		Assert.Same(first, Game.CurrentDailyChallenge);
+
+		first.deadline = Game.GetServerOrDeviceTime().AddSeconds(-1);
+		Game.UpdateDailyChallenge();
+		Assert.Equal("win_x_rounds", Game.CurrentDailyChallenge.descriptionKey);
+		Assert.Equal(2, Data.previousDailyChallenges.Count);
+
+		Data.completedDailyChallenges.AddRange(new[] { "win_x_rounds%0%0%0", "smash_x_helmets%0%0%0" });
+		Game.UpdateDailyChallenge(forceRefresh: true);
+		Assert.Equal("win_x_games", Game.CurrentDailyChallenge.descriptionKey);
+	}
+
+	[Fact]
+	public void OwnedItemsRaiseTheLevelAndReachingTheGoalUnlocksTheAchievementCar()
+	{
+		Boot();
+		Assert.Equal(0, Game.PlayerLevel);
+		var car = ScriptableObject.CreateInstance<CarContentInfoScriptable>();
+		Set(car, "_itemType", ItemType.Car);
+		Set(car, "_id", (int)CarID.monster);
+		Set(car, "_gameAvailibility", UnlockedBy.Achievement);
+		Set(car, "_prefab", Engine.Prefab("Monster"));
+		car.Prefab.AddComponent<CarBehavior>().rarity = Rarity.Achievement;
+		Set(Content, "_carContentInfoEntries", new ContentInfoScriptable[] { car });
+		Helmets(UnlockedBy.SlotMachine, Rarity.Common, 200, 4);
+		for (int id = 200; id < 204; id++) Game.AddItemToPlayersCollection(ItemType.Helmet, id);
+		Assert.Equal(1, Game.PlayerLevel);
+
+		Data.statistics.MissionCompleted = 9;
+		Assert.Empty(Game.UnlockItems(ItemType.Car));
+		Data.statistics.MissionCompleted = 10;
+		Assert.Single(Game.UnlockItems(ItemType.Car));
+		Assert.Contains((int)CarID.monster, Data.openCarIds);
+		Assert.Equal(12, Game.PlayerXP);
+		Assert.Equal(2, Game.PlayerLevel);
+		AssertNoException();
+	}
+
+	[Fact]
+	public void LevelStopsAtTwentyAndItemsWithoutDataCountNothing()
+	{
+		Boot();
+		Helmets(UnlockedBy.SlotMachine, Rarity.LegendaryObdelia, 200, 300);
+		for (int id = 200; id < 500; id++) Data.openHelmetIds.Add(id);
+		Data.openHelmetIds.Add(999);
+		Game.RefreshPlayerLevel();
+		Assert.Equal(1500, Game.PlayerXP);
+		Assert.Equal(20, Game.PlayerLevel);
 	}
 }

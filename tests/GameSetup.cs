@@ -43,6 +43,7 @@ public static class GameSetup
 		for (int i = 0; i < stadiums.Length; i++) stadiums[i] = Layout((MissionPoolType)i, i == 0 ? classic : new MissionTemplate[0]);
 		Set(Content, "_stadiumLayouts", stadiums);
 		Set(Content, "_calendarLayouts", new MissionLayout[0]);
+		foreach (string items in new[] { "_carContentInfoEntries", "_helmetContentInfoEntries", "_arenaContentInfoEntries" }) Set(Content, items, new ContentInfoScriptable[0]);
 		Engine.SetExecutionOrder(typeof(PlayerDataManager), -200);
 		Engine.SetExecutionOrder(typeof(GameManager), -100);
 		new GameObject("GameManager", typeof(GameManager));
