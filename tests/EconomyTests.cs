@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.IO;
 using Serializer;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,7 +11,11 @@ using static GameSetup;
 [Collection("Engine")]
 public class EconomyTests : IDisposable
 {
-	public void Dispose() => Stop();
+	public void Dispose()
+	{
+		Stop();
+		Environment.SetEnvironmentVariable("GAME_REMOTE_SETTINGS", null);
+	}
 
 	static PlayerDataObject Data => PlayerDataManager.Instance.PlayerData;
 
@@ -135,6 +141,28 @@ public class EconomyTests : IDisposable
 		Game.today = noon.AddDays(3);
 		Assert.NotNull(Data.dailyReward.TryGetDailyRewardPopup(popup));
 		Assert.Equal(1, Data.dailyReward.consecutiveDays);
+	}
+
+	[Fact]
+	public void TicketCalendarDaysPayTicketsInsteadOfCoins()
+	{
+		string settings = Path.Combine(Directory.CreateTempSubdirectory().FullName, "remote.json");
+		DateTime today = DateTime.Now.Date;
+		File.WriteAllText(settings, "{\"DailyRewardHotTickets\": \"" + today.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture) + "_2\", " +
+			"\"DailyRewardTickets\": \"" + today.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture) + "_3\"}");
+		Environment.SetEnvironmentVariable("GAME_REMOTE_SETTINGS", settings);
+		Boot();
+		Reboot();
+		int hotTickets = Data.GetHotTickets();
+		DailyRewardPopup popup = RewardPopup();
+		Data.dailyReward.TryGetDailyRewardPopup(popup);
+		popup.gameObject.SetActive(true);
+		Engine.Run(4);
+
+		Assert.Equal(hotTickets + 2, Data.GetHotTickets());
+		Assert.Equal(0, Data.coins);
+		Assert.Equal("3", Label(popup, 0, 2, "RewardLabel"));
+		AssertNoException();
 	}
 
 	[Fact]
