@@ -1836,7 +1836,7 @@ public class GameManager : SingletonBase<GameManager>
         {
             for (int c = 0; c < conditions.Length; c++)
             {
-                if (id_array[i] == conditions[c].itemToBeUnlockedID)
+                if (id_array[i] == conditions[c].itemToBeUnlockedID && conditions[c].itemTypeToBeUnlocked == itemType)
                 {
                     if (CheckAchievementCondition(conditions[c].achievementConditionType, conditions[c].itemIDForCondition, conditions[c].valueToAchieve))
                     {

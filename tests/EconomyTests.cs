@@ -242,7 +242,7 @@ public class EconomyTests : IDisposable
 	}
 
 	[Fact]
-	public void OwnedItemsRaiseTheLevelAndReachingTheGoalUnlocksTheAchievementCar()
+	public void OwnedItemsRaiseTheLevelAndOnlyItsOwnGoalUnlocksTheAchievementCar()
 	{
 		Boot();
 		Assert.Equal(0, Game.PlayerLevel);
@@ -258,6 +258,7 @@ public class EconomyTests : IDisposable
 		Assert.Equal(1, Game.PlayerLevel);
 
 		Data.statistics.MissionCompleted = 9;
+		Data.statistics.FlawlessVictories = 5;
 		Assert.Empty(Game.UnlockItems(ItemType.Car));
 		Data.statistics.MissionCompleted = 10;
 		Assert.Single(Game.UnlockItems(ItemType.Car));
