@@ -197,7 +197,6 @@ public class EconomyTests : IDisposable
 		Game.AddItemToPlayersCollection(ItemType.Helmet, 200);
 		Game.AddItemToPlayersCollection(ItemType.Helmet, 201);
 		var match = new GameObject("MatchSettings", typeof(MatchSettings)).GetComponent<MatchSettings>();
-		match.p2AIOn = true;
 		Game.UpdateDailyChallenge();
 		DailyChallenge challenge = Game.CurrentDailyChallenge;
 		Assert.Equal("win_x_games", challenge.descriptionKey);
@@ -205,9 +204,23 @@ public class EconomyTests : IDisposable
 
 		var scene = new GameObject("Scene");
 		scene.SetActive(false);
-		scene.AddComponent<BaseScene>().IncreaseMissionEndCondition(Utils.EndConditionType.WinGames, 3);
+		BaseScene game = scene.AddComponent<BaseScene>();
+		game.IncreaseMissionEndCondition(Utils.EndConditionType.WinGames, 3);
+		Assert.Equal(0, challenge.status);
+		match.p2AIOn = true;
+		game.IncreaseMissionEndCondition(Utils.EndConditionType.WinGames, 3);
 
-		Assert.Equal("3/3", challenge.status + "/" + challenge.requirement);
+		GameObject row = Engine.Prefab("Row");
+		row.AddComponent<RectTransform>();
+		var item = row.AddComponent<DailyChallengeItem>();
+		foreach (string text in new[] { "_missionName", "_missionDescription", "_progression", "_prize" }) Set(item, text, Child(row, text, typeof(Text)).GetComponent<Text>());
+		Set(item, "_checkmark", Child(row, "Check", typeof(Image)).GetComponent<Image>());
+		Set(new GameObject("DailyChallengePopup").AddComponent<DailyChallengePopup>(), "_dailyChallengeItemPrefab", row);
+		Engine.Step();
+		Transform shown = GameObject.Find("DailyChallengePopup").transform.GetChild(0);
+		Assert.Equal("3/3", shown.Find("_progression").GetComponent<Text>().text);
+		Assert.Equal("50", shown.Find("_prize").GetComponent<Text>().text);
+		Assert.True(shown.Find("Check").GetComponent<Image>().enabled);
 		Assert.Same(challenge, Assert.Single(Data.pendingAchievementPopups));
 		Assert.Equal(1, Data.statistics.DailyChallengesCompleted);
 		Assert.Equal(new[] { challenge.IdKey() }, Data.completedDailyChallenges);
