@@ -18,7 +18,6 @@ public class EconomyTests : IDisposable
 	}
 
 	static PlayerDataObject Data => PlayerDataManager.Instance.PlayerData;
-
 	// Boots the managers in a fresh save folder; Reboot boots them again on that save, as for a returning player.
 	static void Boot()
 	{
@@ -47,7 +46,6 @@ public class EconomyTests : IDisposable
 			helmets[i] = ScriptableObject.CreateInstance<HelmetContentInfoScriptable>();
 			Set(helmets[i], "_itemType", ItemType.Helmet);
 			Set(helmets[i], "_id", firstId + i);
-			Set(helmets[i], "_localizationKey", "helmet_" + (firstId + i));
 			Set(helmets[i], "_gameAvailibility", unlockedBy);
 			Set(helmets[i], "_rarity", rarity);
 		}
@@ -111,7 +109,7 @@ public class EconomyTests : IDisposable
 
 		Assert.Equal(100, Data.coins);
 		Assert.Equal(1, Data.dailyReward.consecutiveDays);
-		Assert.Equal(GameManager.Instance.today.Date.AddDays(1), Data.dailyReward.nextRewardTime);
+		Assert.Equal(Game.today.Date.AddDays(1), Data.dailyReward.nextRewardTime);
 		Assert.Equal("1", Label(popup, 0, 1, "DayLabel"));
 		Assert.Equal("100", Label(popup, 0, 1, "RewardLabel"));
 		Assert.Equal("150", Label(popup, 0, 2, "RewardLabel"));
@@ -171,6 +169,7 @@ public class EconomyTests : IDisposable
 		Boot();
 		Reboot();
 		Helmets(UnlockedBy.SlotMachine, Rarity.Rare, 200, 1);
+		int bolts = Data.bolts;
 		for (int owned = 0; owned < 2; owned++)
 		{
 			Data.dailyReward.consecutiveDays = 4;
@@ -184,7 +183,7 @@ public class EconomyTests : IDisposable
 			Assert.Equal("6", Label(popup, 2, 1, "DayLabel"));
 		}
 		Assert.Contains(200, Data.openHelmetIds);
-		Assert.Equal(50 + GlobalConstants.DUPLICATE_RARE_RARITY_DUST, Data.bolts);
+		Assert.Equal(bolts + GlobalConstants.DUPLICATE_RARE_RARITY_DUST, Data.bolts);
 		Assert.Equal(0, Data.coins);
 		AssertNoException();
 	}
