@@ -189,7 +189,7 @@ public class EconomyTests : IDisposable
 	}
 
 	[Fact]
-	public void LevelOnePlayerGetsTheDailyChallengeAndWinningItQueuesItsReward()
+	public void LevelOnePlayerGetsTheDailyChallengeAndWinningItPaysOnTheNextMenuEntry()
 	{
 		Boot();
 		Helmets(UnlockedBy.SlotMachine, Rarity.Legendary, 200, 2);
@@ -209,20 +209,27 @@ public class EconomyTests : IDisposable
 		match.p2AIOn = true;
 		game.IncreaseMissionEndCondition(Utils.EndConditionType.WinGames, 3);
 
-		GameObject row = Engine.Prefab("Row");
-		row.AddComponent<RectTransform>();
-		var item = row.AddComponent<DailyChallengeItem>();
-		foreach (string text in new[] { "_missionName", "_missionDescription", "_progression", "_prize" }) Set(item, text, Child(row, text, typeof(Text)).GetComponent<Text>());
-		Set(item, "_checkmark", Child(row, "Check", typeof(Image)).GetComponent<Image>());
-		Set(new GameObject("DailyChallengePopup").AddComponent<DailyChallengePopup>(), "_dailyChallengeItemPrefab", row);
-		Engine.Step();
-		Transform shown = GameObject.Find("DailyChallengePopup").transform.GetChild(0);
-		Assert.Equal("3/3", shown.Find("_progression").GetComponent<Text>().text);
-		Assert.Equal("50", shown.Find("_prize").GetComponent<Text>().text);
-		Assert.True(shown.Find("Check").GetComponent<Image>().enabled);
-		Assert.Same(challenge, Assert.Single(Data.pendingAchievementPopups));
+		Assert.Equal(3, challenge.status);
 		Assert.Equal(1, Data.statistics.DailyChallengesCompleted);
 		Assert.Equal(new[] { challenge.IdKey() }, Data.completedDailyChallenges);
+
+		// The next menu entry shows the queued reward; its first button collects it.
+		GameObject prefab = Engine.Prefab("RewardPopup");
+		var reward = prefab.AddComponent<Popup>();
+		reward.titleObj = Child(prefab, "Title", typeof(Text));
+		reward.button1Obj = Child(prefab, "Collect", typeof(Button));
+		reward.button2Obj = Child(prefab, "Double", typeof(Button));
+		Child(reward.button1Obj, "Label", typeof(Text));
+		Child(reward.button2Obj, "Label", typeof(Text));
+		var menus = new GameObject("Canvas", typeof(MenuHandler));
+		Set(menus.GetComponent<MenuHandler>(), "dailyChallengeRewardPopupPrefab", prefab);
+		Child(menus, "Main", typeof(MenuScreenBase)).GetComponent<MenuScreenBase>().DidEnterMenu();
+		Popup shown = menus.GetComponentInChildren<Popup>();
+		Assert.Equal("daily_challenge_complete", shown.titleObj.GetComponent<Text>().text);
+		Assert.Equal("100", shown.button2Obj.GetComponentInChildren<Text>().text);
+		shown.button1Obj.GetComponent<Button>().onClick.Invoke();
+		Assert.Equal(50, Data.coins);
+		Assert.Empty(Data.pendingAchievementPopups);
 		AssertNoException();
 	}
 
