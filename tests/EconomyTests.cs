@@ -18,19 +18,10 @@ public class EconomyTests : IDisposable
 	}
 
 	static PlayerDataObject Data => PlayerDataManager.Instance.PlayerData;
-	// Boots the managers in a fresh save folder; Reboot boots them again on that save, as for a returning player.
+	// A new player's first session: the managers on a fresh save.
 	static void Boot()
 	{
 		Start();
-		Managers();
-		Engine.Run(3);
-	}
-
-	static void Reboot()
-	{
-		string folder = Application.persistentDataPath;
-		Engine.Reset();
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder);
 		Managers();
 		Engine.Run(3);
 	}

@@ -55,5 +55,15 @@ public static class GameSetup
 		new GameObject("AdsHelper", typeof(AdsHelper));
 	}
 
+	// Places the managers again on the save left by the last ones, as when the player comes back.
+	public static void Reboot(params MissionTemplate[] classic)
+	{
+		string folder = Application.persistentDataPath;
+		Engine.Reset();
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder);
+		Managers(classic);
+		Engine.Run(3);
+	}
+
 	public static void AssertNoException() => Xunit.Assert.False(log.ToString().Contains("Exception: "), log.ToString());
 }

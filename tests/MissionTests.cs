@@ -98,11 +98,7 @@ public class MissionTests : IDisposable
 		MissionManager.Instance.CompleteMission(1);
 		PlayerDataManager.Instance.PlayerData.AddCoins(120, CoinSinkOrSource.MissionReward);
 
-		string folder = Application.persistentDataPath;
-		Engine.Reset();
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder);
-		Managers(Template(1));
-		Engine.Run(3);
+		Reboot(Template(1));
 
 		Assert.False(PlayerDataManager.Instance.FirstRun);
 		Assert.Equal(120, PlayerDataManager.Instance.PlayerData.coins);
