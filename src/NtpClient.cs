@@ -1,7 +1,7 @@
 /*
  * Asks an NTP server for the current time (UTC). The server is the one the GAME_NTP_SERVER
- * setting names, this machine when unset. No answer within a second, or any error, gives
- * DateTime.MinValue, which the caller treats as "no network time".
+ * setting names (a host, or address:port), this machine when unset. No answer within a second,
+ * or any error, gives DateTime.MinValue, which the caller treats as "no network time".
  */
 using System;
 using System.Net;
@@ -28,17 +28,21 @@ namespace Networking
 				byte[] ntpData = new byte[48];
 				ntpData[0] = 0x1B;
 
-				IPAddress address;
-				if (!IPAddress.TryParse(server, out address))
+				IPEndPoint endPoint;
+				if (!IPEndPoint.TryParse(server, out endPoint))
 				{
-					address = Dns.GetHostAddresses(server)[0];
+					endPoint = new IPEndPoint(Dns.GetHostAddresses(server)[0], Port);
+				}
+				if (endPoint.Port == 0)
+				{
+					endPoint.Port = Port;
 				}
 
-				using (Socket socket = new Socket(address.AddressFamily, SocketType.Dgram, ProtocolType.Udp))
+				using (Socket socket = new Socket(endPoint.AddressFamily, SocketType.Dgram, ProtocolType.Udp))
 				{
 					socket.ReceiveTimeout = TimeoutMilliseconds;
 					socket.SendTimeout = TimeoutMilliseconds;
-					socket.Connect(new IPEndPoint(address, Port));
+					socket.Connect(endPoint);
 					socket.Send(ntpData);
 					if (socket.Receive(ntpData) < 48)
 					{

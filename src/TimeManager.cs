@@ -27,6 +27,7 @@ public class TimeManager
     private long _lastSuccessfulNetworkTimePoll;
     private GameManager _gman;
     private Thread _ntpThread;
+    private volatile bool _destroyed;
 
     #endregion // Private members
 
@@ -37,13 +38,13 @@ public class TimeManager
         _gman = gman;
         // Polling starts in the constructor and the first result arrives asynchronously; until
         // then the live time stays DateTime.MinValue.
-        _ntpThread = new Thread(PollTimeServer);
+        _ntpThread = new Thread(PollTimeServer) { IsBackground = true };
         _ntpThread.Start();
     }
 
     public void Destroy()
     {
-        _ntpThread.Abort();
+        _destroyed = true;
     }
 
     public bool HasInternetConnectivity()
@@ -145,7 +146,7 @@ public class TimeManager
     }
 
     private void PollTimeServer() {
-        while(true) {
+        while(!_destroyed) {
             DateTime networkTime = NtpClient.GetNetworkTime();
 
             if ( !networkTime.Equals(DateTime.MinValue) ) {
