@@ -225,7 +225,7 @@ public class EconomyTests : IDisposable
 	}
 
 	[Fact]
-	public void NoChallengeBelowLevelOneAndAChallengeLastsUntilItsDeadline()
+	public void NoChallengeBelowLevelOneOneLastsUntilItsDeadlineAndRecentlyWonOnesAreNotDrawn()
 	{
 		Boot();
 		Data.previousDailyChallenges.Add("old");
