@@ -247,7 +247,7 @@ public class InventoryDialog : MonoBehaviour {
                 // The four rarities matched by IsObdeLiaItem are priced in hot bolts. The label
                 // shows the price, and the button state shows whether the balance covers it.
                 // PurchaseContentItemWithBolts repeats the balance check itself.
-                purchaseButton.GetComponentInChildren<Text>().text = RewardValues.GetRarityHotBoltPrice(_info.Rarity, _info.Theme) .ToString();
+                purchaseButton.GetComponentInChildren<Text>(true).text = RewardValues.GetRarityHotBoltPrice(_info.Rarity, _info.Theme) .ToString();
 
                 if (SingletonBase<PlayerDataManager>.Instance.PlayerHasEnoughHotBolts(RewardValues.GetRarityHotBoltPrice(_info.Rarity, _info.Theme)))
                 {
@@ -263,7 +263,7 @@ public class InventoryDialog : MonoBehaviour {
             else
 			{
                 // Every other rarity follows the same pattern with regular bolts.
-                purchaseButton.GetComponentInChildren<Text>().text = RewardValues.GetRarityBoltPrice(_info.Rarity, _info.Theme).ToString();
+                purchaseButton.GetComponentInChildren<Text>(true).text = RewardValues.GetRarityBoltPrice(_info.Rarity, _info.Theme).ToString();
                 if (SingletonBase<PlayerDataManager>.Instance.PlayerHasEnoughBolts(RewardValues.GetRarityBoltPrice(_info.Rarity, _info.Theme)))
                 {
                     purchaseButton.GetComponent<ButtonState>().ChangeButtonState(ButtonStateID.Available);

@@ -1,0 +1,148 @@
+using System;
+using System.Reflection;
+using Serializer;
+using UnityEngine;
+using UnityEngine.UI;
+using Utils;
+using Xunit;
+using static GameSetup;
+
+[Collection("Engine")]
+public class CollectionTests : IDisposable
+{
+	public void Dispose() => Stop();
+
+	static PlayerDataObject Data => PlayerDataManager.Instance.PlayerData;
+
+	// A player's session with these cars, helmets and arenas in the content asset.
+	static void Boot(ContentInfoScriptable[] cars, ContentInfoScriptable[] helmets = null, ContentInfoScriptable[] arenas = null)
+	{
+		Start();
+		Managers();
+		Set(Content, "_carContentInfoEntries", cars);
+		Set(Content, "_helmetContentInfoEntries", helmets ?? new ContentInfoScriptable[0]);
+		Set(Content, "_arenaContentInfoEntries", arenas ?? new ContentInfoScriptable[0]);
+		new GameObject("AudioManager", typeof(AudioManager));
+		Engine.Run(3);
+	}
+
+	static T Item<T>(ItemType type, int id, Rarity rarity, UnlockedBy unlockedBy) where T : ContentInfoScriptable
+	{
+		var item = ScriptableObject.CreateInstance<T>();
+		Set(item, "_itemType", type);
+		Set(item, "_id", id);
+		Set(item, "_rarity", rarity);
+		Set(item, "_gameAvailibility", unlockedBy);
+		Set(item, "_thumb", Resources.Load<Sprite>("Thumb" + id));
+		return item;
+	}
+
+	// Serialized arrays that the scene would hold empty.
+	static T Blank<T>(T component) where T : Component
+	{
+		foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+		{
+			if (f.FieldType.IsArray && f.GetValue(component) == null) f.SetValue(component, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+			if (f.FieldType == typeof(AnimationCurve)) f.SetValue(component, new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1)));
+		}
+		return component;
+	}
+
+	static GameObject Child(GameObject parent, string name, params Type[] components)
+	{
+		var child = new GameObject(name, components);
+		child.transform.SetParent(parent.transform);
+		return child;
+	}
+
+	static T Part<T>(GameObject parent, string name, params Type[] more) where T : Component
+	{
+		var types = new Type[more.Length + 1];
+		types[0] = typeof(T);
+		more.CopyTo(types, 1);
+		return Child(parent, name, types).GetComponent<T>();
+	}
+
+	static Button Scaled(GameObject parent, string name)
+	{
+		Button button = Part<Button>(parent, name, typeof(Image), typeof(ScaleAnimationEffect), typeof(ButtonState));
+		Blank(button.GetComponent<ScaleAnimationEffect>());
+		Blank(button.GetComponent<ButtonState>());
+		Child(button.gameObject, "Label", typeof(Text));
+		return button;
+	}
+
+	// The inventory screen's item dialog under the menus, with the no-bolts popup the menus hand out.
+	static InventoryDialog Dialog()
+	{
+		var menus = new GameObject("Canvas", typeof(MenuHandler));
+		GameObject popup = Engine.Prefab("NoBoltsPopup");
+		var shown = popup.AddComponent<Popup>();
+		shown.titleObj = Child(popup, "Title", typeof(Text));
+		shown.descriptionObj = Child(popup, "Description", typeof(Text));
+		Set(menus.GetComponent<MenuHandler>(), "noBoltsPopupPrefab", popup);
+		var manager = Child(menus, "Inventory", typeof(InventoryDialogManager)).GetComponent<InventoryDialogManager>();
+		GameObject root = Child(manager.gameObject, "Dialog", typeof(ScaleAnimationEffect));
+		root.SetActive(false);
+		Blank(root.GetComponent<ScaleAnimationEffect>());
+		var dialog = Blank(root.AddComponent<InventoryDialog>());
+		manager.dialog = dialog;
+		dialog.rarityLabel = Part<Text>(root, "Rarity");
+		dialog.itemName = Part<Text>(root, "Name");
+		dialog.descriptionText = Part<Text>(root, "Description");
+		dialog.statsText = Part<Text>(root, "Stats");
+		dialog.itemThumb = Blank(Part<ThumbBehaviour>(root, "Thumb", typeof(Image), typeof(RectTransform)));
+		dialog.itemThumb.animationSpeed = 1;
+		Child(dialog.itemThumb.gameObject, "Fade", typeof(Image));
+		dialog.itemRarityFrame = Blank(Part<RarityFrameBehaviour>(root, "Frame", typeof(Image)));
+		dialog.boltImage = Part<Image>(root, "Bolt");
+		dialog.closeButton = Scaled(root, "Close");
+		dialog.storeButton = Scaled(root, "Store");
+		dialog.purchaseButton = Scaled(root, "Purchase");
+		dialog.confirmButton = Scaled(root, "Confirm");
+		dialog.craftBoltParticles = Engine.Prefab("Bolts");
+		dialog.craftBoltParticles.AddComponent<ParticleSystem>();
+		foreach (string effect in new[] { "craftFog", "craftBoltFog", "craftBoltSeparates", "itemSparkle", "craftFinishedExplosion" })
+			Set(dialog, effect, Part<ParticleSystem>(root, effect));
+		return dialog;
+	}
+
+	static CarContentInfoScriptable Car(int id, Rarity rarity)
+	{
+		var car = Item<CarContentInfoScriptable>(ItemType.Car, id, rarity, UnlockedBy.SlotMachine);
+		Set(car, "_prefab", Engine.Prefab("Car" + id));
+		car.Prefab.AddComponent<CarBehavior>().rarity = rarity;
+		return car;
+	}
+
+	[Fact]
+	public void CraftingACarSpendsTheBoltsAndKeepsTheCarInTheSave()
+	{
+		CarContentInfoScriptable car = Car(30, Rarity.Rare);
+		Boot(new[] { car });
+		Data.bolts = 100;
+		InventoryDialog dialog = Dialog();
+		Engine.Run(0.1f);
+		int xp = GameManager.Instance.PlayerXP;
+		dialog.GetComponentInParent<InventoryDialogManager>().ShowContentItemInfoDialog(car, true);
+		Engine.Run(3);
+		Assert.Equal("90", dialog.purchaseButton.GetComponentInChildren<Text>().text);
+		Assert.True(dialog.purchaseButton.gameObject.activeSelf);
+
+		dialog.purchaseButton.onClick.Invoke();
+		Engine.Run(4);
+		Assert.Equal(100, Data.bolts);
+		Assert.StartsWith("new_x", dialog.descriptionText.text);
+		dialog.confirmButton.onClick.Invoke();
+		Engine.Run(3);
+
+		Assert.Equal(10, Data.bolts);
+		Assert.Contains(30, Data.openCarIds);
+		Assert.True(GameManager.Instance.PlayerXP > xp);
+		Assert.False(dialog.gameObject.activeSelf);
+		Reboot();
+		Assert.Contains(30, Data.openCarIds);
+		Assert.Equal(10, Data.bolts);
+		AssertNoException();
+	}
+}
