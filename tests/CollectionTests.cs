@@ -14,10 +14,9 @@ public class CollectionTests : IDisposable
 
 	static PlayerDataObject Data => PlayerDataManager.Instance.PlayerData;
 
-	// A player's session with these cars, helmets and arenas in the content asset.
+	// A player's session (after Start) with these cars, helmets and arenas in the content asset.
 	static void Boot(ContentInfoScriptable[] cars, ContentInfoScriptable[] helmets = null, ContentInfoScriptable[] arenas = null)
 	{
-		Start();
 		Managers();
 		Set(Content, "_carContentInfoEntries", cars);
 		Set(Content, "_helmetContentInfoEntries", helmets ?? new ContentInfoScriptable[0]);
@@ -81,7 +80,8 @@ public class CollectionTests : IDisposable
 		shown.titleObj = Child(popup, "Title", typeof(Text));
 		shown.descriptionObj = Child(popup, "Description", typeof(Text));
 		Set(menus.GetComponent<MenuHandler>(), "noBoltsPopupPrefab", popup);
-		var manager = Child(menus, "Inventory", typeof(InventoryDialogManager)).GetComponent<InventoryDialogManager>();
+		var manager = Child(menus, "Inventory", typeof(MenuScreenBase), typeof(InventoryDialogManager)).GetComponent<InventoryDialogManager>();
+		menus.GetComponent<MenuHandler>().mainMenuObj = manager.gameObject;
 		GameObject root = Child(manager.gameObject, "Dialog", typeof(ScaleAnimationEffect));
 		root.SetActive(false);
 		Blank(root.GetComponent<ScaleAnimationEffect>());
@@ -118,6 +118,7 @@ public class CollectionTests : IDisposable
 	[Fact]
 	public void CraftingACarSpendsTheBoltsAndKeepsTheCarInTheSave()
 	{
+		Start();
 		CarContentInfoScriptable car = Car(30, Rarity.Rare);
 		Boot(new[] { car });
 		Data.bolts = 100;
@@ -138,9 +139,12 @@ public class CollectionTests : IDisposable
 
 		Assert.Equal(10, Data.bolts);
 		Assert.Contains(30, Data.openCarIds);
-		Assert.True(GameManager.Instance.PlayerXP > xp);
+		Assert.Equal(xp + 3, GameManager.Instance.PlayerXP);
 		Assert.False(dialog.gameObject.activeSelf);
-		Reboot();
+		string save = Application.persistentDataPath;
+		Start();
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", save);
+		Boot(new[] { Car(30, Rarity.Rare) });
 		Assert.Contains(30, Data.openCarIds);
 		Assert.Equal(10, Data.bolts);
 		AssertNoException();
