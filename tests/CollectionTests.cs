@@ -22,6 +22,7 @@ public class CollectionTests : IDisposable
 		Set(Content, "_helmetContentInfoEntries", helmets ?? new ContentInfoScriptable[0]);
 		Set(Content, "_arenaContentInfoEntries", arenas ?? new ContentInfoScriptable[0]);
 		new GameObject("AudioManager", typeof(AudioManager));
+		new GameObject("MatchSettings", typeof(MatchSettings));
 		Engine.Run(3);
 	}
 
@@ -74,6 +75,7 @@ public class CollectionTests : IDisposable
 	// The inventory screen's item dialog under the menus, with the no-bolts popup the menus hand out.
 	static InventoryDialog Dialog()
 	{
+		new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
 		var menus = new GameObject("Canvas", typeof(MenuHandler));
 		GameObject popup = Engine.Prefab("NoBoltsPopup");
 		var shown = popup.AddComponent<Popup>();
@@ -147,6 +149,76 @@ public class CollectionTests : IDisposable
 		Boot(new[] { Car(30, Rarity.Rare) });
 		Assert.Contains(30, Data.openCarIds);
 		Assert.Equal(10, Data.bolts);
+		AssertNoException();
+	}
+
+	[Fact]
+	public void ShortOfBoltsTheDialogPointsToThePrizeMachineAndGivesNothing()
+	{
+		Start();
+		CarContentInfoScriptable car = Car(30, Rarity.Legendary);
+		Boot(new[] { car });
+		InventoryDialog dialog = Dialog();
+		dialog.GetComponentInParent<InventoryDialogManager>().ShowContentItemInfoDialog(car, true);
+		Engine.Run(3);
+		dialog.purchaseButton.onClick.Invoke();
+		Popup popup = dialog.GetComponentInParent<MenuHandler>().GetComponentInChildren<Popup>();
+		Assert.Equal("not_enough_bolts", popup.titleObj.GetComponent<Text>().text);
+		Assert.Equal("receive_bolts_from_prize_machine", popup.descriptionObj.GetComponent<Text>().text);
+		dialog.closeButton.onClick.Invoke();
+		Engine.Run(3);
+
+		Assert.Equal(50, Data.bolts);
+		Assert.DoesNotContain(30, Data.openCarIds);
+		Assert.False(dialog.gameObject.activeSelf);
+		AssertNoException();
+	}
+
+	// The dialog manager with the bought-item dialog the arena unlock queues.
+	static BoughtItemDialog Dialogs()
+	{
+		var manager = new GameObject("DADialogManager");
+		Blank(Child(manager, "Fade", typeof(FadeScreen), typeof(Image)).GetComponent<FadeScreen>()).fadeEasingSpeed = 1;
+		GameObject prefab = Engine.Prefab("BoughtItemDialog");
+		Blank(prefab.AddComponent<ScaleAnimationEffect>());
+		Blank(prefab.AddComponent<CoroutineController>());
+		var dialog = prefab.AddComponent<BoughtItemDialog>();
+		dialog.DialogType = DADialogManager.DADialogType.BoughtItemDialog;
+		dialog.Title = Part<Text>(prefab, "Title");
+		dialog.ItemName = Part<Text>(prefab, "Name");
+		dialog.ItemRarity = Part<Text>(prefab, "Rarity");
+		dialog.glow = Part<Image>(prefab, "Glow");
+		dialog.infoPanelFrame = Part<Image>(prefab, "Frame");
+		dialog.CoinParticles = Child(prefab, "Coins");
+		Set(dialog, "_button", Part<Button>(prefab, "Close"));
+		manager.AddComponent<DADialogManager>().DialogPrefabs = new DADialog[] { dialog };
+		return dialog;
+	}
+
+	[Fact]
+	public void OwningEveryRequiredCarOpensTheArenaAndADuplicateCarPaysBolts()
+	{
+		Start();
+		CarContentInfoScriptable first = Car(31, Rarity.Rare), second = Car(32, Rarity.Rare);
+		var arena = Item<ArenaContentInfoScriptable>(ItemType.Level, 40, Rarity.Rare, UnlockedBy.SlotMachine);
+		arena._requiredOwnedItemsToUnlock = new[] { first, second };
+		Boot(new[] { first, second }, null, new[] { arena });
+		Dialogs();
+		GameManager game = GameManager.Instance;
+		int cars = Data.openCarIds.Count;
+		game.AddItemToPlayersCollection(ItemType.Car, 31);
+		Assert.DoesNotContain(40, Data.openLevelIds);
+		game.AddItemToPlayersCollection(ItemType.Car, 32);
+		Engine.Run(1);
+		Assert.Contains(40, Data.openLevelIds);
+		BoughtItemDialog shown = DADialogManager.Instance.GetComponentInChildren<BoughtItemDialog>();
+		Assert.StartsWith("new_x", shown.Title.text);
+		Assert.Equal("rare_rarity", shown.ItemRarity.text);
+
+		int bolts = Data.bolts;
+		game.AddItemToPlayersCollection(ItemType.Car, 32);
+		Assert.Equal(bolts + GlobalConstants.DUPLICATE_RARE_RARITY_DUST, Data.bolts);
+		Assert.Equal(cars + 2, Data.openCarIds.Count);
 		AssertNoException();
 	}
 }
