@@ -22,7 +22,9 @@ public class CollectionTests : IDisposable
 		Set(Content, "_helmetContentInfoEntries", helmets ?? new ContentInfoScriptable[0]);
 		Set(Content, "_arenaContentInfoEntries", arenas ?? new ContentInfoScriptable[0]);
 		new GameObject("AudioManager", typeof(AudioManager));
-		new GameObject("MatchSettings", typeof(MatchSettings));
+		var match = new GameObject("MatchSettings", typeof(MatchSettings)).GetComponent<MatchSettings>();
+		Set(match, "_p1Cars", new System.Collections.Generic.List<int>());
+		Set(match, "_p2Cars", new System.Collections.Generic.List<int>());
 		Engine.Run(3);
 	}
 
@@ -219,6 +221,88 @@ public class CollectionTests : IDisposable
 		game.AddItemToPlayersCollection(ItemType.Car, 32);
 		Assert.Equal(bolts + GlobalConstants.DUPLICATE_RARE_RARITY_DUST, Data.bolts);
 		Assert.Equal(cars + 2, Data.openCarIds.Count);
+		AssertNoException();
+	}
+
+	static GameObject View<T>(GameObject parent, string name, GameObject item, int player) where T : ScrollViewBehavior
+	{
+		GameObject view = Child(parent, name, typeof(RectTransform));
+		view.SetActive(false);
+		T list = view.AddComponent<T>();
+		list.GetType().GetField("scrollViewItemPrefab").SetValue(list, item);
+		list.GetType().GetField("playerIndex")?.SetValue(list, player);
+		return view;
+	}
+
+	// The garage screen, hidden until shown, with its five lists, buttons and the list item prefab.
+	static CarSelectionMenu Garage()
+	{
+		GameObject item = Engine.Prefab("ScrollViewItem");
+		var tile = item.AddComponent<CarSelectionScrollViewItem>();
+		tile.nameObj = Child(item, "Name", typeof(Text));
+		tile.infobuttonObj = Child(item, "Info", typeof(Button));
+		tile.imageObj = Child(item, "Image", typeof(Image), typeof(RectTransform));
+		tile.questionMark = Child(item, "QuestionMark");
+		var root = new GameObject("CarSelection", typeof(RectTransform), typeof(Animator));
+		root.SetActive(false);
+		var menu = Blank(root.AddComponent<CarSelectionMenu>());
+		menu.scrollViewCarsBlue = View<CarScrollView>(root, "CarsBlue", item, 1);
+		menu.scrollViewCarsRed = View<CarScrollView>(root, "CarsRed", item, 2);
+		menu.scrollViewHelmetsBlue = View<HelmetScrollView>(root, "HelmetsBlue", item, 1);
+		menu.scrollViewHelmetsRed = View<HelmetScrollView>(root, "HelmetsRed", item, 2);
+		menu.scrollViewArenas = View<ArenaScrollView>(root, "Arenas", item, 1);
+		menu.chooseHelmetButton = Child(root, "ChooseHelmet", typeof(SoundButton), typeof(Image));
+		menu.startGameButton = Child(root, "Start", typeof(SoundButton));
+		Set(menu, "playButton", Child(root, "Play"));
+		Set(menu, "playButtonEvent", Child(root, "PlayEvent"));
+		foreach (string button in new[] { "enableBlueCarsScrollButton", "enableRedCarsScrollButton", "enableBlueHelmetsScrollButton", "enableRedHelmetsScrollButton", "enableArenasScrollButton" })
+			Set(menu, button, Child(root, button, typeof(RectTransform)));
+		return menu;
+	}
+
+	static CarSelectionScrollViewItem Pick(GameObject view, int steps)
+	{
+		var list = view.GetComponent<ScrollViewBehavior>();
+		for (int i = 0; i < steps; i++)
+		{
+			list.OnRightClick();
+			Engine.Run(1);
+		}
+		return list.ObjectAtIndex(list.CurrentItem, false).GetComponent<CarSelectionScrollViewItem>();
+	}
+
+	[Fact]
+	public void GarageWritesTheChosenCarHelmetAndArenaAndALockedCarDisablesStart()
+	{
+		Start();
+		var cars = new[] { Car(7, Rarity.Common), Car(8, Rarity.Common), Car(9, Rarity.Common), Car(11, Rarity.Common), Car(30, Rarity.Rare) };
+		var helmets = new[] { Item<HelmetContentInfoScriptable>(ItemType.Helmet, 1, Rarity.Common, UnlockedBy.SlotMachine) };
+		var arenas = new ContentInfoScriptable[5];
+		for (int id = 1; id <= 5; id++) arenas[id - 1] = Item<ArenaContentInfoScriptable>(ItemType.Level, id, Rarity.Common, UnlockedBy.SlotMachine);
+		Boot(cars, helmets, arenas);
+		GameManager.Instance.selectedGameMode = GameMode.Classic;
+		MatchSettings.Instance.p2AIOn = true;
+		new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
+		CarSelectionMenu menu = Garage();
+		menu.gameObject.SetActive(true);
+		Engine.Run(0.1f);
+		Assert.Equal(0, MatchSettings.Instance.P1Car);
+		Assert.False(menu.scrollViewCarsRed.activeSelf);
+		Assert.True(menu.startGameButton.GetComponent<SoundButton>().interactable);
+
+		Pick(menu.scrollViewCarsBlue, 1);
+		Assert.Equal(7, MatchSettings.Instance.P1Car);
+		Pick(menu.scrollViewHelmetsBlue, 1);
+		Assert.Equal(1, MatchSettings.Instance.p1Helmet);
+		Pick(menu.scrollViewArenas, 2);
+		Assert.Equal(2, MatchSettings.Instance.level);
+		Assert.True(menu.startGameButton.GetComponent<SoundButton>().interactable);
+
+		Assert.Equal("locked", Pick(menu.scrollViewCarsBlue, 4).nameObj.GetComponent<Text>().text);
+		Assert.Equal(30, MatchSettings.Instance.P1Car);
+		Assert.False(menu.startGameButton.GetComponent<SoundButton>().interactable);
+		menu.OnClickPlay();
+		Assert.NotEqual(Scenes.Main, GameManager.Instance.activeScene);
 		AssertNoException();
 	}
 }
