@@ -302,7 +302,7 @@ public class CollectionTests : IDisposable
 		Assert.Equal(30, MatchSettings.Instance.P1Car);
 		Assert.False(menu.startGameButton.GetComponent<SoundButton>().interactable);
 		menu.OnClickPlay();
-		Assert.NotEqual(Scenes.Main, GameManager.Instance.activeScene);
+		Assert.NotEqual(Utils.Scenes.Main, GameManager.Instance.activeScene);
 		AssertNoException();
 	}
 }
