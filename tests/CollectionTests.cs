@@ -305,4 +305,34 @@ public class CollectionTests : IDisposable
 		Assert.NotEqual(Utils.Scenes.Main, GameManager.Instance.activeScene);
 		AssertNoException();
 	}
+
+	[Fact]
+	public void WinPrizesSliderOpensTheMenuOnThePrizeMachineAboveTheMainMenu()
+	{
+		Start();
+		Boot(new ContentInfoScriptable[0]);
+		MenuHandler menus = null;
+		Engine.RegisterScene("Menu", () =>
+		{
+			new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
+			var canvas = new GameObject("Canvas");
+			canvas.SetActive(false);
+			menus = canvas.AddComponent<MenuHandler>();
+			menus.mainMenuObj = Child(canvas, "Main", typeof(Animator), typeof(MenuScreenBase));
+			menus.PrizeMachineObj = Child(canvas, "PrizeMachine", typeof(Animator), typeof(MenuScreenBase));
+			menus.mainMenuObj.SetActive(false);
+			menus.PrizeMachineObj.SetActive(false);
+			canvas.SetActive(true);
+		});
+		var scene = new GameObject("Scene");
+		scene.SetActive(false);
+		scene.AddComponent<BaseScene>().OnClickWinPrizesSlider();
+		Engine.Run(1);
+
+		Assert.Equal(Utils.Scenes.Menu, GameManager.Instance.activeScene);
+		Assert.True(menus.PrizeMachineObj.activeSelf);
+		Assert.False(menus.mainMenuObj.activeSelf);
+		Assert.Equal(new[] { Menus.Main, Menus.PrizeMachine }, GameManager.Instance.initialMenuOrder);
+		AssertNoException();
+	}
 }
