@@ -106,7 +106,8 @@ public class CollectionTests : IDisposable
 		dialog.confirmButton = Scaled(root, "Confirm");
 		dialog.craftBoltParticles = Engine.Prefab("Bolts");
 		dialog.craftBoltParticles.AddComponent<ParticleSystem>();
-		foreach (string effect in new[] { "craftFog", "craftBoltFog", "craftBoltSeparates", "itemSparkle", "craftFinishedExplosion" })
+		Set(dialog, "obdeLiaCraftBoltParticles", dialog.craftBoltParticles);
+		foreach (string effect in new[] { "craftFog", "craftBoltFog", "craftBoltSeparates", "obdeLiaCraftFog", "obdeLiaCraftBoltFog", "obdeLiaCraftBoltSeparates", "itemSparkle", "craftFinishedExplosion" })
 			Set(dialog, effect, Part<ParticleSystem>(root, effect));
 		return dialog;
 	}
@@ -173,6 +174,30 @@ public class CollectionTests : IDisposable
 		Assert.Equal(50, Data.bolts);
 		Assert.DoesNotContain(30, Data.openCarIds);
 		Assert.False(dialog.gameObject.activeSelf);
+		AssertNoException();
+	}
+
+	[Fact]
+	public void AnObdeliaHelmetIsCraftedWithHotBoltsOnly()
+	{
+		Start();
+		var helmet = Item<HelmetContentInfoScriptable>(ItemType.Helmet, 60, Rarity.RareObdelia, UnlockedBy.SlotMachine);
+		Boot(new ContentInfoScriptable[0], new[] { helmet });
+		Data.AddHotBolts(40);
+		InventoryDialog dialog = Dialog();
+		dialog.hotBoltSprite = Resources.Load<Sprite>("HotBolt");
+		dialog.GetComponentInParent<InventoryDialogManager>().ShowContentItemInfoDialog(helmet, true);
+		Engine.Run(3);
+		Assert.Equal("30", dialog.purchaseButton.GetComponentInChildren<Text>().text);
+		Assert.Same(dialog.hotBoltSprite, dialog.boltImage.sprite);
+		dialog.purchaseButton.onClick.Invoke();
+		Engine.Run(4);
+		dialog.confirmButton.onClick.Invoke();
+		Engine.Run(3);
+
+		Assert.Equal(10, Data.GetHotBolts());
+		Assert.Equal(50, Data.bolts);
+		Assert.Contains(60, Data.openHelmetIds);
 		AssertNoException();
 	}
 
