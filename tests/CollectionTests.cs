@@ -39,7 +39,7 @@ public class CollectionTests : IDisposable
 		return item;
 	}
 
-	// Serialized arrays that the scene would hold empty.
+	// Serialized arrays and curves as a scene holds them (empty, flat).
 	static T Blank<T>(T component) where T : Component
 	{
 		foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
