@@ -38,6 +38,38 @@ public class PlayerTests : IDisposable
 	static string Push(TimeSpan from, string language, string text) =>
 		"{\"date\": \"" + DateTime.Now.Add(from).ToString("dd/MM/yyyy HH:mm", System.Globalization.CultureInfo.InvariantCulture) + "\", \"translations\": {\"" + language + "\": \"" + text + "\"}}";
 
+
+	static GameObject Child(GameObject parent, string name, params Type[] components)
+	{
+		var child = new GameObject(name, components);
+		child.transform.SetParent(parent.transform);
+		return child;
+	}
+
+	// The menu canvas, with the given popup prefab under the MenuHandler field that names it.
+	static MenuHandler Menus(string field, GameObject prefab)
+	{
+		var canvas = new GameObject("Canvas", typeof(MenuHandler));
+		Set(canvas.GetComponent<MenuHandler>(), field, prefab);
+		return canvas.GetComponent<MenuHandler>();
+	}
+
+	// The nickname and age popup, started and then placed on the menu canvas (whose Start is not run), its nickname typed in.
+	static DriversLisence Licence(string nickname, GameObject consentPrefab)
+	{
+		var popup = new GameObject("DriversLisence", typeof(Popup), typeof(DriversLisence));
+		var field = Child(popup, "Nickname", typeof(InputField)).GetComponent<InputField>();
+		field.text = nickname;
+		Set(popup.GetComponent<DriversLisence>(), "nicknameField", field);
+		Set(popup.GetComponent<DriversLisence>(), "errorText", Child(popup, "Error", typeof(Text)).GetComponent<Text>());
+		Engine.Run(0.1f);
+		popup.transform.SetParent(Menus("consentPopup", consentPrefab).transform);
+		popup.GetComponent<DriversLisence>().TypingEnded();
+		return popup.GetComponent<DriversLisence>();
+	}
+
+	static Text Error(Component popup, string name = "Error") => popup.transform.Find(name).GetComponent<Text>();
+
 	[Fact]
 	public void NotSignedInPlayerIsMarkedNotToBeAskedAgain()
 	{
@@ -102,5 +134,128 @@ public class PlayerTests : IDisposable
 		PlayerPrefs.Save();
 		Reboot();
 		foreach (string key in new[] { "MusicEnabled", "SoundFXEnabled", "RandomObjectsEnabled", "EveryplayEnabled" }) Assert.Equal(0, PlayerPrefs.GetInt(key));
+	}
+
+	[Fact]
+	public void AdultNicknameIsSavedAndConsentGivenReachesTheSave()
+	{
+		Start();
+		Boot();
+		GameObject prefab = Engine.Prefab("ConsentPopup");
+		foreach (Type component in new[] { typeof(RectTransform), typeof(Popup), typeof(ConsentPopup) }) prefab.AddComponent(component);
+		DriversLisence licence = Licence("Speedy", prefab);
+		MenuHandler menus = licence.GetComponentInParent<MenuHandler>();
+		licence.ImOver16();
+		Assert.False(licence.gameObject.activeSelf);
+		ConsentPopup consent = menus.GetComponentInChildren<ConsentPopup>();
+		Assert.True(consent.gameObject.activeInHierarchy);
+		consent.IConsent();
+
+		Assert.False(consent.gameObject.activeSelf);
+		Assert.True(DataCollectionSettings.IsUser16OrOlder);
+		Assert.True(DataCollectionSettings.IsConsentGivenForDataCollection);
+		Reboot();
+		Assert.Equal("Speedy", Data.nickname);
+		Assert.Equal(2, Data.consentAsked);
+		AssertNoException();
+	}
+
+	[Fact]
+	public void BadNicknameIsRefusedAndUnderSixteensAreNotAskedForConsent()
+	{
+		Start();
+		Boot();
+		DriversLisence licence = Licence("BigDickDriver", null);
+		Assert.Equal(1f, Error(licence).color.a);
+		licence.ImUnder16();
+		Assert.Equal("invalid_nickname", Error(licence).text);
+		Assert.Equal(string.Empty, Data.nickname);
+
+		licence.GetComponentInChildren<InputField>().text = "Kid";
+		licence.TypingEnded();
+		Assert.Equal(0f, Error(licence).color.a);
+		licence.ImUnder16();
+		Assert.False(licence.gameObject.activeSelf);
+		Assert.False(DataCollectionSettings.IsUser16OrOlder);
+		Assert.Equal(2, Data.consentAsked);
+		Assert.Null(licence.transform.parent.GetComponentInChildren<ConsentPopup>(true));
+		Reboot();
+		Assert.Equal("Kid", Data.nickname);
+		AssertNoException();
+	}
+
+	[Fact]
+	public void DataRequestChecksEmailTypeAndTermsInTurnAndAFailedUploadChangesNothing()
+	{
+		Start();
+		Boot();
+		new GameObject("CleverTap", typeof(CleverTapController));
+		var popup = new GameObject("DataRequest", typeof(Popup), typeof(GDPRDataRequest));
+		var request = popup.GetComponent<GDPRDataRequest>();
+		foreach (string mark in new[] { "checkmarkDataRetrieve", "checkmarkDataErasure", "checkmarkUnderstood" }) Set(request, mark, Child(popup, mark));
+		popup.transform.Find("checkmarkUnderstood").gameObject.SetActive(false);
+		var email = Child(popup, "Email", typeof(InputField)).GetComponent<InputField>();
+		Set(request, "emailText", email);
+		foreach (string text in new[] { "errorMessage", "erasureText", "erasureSubText" }) Set(request, text, Child(popup, text, typeof(Text)).GetComponent<Text>());
+		Engine.Run(0.1f);
+		Assert.Equal("erase_all_data", Error(request, "erasureText").text);
+
+		email.text = "player@mail";
+		request.SendRequest();
+		Assert.Equal("invalid_email", Error(request, "errorMessage").text);
+		email.text = "player@mail.com";
+		request.SendRequest();
+		Assert.Equal("select_request_type", Error(request, "errorMessage").text);
+		request.OnClickDataErasure();
+		request.SendRequest();
+		Assert.Equal("accept_the_terms_first", Error(request, "errorMessage").text);
+		request.OnClickIUnderstood();
+		request.SendRequest();
+		Assert.Equal(0f, Error(request, "errorMessage").color.a);
+		Engine.Run(0.1f);
+		Assert.True(popup.activeSelf);
+		Assert.False(DataCollectionSettings.IsDataRemovalRequested);
+	}
+
+	// A player with 20 scored single-player games behind them.
+	static MenuHandler RateUsMenus()
+	{
+		Start();
+		Boot();
+		Data.statistics.GamesPlayed1PScore = 20;
+		GameObject prefab = Engine.Prefab("RateUs");
+		var popup = prefab.AddComponent<Popup>();
+		popup.descriptionObj = Child(prefab, "Text", typeof(Text));
+		return Menus("rateUsPrefab", prefab);
+	}
+
+	static void EnterMenu(MenuHandler menus) => Child(menus.gameObject, "Main", typeof(MenuScreenBase)).GetComponent<MenuScreenBase>().DidEnterMenu();
+
+	[Fact]
+	public void ThreeWinsInARowAskForARatingOnceAndForAll()
+	{
+		MenuHandler menus = RateUsMenus();
+		for (int i = 0; i < 3; i++) GameManager.Instance.HandleRateUsPopupWinstreak(true);
+		EnterMenu(menus);
+		Popup shown = menus.GetComponentInChildren<Popup>();
+		Assert.Equal("rate_the_game", shown.descriptionObj.GetComponent<Text>().text);
+		Reboot();
+		Assert.True(Data.rateUsPopupShown);
+		AssertNoException();
+	}
+
+	[Fact]
+	public void ALossOrTooFewGamesOrAnEarlierPromptAskNothing()
+	{
+		MenuHandler menus = RateUsMenus();
+		foreach (bool won in new[] { true, true, false, true, true }) GameManager.Instance.HandleRateUsPopupWinstreak(won);
+		Data.statistics.GamesPlayed1PScore = 19;
+		GameManager.Instance.HandleRateUsPopupWinstreak(true);
+		Assert.False(GameManager.Instance.showRateUsPopup);
+		Data.statistics.GamesPlayed1PScore = 20;
+		Data.rateUsPopupShown = true;
+		GameManager.Instance.HandleRateUsPopupWinstreak(true);
+		EnterMenu(menus);
+		Assert.Null(menus.GetComponentInChildren<Popup>(true));
 	}
 }
