@@ -70,6 +70,34 @@ public class PlayerTests : IDisposable
 
 	static Text Error(Component popup, string name = "Error") => popup.transform.Find(name).GetComponent<Text>();
 
+	// A popup prefab: a Popup with a title, a description and a first button, and any other components.
+	static GameObject PopupPrefab(string name, params Type[] components)
+	{
+		GameObject prefab = Engine.Prefab(name);
+		var popup = prefab.AddComponent<Popup>();
+		foreach (Type component in components) prefab.AddComponent(component);
+		popup.titleObj = Child(prefab, "Title", typeof(Text));
+		popup.descriptionObj = Child(prefab, "Text", typeof(Text));
+		popup.button1Obj = Child(prefab, "Button", typeof(Button));
+		return prefab;
+	}
+
+	// The main menu screen, its buttons and guides as plain objects, as the menus' first screen; the next frame enters it.
+	static void Main(MenuHandler menus)
+	{
+		new GameObject("MatchSettings", typeof(MatchSettings));
+		new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
+		var screen = new GameObject("Main");
+		screen.SetActive(false);
+		var main = screen.AddComponent<MainMenu>();
+		foreach (var field in typeof(MainMenu).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+			if (field.FieldType == typeof(GameObject)) field.SetValue(main, Child(screen, field.Name));
+		screen.transform.SetParent(menus.transform);
+		menus.mainMenuObj = screen;
+	}
+
+	static Popup Shown(MenuHandler menus) => menus.GetComponentsInChildren<Popup>().Single();
+
 	[Fact]
 	public void NotSignedInPlayerIsMarkedNotToBeAskedAgain()
 	{
@@ -137,23 +165,38 @@ public class PlayerTests : IDisposable
 	}
 
 	[Fact]
-	public void AdultNicknameIsSavedAndConsentGivenReachesTheSave()
+	public void ReturningEuPlayerEarnsTheLicenceAndTheAdultsNicknameAndConsentAreSaved()
 	{
 		Start();
 		Boot();
-		GameObject prefab = Engine.Prefab("ConsentPopup");
-		foreach (Type component in new[] { typeof(RectTransform), typeof(Popup), typeof(ConsentPopup) }) prefab.AddComponent(component);
-		DriversLisence licence = Licence("Speedy", prefab);
-		MenuHandler menus = licence.GetComponentInParent<MenuHandler>();
-		licence.ImOver16();
-		Assert.False(licence.gameObject.activeSelf);
-		ConsentPopup consent = menus.GetComponentInChildren<ConsentPopup>();
-		Assert.True(consent.gameObject.activeInHierarchy);
-		consent.IConsent();
+		PlayerPrefs.SetInt("tutorialCompleted", 1);
+		Reboot();
+		Data.dailyReward.nextRewardTime = GameManager.Instance.today.AddDays(1);
+		MenuHandler menus = Menus("driversLisenceAchievedPopup", PopupPrefab("LicenceAchieved"));
+		menus.driversLisencePopup = PopupPrefab("Licence", typeof(DriversLisence));
+		menus.consentPopup = PopupPrefab("Consent", typeof(RectTransform), typeof(ConsentPopup));
+		menus.dailyRewardPopUpPrefab = Engine.Prefab("DailyReward");
+		menus.dailyRewardPopUpPrefab.AddComponent<DailyRewardPopup>();
+		Main(menus);
+		Engine.Run(0.1f);
+		Assert.Equal("congrats", Shown(menus).titleObj.GetComponent<Text>().text);
+		Shown(menus).button1Obj.GetComponent<Button>().onClick.Invoke();
+		Engine.Run(0.1f);
 
-		Assert.False(consent.gameObject.activeSelf);
+		DriversLisence licence = menus.GetComponentInChildren<DriversLisence>();
+		Set(licence, "nicknameField", Child(licence.gameObject, "Nickname", typeof(InputField)).GetComponent<InputField>());
+		Set(licence, "errorText", Child(licence.gameObject, "Error", typeof(Text)).GetComponent<Text>());
+		licence.GetComponentInChildren<InputField>().text = "Speedy";
+		licence.TypingEnded();
+		licence.ImOver16();
+		Engine.Run(0.1f);
+		Assert.Null(menus.GetComponentInChildren<DriversLisence>());
+		menus.GetComponentInChildren<ConsentPopup>().IConsent();
+
+		Assert.Null(menus.GetComponentInChildren<Popup>());
 		Assert.True(DataCollectionSettings.IsUser16OrOlder);
 		Assert.True(DataCollectionSettings.IsConsentGivenForDataCollection);
+		UnityEngine.Object.DestroyImmediate(menus.gameObject);
 		Reboot();
 		Assert.Equal("Speedy", Data.nickname);
 		Assert.Equal(2, Data.consentAsked);
