@@ -301,4 +301,20 @@ public class PlayerTests : IDisposable
 		EnterMenu(menus);
 		Assert.Null(menus.GetComponentInChildren<Popup>(true));
 	}
+
+	[Fact]
+	public void NewerStoreVersionIsAnnouncedOnceOnTheMainMenu()
+	{
+		Start();
+		Boot();
+		GameManager.Instance.daStoreInfo.currentStoreVersion = "99.0";
+		GameManager.Instance.daStoreInfo.updateAvailable = true;
+		MenuHandler menus = Menus("updateAvailablePrefab", PopupPrefab("UpdateAvailable"));
+		Main(menus);
+		Engine.Run(0.1f);
+		Assert.Equal("update_available", Shown(menus).titleObj.GetComponent<Text>().text);
+		Assert.StartsWith(GameManager.CurrentBundleVersionWithoutBuildNumber() + " → 99.0", Shown(menus).descriptionObj.GetComponent<Text>().text);
+		Assert.False(GameManager.Instance.daStoreInfo.updateAvailable);
+		AssertNoException();
+	}
 }
