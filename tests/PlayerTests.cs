@@ -38,7 +38,6 @@ public class PlayerTests : IDisposable
 	static string Push(TimeSpan from, string language, string text) =>
 		"{\"date\": \"" + DateTime.Now.Add(from).ToString("dd/MM/yyyy HH:mm", System.Globalization.CultureInfo.InvariantCulture) + "\", \"translations\": {\"" + language + "\": \"" + text + "\"}}";
 
-
 	static GameObject Child(GameObject parent, string name, params Type[] components)
 	{
 		var child = new GameObject(name, components);
@@ -54,23 +53,19 @@ public class PlayerTests : IDisposable
 		return canvas.GetComponent<MenuHandler>();
 	}
 
-	// The nickname and age popup, started and then placed on the menu canvas (whose Start is not run), its nickname typed in.
-	static DriversLisence Licence(string nickname, GameObject consentPrefab)
+	// The nickname and age popup with its field and error label, the nickname typed in.
+	static DriversLisence Typed(DriversLisence licence, string nickname)
 	{
-		var popup = new GameObject("DriversLisence", typeof(Popup), typeof(DriversLisence));
-		var field = Child(popup, "Nickname", typeof(InputField)).GetComponent<InputField>();
-		field.text = nickname;
-		Set(popup.GetComponent<DriversLisence>(), "nicknameField", field);
-		Set(popup.GetComponent<DriversLisence>(), "errorText", Child(popup, "Error", typeof(Text)).GetComponent<Text>());
-		Engine.Run(0.1f);
-		popup.transform.SetParent(Menus("consentPopup", consentPrefab).transform);
-		popup.GetComponent<DriversLisence>().TypingEnded();
-		return popup.GetComponent<DriversLisence>();
+		Set(licence, "nicknameField", Child(licence.gameObject, "Nickname", typeof(InputField)).GetComponent<InputField>());
+		Set(licence, "errorText", Child(licence.gameObject, "Error", typeof(Text)).GetComponent<Text>());
+		licence.GetComponentInChildren<InputField>().text = nickname;
+		licence.TypingEnded();
+		return licence;
 	}
 
-	static Text Error(Component popup, string name = "Error") => popup.transform.Find(name).GetComponent<Text>();
+	static Text Label(Component popup, string name) => popup.transform.Find(name).GetComponent<Text>();
 
-	// A popup prefab: a Popup with a title, a description and a first button, and any other components.
+	// A popup prefab: a Popup with a title, a description and a labelled first button, and any other components.
 	static GameObject PopupPrefab(string name, params Type[] components)
 	{
 		GameObject prefab = Engine.Prefab(name);
@@ -79,6 +74,7 @@ public class PlayerTests : IDisposable
 		popup.titleObj = Child(prefab, "Title", typeof(Text));
 		popup.descriptionObj = Child(prefab, "Text", typeof(Text));
 		popup.button1Obj = Child(prefab, "Button", typeof(Button));
+		Child(popup.button1Obj, "Label", typeof(Text));
 		return prefab;
 	}
 
@@ -183,12 +179,7 @@ public class PlayerTests : IDisposable
 		Shown(menus).button1Obj.GetComponent<Button>().onClick.Invoke();
 		Engine.Run(0.1f);
 
-		DriversLisence licence = menus.GetComponentInChildren<DriversLisence>();
-		Set(licence, "nicknameField", Child(licence.gameObject, "Nickname", typeof(InputField)).GetComponent<InputField>());
-		Set(licence, "errorText", Child(licence.gameObject, "Error", typeof(Text)).GetComponent<Text>());
-		licence.GetComponentInChildren<InputField>().text = "Speedy";
-		licence.TypingEnded();
-		licence.ImOver16();
+		Typed(menus.GetComponentInChildren<DriversLisence>(), "Speedy").ImOver16();
 		Engine.Run(0.1f);
 		Assert.Null(menus.GetComponentInChildren<DriversLisence>());
 		menus.GetComponentInChildren<ConsentPopup>().IConsent();
@@ -208,20 +199,22 @@ public class PlayerTests : IDisposable
 	{
 		Start();
 		Boot();
-		DriversLisence licence = Licence("BigDickDriver", null);
-		Assert.Equal(1f, Error(licence).color.a);
+		var licence = new GameObject("DriversLisence", typeof(Popup), typeof(DriversLisence)).GetComponent<DriversLisence>();
+		Engine.Run(0.1f);
+		Typed(licence, "BigDickDriver");
+		Assert.Equal(1f, Label(licence, "Error").color.a);
 		licence.ImUnder16();
-		Assert.Equal("invalid_nickname", Error(licence).text);
+		Assert.Equal("invalid_nickname", Label(licence, "Error").text);
 		Assert.Equal(string.Empty, Data.nickname);
 
 		licence.GetComponentInChildren<InputField>().text = "Kid";
 		licence.TypingEnded();
-		Assert.Equal(0f, Error(licence).color.a);
+		Assert.Equal(0f, Label(licence, "Error").color.a);
 		licence.ImUnder16();
 		Assert.False(licence.gameObject.activeSelf);
 		Assert.False(DataCollectionSettings.IsUser16OrOlder);
 		Assert.Equal(2, Data.consentAsked);
-		Assert.Null(licence.transform.parent.GetComponentInChildren<ConsentPopup>(true));
+		Assert.Null(UnityEngine.Object.FindObjectOfType<ConsentPopup>());
 		Reboot();
 		Assert.Equal("Kid", Data.nickname);
 		AssertNoException();
@@ -241,20 +234,20 @@ public class PlayerTests : IDisposable
 		Set(request, "emailText", email);
 		foreach (string text in new[] { "errorMessage", "erasureText", "erasureSubText" }) Set(request, text, Child(popup, text, typeof(Text)).GetComponent<Text>());
 		Engine.Run(0.1f);
-		Assert.Equal("erase_all_data", Error(request, "erasureText").text);
+		Assert.Equal("erase_all_data", Label(request, "erasureText").text);
 
 		email.text = "player@mail";
 		request.SendRequest();
-		Assert.Equal("invalid_email", Error(request, "errorMessage").text);
+		Assert.Equal("invalid_email", Label(request, "errorMessage").text);
 		email.text = "player@mail.com";
 		request.SendRequest();
-		Assert.Equal("select_request_type", Error(request, "errorMessage").text);
+		Assert.Equal("select_request_type", Label(request, "errorMessage").text);
 		request.OnClickDataErasure();
 		request.SendRequest();
-		Assert.Equal("accept_the_terms_first", Error(request, "errorMessage").text);
+		Assert.Equal("accept_the_terms_first", Label(request, "errorMessage").text);
 		request.OnClickIUnderstood();
 		request.SendRequest();
-		Assert.Equal(0f, Error(request, "errorMessage").color.a);
+		Assert.Equal(0f, Label(request, "errorMessage").color.a);
 		Engine.Run(0.1f);
 		Assert.True(popup.activeSelf);
 		Assert.False(DataCollectionSettings.IsDataRemovalRequested);
@@ -266,10 +259,7 @@ public class PlayerTests : IDisposable
 		Start();
 		Boot();
 		Data.statistics.GamesPlayed1PScore = 20;
-		GameObject prefab = Engine.Prefab("RateUs");
-		var popup = prefab.AddComponent<Popup>();
-		popup.descriptionObj = Child(prefab, "Text", typeof(Text));
-		return Menus("rateUsPrefab", prefab);
+		return Menus("rateUsPrefab", PopupPrefab("RateUs"));
 	}
 
 	static void EnterMenu(MenuHandler menus) => Child(menus.gameObject, "Main", typeof(MenuScreenBase)).GetComponent<MenuScreenBase>().DidEnterMenu();
@@ -280,8 +270,7 @@ public class PlayerTests : IDisposable
 		MenuHandler menus = RateUsMenus();
 		for (int i = 0; i < 3; i++) GameManager.Instance.HandleRateUsPopupWinstreak(true);
 		EnterMenu(menus);
-		Popup shown = menus.GetComponentInChildren<Popup>();
-		Assert.Equal("rate_the_game", shown.descriptionObj.GetComponent<Text>().text);
+		Assert.Equal("rate_the_game", Shown(menus).descriptionObj.GetComponent<Text>().text);
 		Reboot();
 		Assert.True(Data.rateUsPopupShown);
 		AssertNoException();
