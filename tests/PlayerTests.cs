@@ -104,6 +104,19 @@ public class PlayerTests : IDisposable
 	}
 
 	[Fact]
+	public void AchievementsButtonWithoutSignInSaysSorry()
+	{
+		Start();
+		Boot();
+		MenuHandler menus = Menus("infoPopupPrefab", PopupPrefab("Info"));
+		Main(menus);
+		Engine.Run(0.1f);
+		menus.mainMenuObj.GetComponent<MainMenu>().OnClickAchievements();
+		Assert.Equal("sorry", Shown(menus).titleObj.GetComponent<Text>().text);
+		AssertNoException();
+	}
+
+	[Fact]
 	public void ReturningPlayerGetsTheFourRemindersAndTheRemotePush()
 	{
 		Returning(Push(TimeSpan.FromDays(2), "English", "Race!"));
