@@ -31,9 +31,6 @@ namespace Mc.Ads
 	public static class Configurator
 	{
 		static ConfiguratorListener listener;
-		internal static bool userConsentGDPR;
-		internal static bool loggingEnabled;
-		internal static string userId;
 
 		public static void SetListener(ConfiguratorListener configuratorListener)
 		{
@@ -42,17 +39,14 @@ namespace Mc.Ads
 
 		public static void SetUserConsentGDPR(bool consent)
 		{
-			userConsentGDPR = consent;
 		}
 
 		public static void SetLoggingEnabled(bool enabled)
 		{
-			loggingEnabled = enabled;
 		}
 
 		public static void SetUserId(string id)
 		{
-			userId = id;
 		}
 
 		public static void SetupMoPub(string adUnitId)
@@ -69,14 +63,8 @@ namespace Mc.Ads
 	public abstract class Placement
 	{
 		internal const string MoPub = "MoPub";
-		internal readonly string AdUnitId;
 		bool loading;
 		bool ready;
-
-		internal Placement(string adUnitId)
-		{
-			AdUnitId = adUnitId;
-		}
 
 		public bool IsLoading()
 		{
@@ -114,10 +102,6 @@ namespace Mc.Ads
 
 	public class RewardedVideosPlacement : Placement
 	{
-		internal RewardedVideosPlacement(string adUnitId) : base(adUnitId)
-		{
-		}
-
 		internal override void Loaded()
 		{
 			RewardedVideos.listener?.OnRewardedVideoLoaded(this, MoPub, true);
@@ -138,10 +122,6 @@ namespace Mc.Ads
 
 	public class InterstitialsPlacement : Placement
 	{
-		internal InterstitialsPlacement(string adUnitId) : base(adUnitId)
-		{
-		}
-
 		internal override void Loaded()
 		{
 			Interstitials.listener?.OnInterstitialLoaded(this, MoPub, true);
@@ -169,7 +149,7 @@ namespace Mc.Ads
 
 		public static RewardedVideosPlacement CreteMoPubPlacement(string adUnitId)
 		{
-			return new RewardedVideosPlacement(adUnitId);
+			return new RewardedVideosPlacement();
 		}
 	}
 
@@ -184,7 +164,7 @@ namespace Mc.Ads
 
 		public static InterstitialsPlacement CreateMoPubPlacement(string adUnitId)
 		{
-			return new InterstitialsPlacement(adUnitId);
+			return new InterstitialsPlacement();
 		}
 	}
 }

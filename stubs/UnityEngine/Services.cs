@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine core): Time, Application, PlayerPrefs, Debug, Random, Screen, SystemInfo,
-// Resources, LayerMask, AnimationCurve, Matrix4x4, GUIUtility, WWWForm, AndroidJava* and the Profiler.
+// Resources, LayerMask, AnimationCurve, GUIUtility, WWWForm, AndroidJava* and the Profiler.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -235,7 +235,6 @@ namespace UnityEngine
 	{
 		public float time, value, inTangent, outTangent;
 		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0; }
-		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
 	}
 
 	[Serializable]
