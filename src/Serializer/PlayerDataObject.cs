@@ -415,7 +415,7 @@ namespace Serializer
         /// </summary>
         public TimeAttackInfo GetTimeAttackInfo(TimeAttackEvent type)
         {
-            if (type == TimeAttackEvent.Regular || type == TimeAttackEvent.Default)
+            if (type == TimeAttackEvent.Regular)
             {
                 return TimeAttackInfo;
             }

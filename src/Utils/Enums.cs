@@ -148,8 +148,8 @@ namespace Utils
 	public enum TimeAttackEvent
 	{
 		Default,
-		Regular,
-		Special,
+		Regular = Default,
+		Special = 2,
 		AFeud
 	}
 
