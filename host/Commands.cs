@@ -2,6 +2,8 @@
  * The typed commands: click <object name or path>, wait <seconds>, key <KeyCode>,
  * axis <name> <value>, button <name> <down|up>, hit <object> <object>, show, quit. Every command
  * but show and quit is followed by one frame, as the player's input arrives between frames.
+ * type <input field> <text> types into that field and ends the edit; each URL the game opens is
+ * printed as "open <url>", where the device would switch to the browser.
  */
 using System;
 using System.Globalization;
@@ -14,6 +16,8 @@ using UnityStandardAssets.CrossPlatformInput;
 
 public static class Commands
 {
+	static int opened;
+
 	public static bool Run(string line, TextWriter output)
 	{
 		string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
@@ -56,11 +60,26 @@ public static class Commands
 					output.WriteLine("no contact: " + rest);
 				}
 				break;
+			case "type":
+				string[] typed = rest.Split(new[] { ' ' }, 2);
+				InputField field = GameObject.Find(typed[0])?.GetComponent<InputField>();
+				if (field == null) {
+					output.WriteLine("nothing to type into: " + typed[0]);
+					break;
+				}
+				field.text = typed.Length > 1 ? typed[1] : "";
+				field.onEndEdit.Invoke(field.text);
+				break;
 			default:
 				output.WriteLine("unknown command: " + words[0]);
 				return true;
 		}
 		Engine.Step();
+		opened = Math.Min(opened, Application.openedURLs.Count);
+		foreach (string url in Application.openedURLs.Skip(opened)) {
+			output.WriteLine("open " + url);
+		}
+		opened = Application.openedURLs.Count;
 		return true;
 	}
 

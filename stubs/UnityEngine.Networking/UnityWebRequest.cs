@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityWebRequest (UnityEngine.Networking, UnityWebRequest module): a request reaches only this
 // machine (localhost, 127.0.0.1) or the host named by the GAME_WEB_HOST setting; any other host fails as offline.
+// The GAME_WEB_SERVER setting (address:port) sends every request to that server instead, with its path and query.
 using System;
 using System.Net.Http;
 
@@ -32,8 +33,10 @@ namespace UnityEngine.Networking
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
 			Uri uri;
-			string allowed = Environment.GetEnvironmentVariable("GAME_WEB_HOST");
-			if (!Uri.TryCreate(url, UriKind.Absolute, out uri) || !(uri.IsLoopback || (!string.IsNullOrEmpty(allowed) && uri.Host == allowed)))
+			string allowed = Environment.GetEnvironmentVariable("GAME_WEB_HOST"), server = Environment.GetEnvironmentVariable("GAME_WEB_SERVER");
+			if (Uri.TryCreate(url, UriKind.Absolute, out uri) && !string.IsNullOrEmpty(server))
+				Uri.TryCreate("http://" + server + uri.PathAndQuery, UriKind.Absolute, out uri);
+			if (uri == null || !(uri.IsLoopback || (!string.IsNullOrEmpty(allowed) && uri.Host == allowed)))
 				Fail("Cannot resolve destination host");
 			else
 			{

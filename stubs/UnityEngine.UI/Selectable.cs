@@ -1,5 +1,6 @@
 // Stand-in for Unity's uGUI (UnityEngine.UI) controls: Selectable, Button (onClick runs on a click delivered through
-// ExecuteEvents while the button is active and interactable), InputField, Dropdown, ScrollRect hold their state.
+// ExecuteEvents while the button is active and interactable), InputField (onEndEdit when the typing ends), Dropdown,
+// ScrollRect hold their state.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -48,9 +49,14 @@ namespace UnityEngine.UI
 
 	public class InputField : Selectable
 	{
+		[Serializable]
+		public class SubmitEvent : UnityEvent<string> { }
+
 		[SerializeField] string m_Text = "";
+		[SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
 
 		public string text { get => m_Text; set => m_Text = value ?? ""; }
+		public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
 	}
 
 	public class Dropdown : Selectable
