@@ -30,7 +30,7 @@ public class KothTests
 			Commands.Run(line, output);
 		}
 		Assert.True(GameObject.Find("ModeSelectionMenu/kothButton").GetComponent<SoundButton>().interactable);
-		foreach (string line in new[] { "click ModeSelectionMenu/KingOfTheHill", "wait 1", "click CarSelectionMenu/playButton", "wait 2", "click Canvas/TutorialButton", "wait 1" }) {
+		foreach (string line in new[] { "click ModeSelectionMenu/kothButton", "wait 1", "click CarSelectionMenu/playButton", "wait 2", "click Canvas/TutorialButton", "wait 1" }) {
 			Commands.Run(line, output);
 		}
 		Assert.Equal("", output.ToString());
