@@ -1,9 +1,12 @@
 /*
  * The start: does the engine's part for the game's scripts. It registers the scene builders,
  * loads the first scene ("Menu", or the one named on the command line), then reads commands from
- * standard input, one per line, running the frame loop between them (see README.md).
+ * standard input, one per line, running the frame loop between them (see README.md). Unless
+ * settings name others, the game's live-ops settings are the file shipped beside the host and
+ * network time comes from a small time server on this machine.
  */
 using System;
+using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -11,6 +14,12 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_REMOTE_SETTINGS"))) {
+			Environment.SetEnvironmentVariable("GAME_REMOTE_SETTINGS", Path.Combine(AppContext.BaseDirectory, "RemoteSettings.json"));
+		}
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_NTP_SERVER"))) {
+			Environment.SetEnvironmentVariable("GAME_NTP_SERVER", NtpServer.Start());
+		}
 		Scenes.Register();
 		SceneManager.LoadScene(args.Length > 0 ? args[0] : "Menu");
 		Engine.Step();

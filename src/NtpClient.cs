@@ -1,5 +1,6 @@
 /*
- * Asks an NTP server for the current time (UTC). The server is the one the GAME_NTP_SERVER
+ * Asks an NTP server for the current time, given in the device's time zone as DateTime.Now and
+ * the remote-settings dates are. The server is the one the GAME_NTP_SERVER
  * setting names (a host, or address:port), this machine when unset. No answer within a second,
  * or any error, gives DateTime.MinValue, which the caller treats as "no network time".
  */
@@ -58,7 +59,7 @@ namespace Networking
 					return DateTime.MinValue;
 				}
 				ulong milliseconds = seconds * 1000 + fraction * 1000 / 0x100000000UL;
-				return new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds(milliseconds);
+				return new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds(milliseconds).ToLocalTime();
 			}
 			catch (Exception)
 			{

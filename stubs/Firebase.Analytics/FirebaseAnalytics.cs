@@ -1,6 +1,7 @@
 // Stand-in for Firebase Analytics (Firebase.Analytics): nothing is sent; the events and their parameters are kept,
-// in order, in LoggedEvents.
+// in order, in LoggedEvents, and each is printed as a line ("analytics <name> <parameter>=<value> ...").
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Firebase.Analytics
 {
@@ -35,6 +36,7 @@ namespace Firebase.Analytics
 		public static void LogEvent(string name, params Parameter[] parameters)
 		{
 			LoggedEvents.Add(new KeyValuePair<string, Parameter[]>(name, parameters));
+			UnityEngine.Debug.Log("analytics " + name + string.Concat(parameters.Select(p => " " + p.Name + "=" + p.Value)));
 		}
 	}
 }

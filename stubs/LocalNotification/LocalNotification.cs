@@ -1,5 +1,5 @@
 // Stand-in for the Android local-notification plugin (LocalNotification): nothing is shown; the notifications
-// asked for are kept in Pending by id until cancelled.
+// asked for are kept in Pending by id until cancelled, and each one scheduled or cancelled is printed as a line.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -22,6 +22,7 @@ public static class LocalNotification
 	public static void SendNotification(int id, TimeSpan delay, string title, string message, Color32 bgColor, bool sound = true, bool vibrate = true, bool lights = true, string bigIcon = "", string soundName = null, string channel = "default", params Action[] actions)
 	{
 		Pending[id] = new Notification { Delay = delay, Title = title, Message = message };
+		Debug.Log("reminder " + id + " in " + delay + ": " + title + " / " + message);
 	}
 
 	public static void SendNotification(int id, long delayMs, string title, string message, Color32 bgColor, bool sound = true, bool vibrate = true, bool lights = true, string bigIcon = "", string soundName = null, string channel = "default", params Action[] actions)
@@ -31,6 +32,9 @@ public static class LocalNotification
 
 	public static void CancelNotification(int id)
 	{
-		Pending.Remove(id);
+		if (Pending.Remove(id))
+		{
+			Debug.Log("reminder " + id + " cancelled");
+		}
 	}
 }
