@@ -3,7 +3,8 @@
  * loads the first scene ("Menu", or the one named on the command line), then reads commands from
  * standard input, one per line, running the frame loop between them (see README.md). Unless
  * settings name others, the game's live-ops settings are the file shipped beside the host and
- * network time comes from a small time server on this machine.
+ * network time comes from a small time server on this machine. GAME_DEVELOPMENT_BUILD=1 makes it
+ * a development build (Debug.isDebugBuild), which keeps the debug tools.
  */
 using System;
 using System.IO;
@@ -14,6 +15,7 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
+		Debug.isDebugBuild = Environment.GetEnvironmentVariable("GAME_DEVELOPMENT_BUILD") == "1";
 		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_REMOTE_SETTINGS"))) {
 			Environment.SetEnvironmentVariable("GAME_REMOTE_SETTINGS", Path.Combine(AppContext.BaseDirectory, "RemoteSettings.json"));
 		}
