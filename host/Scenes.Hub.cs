@@ -23,6 +23,9 @@ public static partial class Scenes
 		Target(main.casinoButton, Menus.PrizeMachine);
 		Target(main.garageButton, Menus.Inventory);
 		Target(main.playButton, Menus.ModeSelection);
+		GameObject smallPlay = main.transform.Find("_smallPlayButtonLeft").gameObject;
+		smallPlay.AddComponent<SoundButton>();
+		Target(smallPlay, Menus.ModeSelection);
 		Slider(main.socialMediaDropDownButton, main.transform);
 		Child(main.gameObject, "IAP", typeof(SoundButton)).GetComponent<Button>().onClick.AddPersistentListener(main, "IAPOnClick");
 
