@@ -1,10 +1,14 @@
 /*
  * The start: does the engine's part for the game's scripts. It registers the scene builders,
  * loads the first scene ("Menu", or the one named on the command line), then reads commands from
- * standard input, one per line, running the frame loop between them (see README.md). Web requests
- * go to the data request service's stand-in on this machine unless GAME_WEB_SERVER names a server.
+ * standard input, one per line, running the frame loop between them (see README.md). Unless
+ * settings name others, the game's live-ops settings are the file shipped beside the host,
+ * network time comes from a small time server on this machine and web requests go to the data
+ * request service's stand-in on this machine. GAME_DEVELOPMENT_BUILD=1 makes it a development
+ * build (Debug.isDebugBuild), which keeps the debug tools.
  */
 using System;
+using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -12,6 +16,13 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
+		Debug.isDebugBuild = Environment.GetEnvironmentVariable("GAME_DEVELOPMENT_BUILD") == "1";
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_REMOTE_SETTINGS"))) {
+			Environment.SetEnvironmentVariable("GAME_REMOTE_SETTINGS", Path.Combine(AppContext.BaseDirectory, "RemoteSettings.json"));
+		}
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_NTP_SERVER"))) {
+			Environment.SetEnvironmentVariable("GAME_NTP_SERVER", NtpServer.Start());
+		}
 		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_WEB_SERVER"))) {
 			Environment.SetEnvironmentVariable("GAME_WEB_SERVER", DataRequestService.Start());
 		}

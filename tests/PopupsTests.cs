@@ -19,10 +19,9 @@ public class PopupsTests : IDisposable
 		Console.SetError(log);
 	}
 
-	public void Dispose() { Console.SetError(stderr); File.WriteAllText("/tmp/popups-log-" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".txt", log.ToString()); } // TEMP
+	public void Dispose() => Console.SetError(stderr);
 
 	void AssertNoException() => Assert.DoesNotContain("Exception: ", log.ToString());
-	public string Log => log.ToString();
 
 	static Serializer.PlayerDataObject Data => PlayerDataManager.Instance.PlayerData;
 
@@ -48,7 +47,6 @@ public class PopupsTests : IDisposable
 		Launch();
 		PlayerPrefs.SetInt("tutorialCompleted", 1);
 		PlayerPrefs.Save();
-		Data.seenPromotionItemsCount = 4; PlayerDataManager.Instance.SaveGame(); // TEMP until the IAP catalog
 		Launch(seconds);
 	}
 
