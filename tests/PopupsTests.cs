@@ -19,7 +19,13 @@ public class PopupsTests : IDisposable
 		Console.SetError(log);
 	}
 
-	public void Dispose() => Console.SetError(stderr);
+	public void Dispose()
+	{
+		Console.SetError(stderr);
+		Environment.SetEnvironmentVariable("GAME_WEB_SERVER", null);
+	}
+
+	static readonly Lazy<string> service = new Lazy<string>(DataRequestService.Start);
 
 	void AssertNoException() => Assert.DoesNotContain("Exception: ", log.ToString());
 
@@ -164,6 +170,30 @@ public class PopupsTests : IDisposable
 		Play("click dailyRewardPopUpPrefab(Clone)/closeButton");
 		Assert.Null(GameObject.Find("driversLisenceAchievedPopup(Clone)"));
 		Assert.Equal(1, Data.consentAsked);
+		AssertNoException();
+	}
+
+	[Fact]
+	public void ADataRequestFromTheSettingsReachesTheServiceWithThePlayersFieldsAndAnEmptyEmailIsRefused()
+	{
+		Environment.SetEnvironmentVariable("GAME_WEB_SERVER", service.Value);
+		Returning("US", 4);
+		Assert.Equal("", Play("click dailyRewardPopUpPrefab(Clone)/closeButton", "click MainMenu/settingsButton", "wait 1", "click SettingsMenu/DataRequest", "wait 0.1"));
+		Assert.Contains("dataRequestPopup(Clone)/erasureText: erase_all_data", Screen());
+		int received = DataRequestService.Received.Count;
+		Assert.Equal("", Play("type dataRequestPopup(Clone)/emailText", "click dataRequestPopup(Clone)/DataRetrieve", "click dataRequestPopup(Clone)/IUnderstood",
+			"click dataRequestPopup(Clone)/SendRequest", "wait 0.5"));
+		Assert.Contains("dataRequestPopup(Clone)/errorMessage: invalid_email", Screen());
+		Assert.Equal(received, DataRequestService.Received.Count);
+
+		Assert.Equal("", Play("type dataRequestPopup(Clone)/emailText player@mail.com", "click dataRequestPopup(Clone)/SendRequest", "wait 0.5"));
+		var form = DataRequestService.Received.Skip(received).Single();
+		Assert.Equal("retrieve", form["type"]);
+		Assert.Equal("player@mail.com", form["email"]);
+		Assert.Equal(PlayerPrefs.GetString("CleverTap.UKAI"), form["ukai"]);
+		Assert.Equal("driveahead!", form["gameName"]);
+		Assert.Null(GameObject.Find("dataRequestPopup(Clone)"));
+		Assert.False(DataCollectionSettings.IsDataRemovalRequested);
 		AssertNoException();
 	}
 }
