@@ -1,0 +1,41 @@
+/*
+ * The match area's scene data: the on-screen steering buttons of the game canvas (pointer down
+ * and up through an EventTrigger to GameUI's handlers), the garage lists' arrow buttons and the
+ * red lists' player index, the end screen's ad buttons and the Resources a match loads.
+ */
+using System;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+	static partial void MatchGame(GameObject canvas, GameUI ui)
+	{
+		Steering(ui, ui.panel1PControls, "Left", "P1Left");
+		Steering(ui, ui.panel1PControls, "Right", "P1Right");
+		Steering(ui, ui.panel2PControls, "P1Left", "P1Left");
+		Steering(ui, ui.panel2PControls, "P1Right", "P1Right");
+		Steering(ui, ui.panel2PControls, "P2Left", "P2Left");
+		Steering(ui, ui.panel2PControls, "P2Right", "P2Right");
+		/* Online each side steers its own car with player one's axis (Multiplayer reads HumanController(1)). */
+		foreach (GameObject panel in new[] { ui.panelMultiplayerControlsBlue, ui.panelMultiplayerControlsRed }) {
+			Steering(ui, panel, "Left", "P1Left");
+			Steering(ui, panel, "Right", "P1Right");
+			panel.SetActive(false);
+		}
+	}
+
+	/* A steering button: held down it steers (OnBtnDown…), let go it stops (OnBtnUp…). */
+	static void Steering(GameUI ui, GameObject panel, string name, string handler)
+	{
+		GameObject button = Child(panel, name, typeof(Image), typeof(EventTrigger));
+		button.GetComponent<Image>().sprite = new Sprite { name = "button_" + name.ToLower() };
+		EventTrigger trigger = button.GetComponent<EventTrigger>();
+		foreach (var entry in new[] { (EventTriggerType.PointerDown, "OnBtnDown"), (EventTriggerType.PointerUp, "OnBtnUp") }) {
+			var e = new EventTrigger.Entry { eventID = entry.Item1 };
+			e.callback.AddPersistentListener(ui, entry.Item2 + handler);
+			trigger.triggers.Add(e);
+		}
+	}
+}
