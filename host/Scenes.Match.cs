@@ -10,6 +10,22 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
+	static partial void MatchMenu(GameObject canvas, MenuHandler handler)
+	{
+		CarSelectionMenu garage = handler.carSelectionMenuObj.GetComponent<CarSelectionMenu>();
+		foreach (GameObject list in new[] { garage.scrollViewCarsBlue, garage.scrollViewCarsRed, garage.scrollViewHelmetsBlue, garage.scrollViewHelmetsRed, garage.scrollViewArenas }) {
+			ScrollViewBehavior scroll = list.GetComponent<ScrollViewBehavior>();
+			/* Beside the list, not in it: a list's Refresh hides all its children. */
+			Child(garage.gameObject, list.name + "Left", typeof(SoundButton)).GetComponent<Button>().onClick.AddPersistentListener(scroll, "OnLeftClick");
+			Child(garage.gameObject, list.name + "Right", typeof(SoundButton)).GetComponent<Button>().onClick.AddPersistentListener(scroll, "OnRightClick");
+		}
+		garage.scrollViewCarsRed.GetComponent<CarScrollView>().playerIndex = 2;
+		garage.scrollViewHelmetsRed.GetComponent<HelmetScrollView>().playerIndex = 2;
+		/* The Play button is the one the garage greys out while a locked item is picked. */
+		UnityEngine.Object.DestroyImmediate(garage.startGameButton);
+		garage.startGameButton = garage.transform.Find("playButton").gameObject;
+	}
+
 	static partial void MatchGame(GameObject canvas, GameUI ui)
 	{
 		Steering(ui, ui.panel1PControls, "Left", "P1Left");
