@@ -40,6 +40,39 @@ public static partial class Scenes
 			Steering(ui, panel, "Right", "P1Right");
 			panel.SetActive(false);
 		}
+		/* The end screen: the game-over offer (x times the reward for an ad) waits hidden, and the mission bar offers its reward or twice it for an ad. */
+		GameOverOffer offer = ui.panelClassicModeUI.GetComponent<ClassicModeUI>()._gameOverOffer;
+		Child(offer.gameObject, "Offer", typeof(SmoothPositionAnimation));
+		Buttons(offer);
+		offer.gameObject.SetActive(false);
+		ChooseMissionReward reward = ui.panelSliders.GetComponent<SliderPanel>().missionCompleteBar.gameObject.AddComponent<ChooseMissionReward>();
+		reward.sparklePrefab = Engine.Prefab("Sparkle");
+		reward.sparklePrefab.AddComponent<RectTransform>();
+		Fill(reward);
+		Buttons(reward);
+	}
+
+	static partial void MatchResources()
+	{
+		/* The sponsor popup shown over the match while an interstitial starts. */
+		GameObject sponsor = Engine.Prefab("InterstitialPopup");
+		sponsor.AddComponent<RectTransform>();
+		sponsor.AddComponent<Image>().sprite = new Sprite { name = "sponsor_popup" };
+		Resources.Register("Menus/InterstitialPopup", sponsor);
+		/* The liquids of sudden death: a trigger on the Water layer that drowns helmets; water shows its surface frames. */
+		foreach (string liquid in new[] { "Water", "Lava", "Oil" }) {
+			GameObject prefab = Engine.Prefab(liquid);
+			prefab.layer = LayerMask.NameToLayer("Water");
+			prefab.tag = "Water";
+			prefab.AddComponent<SpriteRenderer>().sprite = new Sprite { name = liquid.ToLower() };
+			prefab.AddComponent<PolygonCollider2D>().isTrigger = true;
+			if (liquid == "Water") {
+				foreach (string part in new[] { "bottom", "front1", "front2", "front3", "back1", "back2", "back3" }) {
+					Child(prefab, part, typeof(SpriteRenderer));
+				}
+			}
+			Resources.Register("Sudden Death Prefabs/" + liquid, prefab);
+		}
 	}
 
 	/* A steering button: held down it steers (OnBtnDown…), let go it stops (OnBtnUp…). */
