@@ -40,16 +40,11 @@ public static partial class Scenes
 			Steering(ui, panel, "Right", "P1Right");
 			panel.SetActive(false);
 		}
-		/* The end screen: the game-over offer (x times the reward for an ad) waits hidden, and the mission bar offers its reward or twice it for an ad. */
+		/* The end screen's game-over offer (x times the reward for an ad) waits hidden. */
 		GameOverOffer offer = ui.panelClassicModeUI.GetComponent<ClassicModeUI>()._gameOverOffer;
 		Child(offer.gameObject, "Offer", typeof(SmoothPositionAnimation));
 		Buttons(offer);
 		offer.gameObject.SetActive(false);
-		ChooseMissionReward reward = ui.panelSliders.GetComponent<SliderPanel>().missionCompleteBar.gameObject.AddComponent<ChooseMissionReward>();
-		reward.sparklePrefab = Engine.Prefab("Sparkle");
-		reward.sparklePrefab.AddComponent<RectTransform>();
-		Fill(reward);
-		Buttons(reward);
 	}
 
 	static partial void MatchResources()

@@ -165,4 +165,31 @@ public class MatchPlayTests
 			Environment.SetEnvironmentVariable("GAME_NTP_SERVER", null);
 		}
 	}
+
+	[Fact]
+	public void AnInterstitialDueAfterAMatchShowsItsSponsorThenTheMenuAndNoneDuringTheCooldown()
+	{
+		Environment.SetEnvironmentVariable("GAME_REMOTE_SETTINGS", Path.Combine(AppContext.BaseDirectory, "RemoteSettings.json"));
+		try {
+			Start(Directory.CreateTempSubdirectory().FullName);
+			PlayerPrefs.SetInt("tutorialCompleted", 1);
+			Run(toMatch);
+			Run("wait 60");
+			Play(true);
+			int coins = PlayerDataManager.Instance.PlayerData.coins;
+			Assert.Equal("", Run("click Canvas/Back", "wait 1"));
+			Assert.NotNull(GameObject.Find("Canvas/InterstitialPopup(Clone)"));
+			Assert.Equal("Game", SceneManager.GetActiveScene().name);
+			Run("wait 5");
+			Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+			Assert.Equal(coins + Utils.GlobalConstants.INTERSTITIAL_COIN_REWARD, PlayerDataManager.Instance.PlayerData.coins);
+
+			Assert.Equal("", Run("click CarSelectionMenu/playButton", "wait 2", "click Canvas/TutorialButton", "wait 1", "click Canvas/Back"));
+			Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+			Assert.Null(GameObject.Find("Canvas/InterstitialPopup(Clone)"));
+		}
+		finally {
+			Environment.SetEnvironmentVariable("GAME_REMOTE_SETTINGS", null);
+		}
+	}
 }
