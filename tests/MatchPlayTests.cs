@@ -56,7 +56,13 @@ public class MatchPlayTests
 		string folder = Directory.CreateTempSubdirectory().FullName;
 		Start(folder);
 		int coins = PlayerDataManager.Instance.PlayerData.coins;
-		Assert.Equal("", Run(toMatch));
+		Assert.Equal("", Run(toMatch.Take(4).ToArray()));
+		Assert.Equal(0, MatchSettings.Instance.P2Car);
+		Assert.Equal("", Run("click CarSelectionMenu/scrollViewCarsBlueRight", "wait 0.5", "click CarSelectionMenu/scrollViewCarsBlueRight", "wait 0.5"));
+		int picked = MatchSettings.Instance.P1Car;
+		Assert.NotEqual(0, picked);
+		Assert.Equal("", Run(toMatch.Skip(4).ToArray()));
+		Assert.Equal("/Car" + picked + "(Clone)", Car(false).Split('#')[0]);
 		Assert.Equal("", Run("press Canvas/panel1PControls/Left", "wait 0.2"));
 		Assert.Equal(1f, UnityEngine.Object.FindObjectsOfType<CarBehavior>().Single(c => !c.AIControlled).Input);
 		Assert.Equal("", Run("release Canvas/panel1PControls/Left", "wait 0.2"));
