@@ -1,7 +1,8 @@
 /*
  * The start: does the engine's part for the game's scripts. It registers the scene builders,
- * loads the first scene ("Menu", or the one named on the command line), then reads commands from
- * standard input, one per line, running the frame loop between them (see README.md).
+ * loads the first scene (the one named on the command line, else "Tutorial" for a player who has
+ * not yet played it, else "Menu"), then reads commands from standard input, one per line, running
+ * the frame loop between them (see README.md).
  */
 using System;
 using UnityEngine;
@@ -12,7 +13,9 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		Scenes.Register();
-		SceneManager.LoadScene(args.Length > 0 ? args[0] : "Menu");
+		/* The tutorial scene stores its step when it hands over to the menu; until then a start plays it. */
+		bool newPlayer = PlayerPrefs.GetInt("tutorialCompleted", 0) != 1 && PlayerPrefs.GetInt("tutorialStep", 0) == 0;
+		SceneManager.LoadScene(args.Length > 0 ? args[0] : newPlayer ? "Tutorial" : "Menu");
 		Engine.Step();
 		string line;
 		while ((line = Console.ReadLine()) != null) {
