@@ -1,0 +1,106 @@
+using System;
+using System.IO;
+using System.Linq;
+using Serializer;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Utils;
+using Xunit;
+
+// The collection screen and the first-run tutorial, played from the start through the host's scenes and commands.
+public class InventoryTests
+{
+	static PlayerDataObject Data => PlayerDataManager.Instance.PlayerData;
+
+	static StringWriter Play(string scene, string folder = null)
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder ?? Directory.CreateTempSubdirectory().FullName);
+		Engine.Reset();
+		Scenes.Register();
+		SceneManager.LoadScene(scene);
+		Engine.Run(1);
+		return new StringWriter();
+	}
+
+	static void Run(StringWriter output, params string[] lines)
+	{
+		foreach (string line in lines) {
+			Commands.Run(line, output);
+		}
+	}
+
+	static void SetRarity(ContentInfoScriptable info, Rarity rarity) => GameSetup.Set(info, "_rarity", rarity);
+
+	static string Price(string slot) => GameObject.Find(slot + "/Buttons/Craft/Content/Price").GetComponent<Text>().text;
+
+	[Fact]
+	public void CraftingACarAndAHelmetFromTheInventoryOpenedThroughTheMainMenu()
+	{
+		StringWriter output = Play("Menu");
+		SetRarity(ResourceManagerMono.Instance.GetCarContentInfo(2), Rarity.Rare);
+		SetRarity(ResourceManagerMono.Instance.GetHelmetContentInfo(165), Rarity.Common);
+		SetRarity(ResourceManagerMono.Instance.GetArenaContentInfo(3), Rarity.Legendary);
+		Data.bolts = 130;
+		Run(output, "click MainMenu/Inventory", "wait 1");
+		Assert.Equal("90", Price("Car2"));
+		Assert.Equal("Car7", GameObject.Find("Car7/Buttons/Name/Label").GetComponent<Text>().text);
+		Assert.Null(GameObject.Find("Car7/Buttons/Craft"));
+
+		Run(output, "click Car2/Buttons/Craft", "wait 2", "click Dialog/Craft", "wait 4", "click Dialog/Confirm", "wait 3");
+		Assert.Equal(40, Data.bolts);
+		Assert.Contains(2, Data.openCarIds);
+		Run(output, "click Helmet165/Buttons/Craft", "wait 2", "click Dialog/Craft", "wait 4", "click Dialog/Confirm", "wait 3");
+		Assert.Equal(10, Data.bolts);
+		Assert.Contains(165, Data.openHelmetIds);
+
+		Run(output, "click Level3/Buttons/Craft", "wait 2", "click Dialog/Craft", "wait 1");
+		Assert.Equal("not_enough_bolts", GameObject.Find("Canvas/noBoltsPopupPrefab(Clone)/titleObj").GetComponent<Text>().text);
+		Run(output, "click Dialog/Close", "wait 2");
+		Assert.Equal("", output.ToString());
+		Assert.Equal(10, Data.bolts);
+		Assert.DoesNotContain(3, Data.openLevelIds);
+
+		Play("Menu", Application.persistentDataPath);
+		Assert.Equal(10, Data.bolts);
+		Assert.Contains(2, Data.openCarIds);
+		Assert.Contains(165, Data.openHelmetIds);
+	}
+
+	[Fact]
+	public void TheTutorialSceneGrantsTheFirstCarFightsThreeOpponentsAndPaysTheChestOnTheWayToTheMenu()
+	{
+		StringWriter output = Play("Tutorial");
+		Run(output, "click boxSprite", "wait 4");
+		Assert.Contains(19, Data.openCarIds);
+		Run(output, "click InvisibleButton", "wait 6", "axis HorizontalP1 1", "wait 1", "axis HorizontalP1 0");
+		foreach (int opponent in new[] { 2, 3, 4 }) {
+			Run(output, "hit Car" + opponent + "(Clone)/Helmet Car19(Clone)/Body", "wait 3");
+		}
+		Run(output, "wait 3");
+		Assert.Equal("", output.ToString());
+		int coins = Data.coins;
+		Run(output, "click rewardButton", "wait 5");
+
+		Assert.Equal("", output.ToString());
+		Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+		Assert.True(GameObject.Find("Canvas/MainMenu").activeInHierarchy);
+		Assert.Equal(coins + 700, Data.coins);
+		Assert.Equal((int)TutorialSteps.Steps.FirstMenuLoad, PlayerPrefs.GetInt("tutorialStep"));
+		Assert.Contains(19, Data.openCarIds);
+
+		// The next start goes straight to the menu.
+		Engine.Reset();
+		TextReader input = Console.In;
+		Console.SetIn(new StringReader("quit\n"));
+		try {
+			Program.Main(new string[0]);
+		}
+		finally {
+			Console.SetIn(input);
+			Environment.SetEnvironmentVariable("GAME_REMOTE_SETTINGS", null);
+			Environment.SetEnvironmentVariable("GAME_NTP_SERVER", null);
+		}
+		Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+	}
+}
