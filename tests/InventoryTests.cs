@@ -47,7 +47,7 @@ public class InventoryTests
 		Assert.Equal("Car7", GameObject.Find("Car7/Buttons/Name/Label").GetComponent<Text>().text);
 		Assert.Null(GameObject.Find("Car7/Buttons/Craft"));
 
-		Run(output, "click Car2/Buttons/Craft", "wait 2", "click Dialog/Craft", "wait 4", "click Dialog/Confirm", "wait 3");
+		Run(output, "click Car2/Buttons/Craft", "wait 3", "click Dialog/Craft", "wait 4", "click Dialog/Confirm", "wait 3");
 		Assert.Equal(40, Data.bolts);
 		Assert.Contains(2, Data.openCarIds);
 		Run(output, "click Helmet165/Buttons/Craft", "wait 2", "click Dialog/Craft", "wait 4", "click Dialog/Confirm", "wait 3");
@@ -102,5 +102,29 @@ public class InventoryTests
 			Environment.SetEnvironmentVariable("GAME_NTP_SERVER", null);
 		}
 		Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+	}
+
+	[Fact]
+	public void TheCraftVehicleTutorialStepEndsWhenTheCraftedCarsDialogIsClosed()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Directory.CreateTempSubdirectory().FullName);
+		Engine.Reset();
+		PlayerPrefs.SetInt("tutorialStep", (int)TutorialSteps.Steps.CraftVehicle);
+		PlayerPrefs.Save();
+		StringWriter output = Play("Menu", Application.persistentDataPath);
+		SetRarity(ResourceManagerMono.Instance.GetCarContentInfo(2), Rarity.Common);
+		Run(output, "click MainMenu/Inventory", "wait 1", "click Car2/Buttons/Craft", "wait 3");
+		Assert.Equal(3, TutorialSteps.CurrentStep.GetPhase());
+		Run(output, "click Dialog/Close", "wait 3");
+		Assert.Equal(2, TutorialSteps.CurrentStep.GetPhase());
+
+		Run(output, "click Car2/Buttons/Craft", "wait 3", "click Dialog/Craft", "wait 4");
+		Assert.IsType<CraftVehicle>(TutorialSteps.CurrentStep);
+		Assert.Equal(4, TutorialSteps.CurrentStep.GetPhase());
+		Run(output, "click Dialog/Confirm", "wait 3");
+		Assert.Equal("", output.ToString());
+		Assert.Equal((int)TutorialSteps.Steps.PlayPrizeMachineTwo, PlayerPrefs.GetInt("tutorialStep"));
+		Assert.Contains(2, Data.openCarIds);
+		Assert.Equal(20, Data.bolts);
 	}
 }
