@@ -1,10 +1,11 @@
 /*
  * The start: does the engine's part for the game's scripts. It registers the scene builders,
- * loads the first scene ("Menu", or the one named on the command line), then reads commands from
- * standard input, one per line, running the frame loop between them (see README.md). Unless
- * settings name others, the game's live-ops settings are the file shipped beside the host and
- * network time comes from a small time server on this machine. GAME_DEVELOPMENT_BUILD=1 makes it
- * a development build (Debug.isDebugBuild), which keeps the debug tools.
+ * loads the first scene (the one named on the command line, else "Tutorial" for a player who has
+ * not yet played it, else "Menu"), then reads commands from standard input, one per line, running
+ * the frame loop between them (see README.md). Unless settings name others, the game's live-ops
+ * settings are the file shipped beside the host and network time comes from a small time server
+ * on this machine. GAME_DEVELOPMENT_BUILD=1 makes it a development build (Debug.isDebugBuild),
+ * which keeps the debug tools.
  */
 using System;
 using System.IO;
@@ -23,7 +24,9 @@ public static class Program
 			Environment.SetEnvironmentVariable("GAME_NTP_SERVER", NtpServer.Start());
 		}
 		Scenes.Register();
-		SceneManager.LoadScene(args.Length > 0 ? args[0] : "Menu");
+		/* The tutorial scene stores its step when it hands over to the menu; until then a start plays it. */
+		bool newPlayer = PlayerPrefs.GetInt("tutorialCompleted", 0) != 1 && PlayerPrefs.GetInt("tutorialStep", 0) == 0;
+		SceneManager.LoadScene(args.Length > 0 ? args[0] : newPlayer ? "Tutorial" : "Menu");
 		Engine.Step();
 		string line;
 		while ((line = Console.ReadLine()) != null) {
