@@ -31,6 +31,10 @@ public static partial class Scenes
 	static partial void ShopResources()
 	{
 		foreach (var entry in catalog) {
+			/* The entry's shop card: amount texts, picture, buy button and ribbons. */
+			GameObject card = Engine.Prefab(entry.name + "Card");
+			card.AddComponent<RectTransform>().sizeDelta = new Vector2(150, 195);
+			Fill(card.AddComponent<IAPCard>());
 			var info = ScriptableObject.CreateInstance<IAPContentInfo>();
 			info.name = entry.name;
 			Fill(info);
@@ -50,8 +54,55 @@ public static partial class Scenes
 			Set(info, "_eventCurrencyAmount", entry.tickets);
 			Set(info, "_hotTicketAmount", entry.hotTickets);
 			Set(info, "_hotBoltAmount", entry.hotBolts);
+			Set(info, "_buttonPrefab", card);
 			Resources.Register("IAPContentInfos/ContentInfos/" + entry.name, info);
 		}
+	}
+
+	/* The shop screen: its scroll view and content with their layout, the divider with its label and the rotation
+	   controller whose default store holds the catalog; a back button and the tickets counter that offers the ticket pack; the coin
+	   counter and the currency bar that open the shop. */
+	static partial void ShopMenu(GameObject canvas, MenuHandler handler)
+	{
+		IAPShopMenu shop = handler.iapShopMenuObj.GetComponent<IAPShopMenu>();
+		GameObject view = Child(shop.gameObject, "ScrollView", typeof(ScrollRect), typeof(IAPShopScrollViewTouchDetector));
+		shop.ScrollViewRect = (RectTransform)view.transform;
+		shop.ScrollViewRect.sizeDelta = new Vector2(800, 215);
+		shop.scrollViewContent.SetParent(view.transform, false);
+		shop.scrollViewContent.gameObject.AddComponent<HorizontalLayoutGroup>();
+		shop.NormalDividerPrefab = Engine.Prefab("NormalDivider");
+		shop.NormalDividerPrefab.AddComponent<RectTransform>().sizeDelta = new Vector2(60, 195);
+		Child(shop.NormalDividerPrefab, "Label", typeof(Text));
+		var store = ScriptableObject.CreateInstance<IAPSetTimeTemplate>();
+		Fill(store);
+		Set(store, "_iapContent", Resources.LoadAll<IAPContentInfo>("IAPContentInfos/ContentInfos"));
+		Set(shop._rotationController, "DefaultStore", store);
+		GameObject back = Child(shop.gameObject, "Back", typeof(SoundButton));
+		back.AddComponent<MenuButton>().isBackButton = true;
+		back.GetComponent<Button>().onClick.AddPersistentListener(back.GetComponent<MenuButton>(), "Transition");
+		TicketCounter tickets = Child(shop.gameObject, "TicketCounter").AddComponent<TicketCounter>();
+		Set(tickets, "_ticketCountText", Child(tickets.gameObject, "Count", typeof(Text)).GetComponent<Text>());
+		GameObject more = Child(tickets.gameObject, "MoreTickets", typeof(SoundButton));
+		more.GetComponent<Button>().onClick.AddPersistentListener(tickets, "OnClickMoreTickets");
+
+		handler.coinCounterPrefab = Child(canvas, "CoinCounter", typeof(SoundButton), typeof(CoinCounter));
+		handler.coinCounterPrefab.GetComponent<Button>().onClick.AddPersistentListener(handler.coinCounterPrefab.GetComponent<CoinCounter>(), "OnClickIap");
+		GameObject bar = Child(canvas, "CurrencyBar");
+		bar.SetActive(false);
+		var counters = new (CurrencyType currency, string tab)[] { (CurrencyType.Coins, "coins"), (CurrencyType.Tickets, "tickets"), (CurrencyType.HotTickets, "obdeliaTab") };
+		GameObject[] objects = counters.Select(c => {
+			GameObject counter = Child(bar, c.currency + "Counter", typeof(SoundButton));
+			MenuCurrencyCounter currencyCounter = counter.AddComponent<MenuCurrencyCounter>();
+			Fill(currencyCounter);
+			currencyCounter.Currency = c.currency;
+			counter.GetComponent<Button>().onClick.AddPersistentListener(currencyCounter, "OnClickCurrencyCounter", c.tab);
+			return counter;
+		}).ToArray();
+		var currencyBar = bar.AddComponent<ZENBERA.Menu.CurrencyBarHandler>();
+		Set(currencyBar, "currencyGameObjets", objects);
+		Set(currencyBar, "defaultCurrencies", counters.Select(c => c.currency).ToArray());
+		Fill(currencyBar);
+		bar.SetActive(true);
 	}
 
 	/* A dialog prefab for each DADialog type the code shows, with the parts each one's SetUp finds. */
