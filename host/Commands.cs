@@ -145,7 +145,7 @@ public static class Commands
 
 	/// <summary>
 	/// The renderer's stand-in: prints the active texts, images and buttons, each with the path
-	/// that click takes.
+	/// that click takes, and the input fields with the path that type takes.
 	/// </summary>
 	public static void Show(TextWriter output)
 	{
@@ -159,6 +159,9 @@ public static class Commands
 		}
 		foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.IsInteractable())) {
 			output.WriteLine("button " + Path(button.transform));
+		}
+		foreach (InputField field in UnityEngine.Object.FindObjectsOfType<InputField>().Where(f => f.IsInteractable())) {
+			output.WriteLine("input  " + Path(field.transform) + ": " + field.text);
 		}
 		foreach (EventTrigger trigger in UnityEngine.Object.FindObjectsOfType<EventTrigger>().Where(t => t.isActiveAndEnabled)) {
 			output.WriteLine("press  " + Path(trigger.transform));

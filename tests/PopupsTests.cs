@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Utils;
@@ -145,9 +146,12 @@ public class PopupsTests : IDisposable
 	public void AGermanPlayerGetsTheLicenceGivesANicknameAndAgeAndConsentAndTheSaveKeepsThem()
 	{
 		Returning("DE");
-		Assert.Contains("driversLisenceAchievedPopup(Clone)/titleObj: congrats", Screen());
+		string screen = Screen();
+		Assert.Contains("driversLisenceAchievedPopup(Clone)/titleObj: congrats", screen);
 		Assert.Equal("", Play("click driversLisenceAchievedPopup(Clone)/button1Obj", "wait 0.1"));
-		Assert.Contains("driversLisencePopup(Clone)/titleObj: drive_ahead_racing_lisence", Screen());
+		screen = Screen();
+		Assert.Contains("text   /Canvas/driversLisencePopup(Clone)/titleObj: drive_ahead_racing_lisence", screen);
+		Assert.Contains("input  /Canvas/driversLisencePopup(Clone)/nicknameField: ", screen);
 		Assert.Equal("", Play("type driversLisencePopup(Clone)/nicknameField Speedy", "click driversLisencePopup(Clone)/ImOver16", "wait 0.1"));
 		Assert.Null(GameObject.Find("driversLisencePopup(Clone)"));
 		Assert.Contains("consentPopup(Clone)/titleObj: get_better_ads", Screen());
@@ -194,6 +198,46 @@ public class PopupsTests : IDisposable
 		Assert.Equal("driveahead!", form["gameName"]);
 		Assert.Null(GameObject.Find("dataRequestPopup(Clone)"));
 		Assert.False(DataCollectionSettings.IsDataRemovalRequested);
+		AssertNoException();
+	}
+
+	// The path show prints for the player's car or the AI's.
+	string Car(bool ai) => Regex.Matches(Screen(), @"^car +(\S+): player (\d)( \(AI\))?", RegexOptions.Multiline)
+		.Single(m => m.Groups[3].Success == ai && (ai || m.Groups[2].Value == "1")).Groups[1].Value;
+
+	[Fact]
+	public void TheDailyChallengeShowsItsProgressAndItsRewardIsPaidOnTheMenuAfterTheWin()
+	{
+		Returning("US", 4);
+		Play("click dailyRewardPopUpPrefab(Clone)/closeButton");
+		Assert.Null(GameManager.Instance.CurrentDailyChallenge);
+		Data.openCarIds.UnionWith(new[] { 2, 3, 4, 19 });
+		GameManager.Instance.RefreshPlayerLevel();
+		Assert.True(GameManager.Instance.PlayerLevel >= 1);
+		Assert.Equal("", Play("click MainMenu/ModeSelection", "wait 1", "click ModeSelectionMenu/Back", "wait 1", "click MainMenu/DailyChallenge", "wait 0.1"));
+		string screen = Screen();
+		Assert.Contains("_dailyChallengeItemPrefab(Clone)/_missionDescription: win_x_games 3", screen);
+		Assert.Contains("_dailyChallengeItemPrefab(Clone)/_progression: 0/3", screen);
+
+		// Two of the three games won earlier today; the third one now.
+		Data.dailyChallenge.endConditions[0].amountComplete = Data.dailyChallenge.status = 2;
+		Assert.Equal("", Play("click dailyChallengePopupPrefab(Clone)/Play", "wait 1", "click ModeSelectionMenu/Classic1P", "wait 1",
+			"click CarSelectionMenu/playButton", "wait 2", "click Canvas/TutorialButton", "wait 1"));
+		for (int round = 0; round < 5; round++) {
+			Assert.Equal("", Play("hit " + Car(true) + "/Helmet " + Car(false) + "/Body", "wait 6"));
+		}
+		Assert.Equal(3, Data.dailyChallenge.status);
+		int coins = Data.coins;
+		Assert.Equal("", Play("click Canvas/Back", "wait 6"));
+		Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+		screen = Screen();
+		Assert.Contains("dailyChallengeRewardPopupPrefab(Clone)/titleObj: daily_challenge_complete", screen);
+		Assert.Equal("", Play("click dailyChallengeRewardPopupPrefab(Clone)/button1Obj", "wait 1"));
+		Assert.Equal(coins + 50 * GameManager.Instance.GetRewardMultiplier(), Data.coins);
+		Assert.Null(GameObject.Find("dailyChallengeRewardPopupPrefab(Clone)"));
+		Launch();
+		Assert.Equal(coins + 50 * GameManager.Instance.GetRewardMultiplier(), Data.coins);
+		Assert.Null(GameObject.Find("dailyChallengeRewardPopupPrefab(Clone)"));
 		AssertNoException();
 	}
 }
