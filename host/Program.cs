@@ -24,7 +24,8 @@ public static class Program
 		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_NTP_SERVER"))) {
 			Environment.SetEnvironmentVariable("GAME_NTP_SERVER", NtpServer.Start());
 		}
-		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_WEB_SERVER"))) {
+		string webServer = Environment.GetEnvironmentVariable("GAME_WEB_SERVER");
+		if (string.IsNullOrEmpty(webServer)) {
 			Environment.SetEnvironmentVariable("GAME_WEB_SERVER", DataRequestService.Start());
 		}
 		Scenes.Register();
@@ -38,6 +39,8 @@ public static class Program
 				break;
 			}
 		}
+		/* The service stand-in ends with the start, and so does the setting that points at it. */
+		Environment.SetEnvironmentVariable("GAME_WEB_SERVER", webServer);
 		return 0;
 	}
 }
