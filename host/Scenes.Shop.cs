@@ -105,7 +105,20 @@ public static partial class Scenes
 		bar.SetActive(true);
 	}
 
-	/* A dialog prefab for each DADialog type the code shows, with the parts each one's SetUp finds. */
+	/* The backdrop behind the dialogs, fading in a quarter of a second. */
+	static void Fade(FadeScreen fade)
+	{
+		fade.fadeEasingCurve = Easing();
+		fade.fadeEasingSpeed = 4f;
+	}
+
+	static AnimationCurve Easing()
+	{
+		return new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
+	}
+
+	/* A dialog prefab for each DADialog type the code shows, with the parts each one's SetUp finds; hidden until the manager opens it,
+	   but for the item reward, whose SetUp finds its close button among the active objects. */
 	static DADialog[] Dialogs()
 	{
 		var types = new (DADialogManager.DADialogType type, Type dialog)[] {
@@ -117,13 +130,21 @@ public static partial class Scenes
 		return types.Select(t => {
 			GameObject prefab = Engine.Prefab(t.dialog.Name);
 			prefab.AddComponent<RectTransform>();
-			prefab.AddComponent<ScaleAnimationEffect>();
-			if (t.dialog == typeof(ItemRewardDialog)) {
-				prefab.AddComponent<CoroutineController>();
+			ScaleAnimationEffect scale = prefab.AddComponent<ScaleAnimationEffect>();
+			scale.scaleInEasing = scale.scaleOutEasing = Easing();
+			scale.scaleInSpeed = scale.scaleOutSpeed = 4f;
+			if (t.dialog == typeof(ItemRewardDialog) || t.dialog == typeof(BoughtItemDialog)) {
+				Fill(prefab.AddComponent<CoroutineController>());
 			}
 			var dialog = (DADialog)prefab.AddComponent(t.dialog);
 			dialog.DialogType = t.type;
 			Fill(dialog);
+			if (dialog is ItemRewardDialog) {
+				Child(prefab, "Button", typeof(SoundButton));
+			}
+			if (dialog is BoughtItemDialog bought) {
+				bought.BoltParticles.AddComponent<CoroutineAnimation>();
+			}
 			if (dialog is InfoScrollDialog scroll) {
 				GameObject view = Child(prefab, "ScrollView", typeof(ScrollRect));
 				scroll.ContentHolder.transform.SetParent(view.transform, false);
@@ -134,6 +155,7 @@ public static partial class Scenes
 				Child(Child(scroll.ScrollElementPrefabDoubleRow, "ImageParent"), "Image", typeof(Image));
 				Child(scroll.ScrollElementPrefabDoubleRow, "Text", typeof(Text));
 			}
+			prefab.SetActive(dialog is ItemRewardDialog);
 			return dialog;
 		}).ToArray();
 	}

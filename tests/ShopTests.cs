@@ -45,6 +45,17 @@ public class ShopTests
 		Assert.Equal("mission_stadiums", GameObject.Find("ModeSelectionMenu/missionButtonText").GetComponent<Text>().text);
 	}
 
+	[Fact]
+	public void TheAchievementCarIsGrantedOnTheNextMenuOnceItsMissionsAreDone()
+	{
+		NewPlayer();
+		PlayerDataManager.Instance.PlayerData.statistics.MissionCompleted = 10;
+		Assert.Equal("", Run("click MainMenu/ModeSelection", "wait 1").ToString());
+		Assert.Contains((int)CarID.monster, PlayerDataManager.Instance.PlayerData.openCarIds);
+		Assert.Equal(4, GameManager.Instance.PlayerXP);
+		Assert.Equal("achievement_rarity", GameObject.Find("DADialogManager/ItemRewardDialog(Clone)/ItemRarity").GetComponent<Text>().text);
+	}
+
 	/* A new player with the live-ops settings and network time the start uses, on the main menu with the billing initialised. */
 	static void NewPlayerOnline()
 	{
