@@ -199,7 +199,7 @@ public static partial class Scenes
 		return mission;
 	}
 
-	/* A calendar month whose days are classic matches won in the given number of rounds. */
+	/* A calendar month whose days are classic matches: win the given number of rounds before losing the match. */
 	static MissionLayout Month(DateTime month, int rounds)
 	{
 		MissionLayout layout = Layout(MissionPoolType.ClassicStadium, Enumerable.Range(1, DateTime.DaysInMonth(month.Year, month.Month)).ToArray());
@@ -210,7 +210,7 @@ public static partial class Scenes
 			mission.missionDescription = "mission_win_rounds";
 			mission.missionDescriptionReplaceStrings = new[] { rounds.ToString() };
 			mission.endConditions = new[] { new Serializer.Mission.EndCondition(true, Serializer.Mission.EndConditionType.WinRounds, rounds),
-				new Serializer.Mission.EndCondition(false, Serializer.Mission.EndConditionType.LoseRounds, 1) };
+				new Serializer.Mission.EndCondition(false, Serializer.Mission.EndConditionType.LoseGames, 1) };
 			mission.rewards = new[] { new Reward(Utils.RewardType.Coins, 100) };
 		}
 		return layout;

@@ -1,10 +1,12 @@
 /*
  * Lays out a calendar month on the calendar screen each time it is shown. The day slots below it,
  * in order, form the grid: the days start on the Monday column of the month's first day, the
- * month's chests fill the cells right after the last day, and the other cells stay empty. A slot
- * that starts an unlock (a rewarded video or event tickets) is kept as pending with its mission
- * id; resolving it adds the id to the player's unlocked daily or event missions, saves, and lets
- * the slot open its mission card.
+ * month's chests fill the cells right after the last day, and the other cells stay empty. The slot
+ * whose mission card opens becomes the selected one (the previous one is deselected), and while
+ * video recording is supported the card's replay cards then fetch the day's record and featured
+ * replays. A slot that starts an unlock (a rewarded video or event tickets) is kept as pending
+ * with its mission id; resolving it adds the id to the player's unlocked daily or event missions,
+ * saves, and lets the slot open its mission card.
  */
 using System;
 using Serializer;
@@ -18,8 +20,30 @@ public class CalendarController : MonoBehaviour
 
 	int _pendingMissionID;
 	DACalendarSlot _pendingSlot;
+	DACalendarSlot _selectedDASlot;
 
-	public DACalendarSlot SelectedDASlot { get; set; }
+	public DACalendarSlot SelectedDASlot
+	{
+		get { return _selectedDASlot; }
+		set
+		{
+			if (_selectedDASlot != null)
+			{
+				_selectedDASlot.IsSelected = false;
+			}
+			_selectedDASlot = value;
+			if (value == null)
+			{
+				return;
+			}
+			value.IsSelected = true;
+			if (SingletonBase<ResourceManagerMono>.Instance.IsVideoRecordingEnabled())
+			{
+				dailyMissionCard.replayCardRecord.ShowMissionReplay(dailyMissionCard.Mission, ReplayCard.MissionReplayType.WorldRecord);
+				dailyMissionCard.replayCardFeatured.ShowMissionReplay(dailyMissionCard.Mission, ReplayCard.MissionReplayType.Featured);
+			}
+		}
+	}
 
 	void OnEnable()
 	{

@@ -45,8 +45,8 @@ namespace UnityEngine
 		{
 			LoadPending();
 			Time.BeginFrame();
-			foreach (Action a in later.ToArray()) { later.Remove(a); Guard(a); }
 			RunStarts();
+			foreach (Action a in later.ToArray()) { later.Remove(a); Guard(a); }
 			while (Time.NextFixedStep())
 			{
 				Time.inFixedStep = true;
