@@ -81,7 +81,7 @@ public class CalendarTests
 		PlayerDataObject data = PlayerDataManager.Instance.PlayerData;
 		DateTime today = GameManager.Instance.today.Date;
 		int id = MissionManager.Instance.GetMissionIDFromDate(today);
-		Play("click MainMenu/ModeSelection", "wait 1", "click ModeSelectionMenu/SuperstarStadium", "wait 1");
+		Play("click MainMenu/ModeSelection", "wait 1", "click ModeSelectionMenu/dailyTrialButton", "wait 1");
 		Play("click " + Slot("SuperstarStadiumMenu", today), "wait 1");
 		Assert.Equal(DailyMissionStatus.Open, GameObject.Find(Slot("SuperstarStadiumMenu", today)).GetComponent<DACalendarSlot>().DailyMissionStatus);
 
@@ -144,7 +144,7 @@ public class CalendarTests
 		Start(4);
 		GameManager.Instance.VideoRecordingManager.videoRecorder = new SupportedRecorder();
 		DateTime today = GameManager.Instance.today.Date;
-		Play("click MainMenu/ModeSelection", "wait 1", "click ModeSelectionMenu/SuperstarStadium", "wait 1");
+		Play("click MainMenu/ModeSelection", "wait 1", "click ModeSelectionMenu/dailyTrialButton", "wait 1");
 		Play("click " + Slot("SuperstarStadiumMenu", today), "wait 1");
 
 		DailyMissionCard card = GameObject.Find("SuperstarStadiumMenu/DailyMissionCard").GetComponent<DailyMissionCard>();

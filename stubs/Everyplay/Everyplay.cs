@@ -1,5 +1,6 @@
 // Stand-in for the Everyplay SDK's replay API (Everyplay.MakeRequest), through which replays are fetched: no
-// Everyplay server is reached, so there are no replays; every request fails on a later frame, as it does offline.
+// Everyplay server is reached, so there are no replays; every request fails two frames later, as it does offline
+// (after the Start of whatever the asking frame brought up).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -11,6 +12,6 @@ public static class Everyplay
 
 	public static void MakeRequest(string method, string url, Dictionary<string, object> data, RequestReadyDelegate readyDelegate, RequestFailedDelegate failedDelegate)
 	{
-		Engine.Later(() => failedDelegate?.Invoke("Everyplay cannot be reached"));
+		Engine.Later(() => Engine.Later(() => failedDelegate?.Invoke("Everyplay cannot be reached")));
 	}
 }

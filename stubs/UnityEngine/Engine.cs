@@ -45,8 +45,8 @@ namespace UnityEngine
 		{
 			LoadPending();
 			Time.BeginFrame();
-			RunStarts();
 			foreach (Action a in later.ToArray()) { later.Remove(a); Guard(a); }
+			RunStarts();
 			while (Time.NextFixedStep())
 			{
 				Time.inFixedStep = true;
