@@ -127,6 +127,29 @@ public class CalendarTests
 		Assert.Equal(id, MissionManager.Instance.Mission.MissionID);
 	}
 
+	[Fact]
+	public void AnEventDayDearerThanTheTicketsLeftIsRefusedWithTheTicketOffer()
+	{
+		Start(2);
+		PlayerDataObject data = PlayerDataManager.Instance.PlayerData;
+		DateTime today = GameManager.Instance.today.Date;
+		Play("click MainMenu/ModeSelection", "wait 1", "click ModeSelectionMenu/eventStadiumButton", "wait 1");
+		for (int popup = 1; popup <= 5; popup++) {
+			Play("click eventCalendarInfoPopup" + popup + "(Clone)/button1Obj", "wait 1");
+		}
+		data.AddEventCurrency(1 - data.eventCurrency, Utils.EventCurrencySinkOrSource.EventCalendarPlay, "");
+
+		Play("click " + Slot("EventCalendar", today), "wait 1");
+
+		Assert.Equal(1, data.eventCurrency);
+		Assert.DoesNotContain(MissionManager.Instance.GetMissionIDFromDate(today, Utils.CalendarType.Event), data.unlockedEventMissions);
+		Assert.Equal(DailyMissionStatus.Locked, GameObject.Find(Slot("EventCalendar", today)).GetComponent<DACalendarSlot>().DailyMissionStatus);
+		Assert.Null(GameObject.Find("unlockEventMissionPopup(Clone)"));
+		Commands.Show(output);
+		Assert.Contains("text   /Canvas/eventCurrencyIapPopupPrefab(Clone)/descriptionObj: get_more_tickets", output.ToString());
+		Assert.Null(GameObject.Find("EventCalendar/DailyMissionCard"));
+	}
+
 	// A device whose recorder is supported, so the mission card's replay cards are in use.
 	class SupportedRecorder : IVideoRecorder
 	{
