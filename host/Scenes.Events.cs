@@ -87,4 +87,21 @@ public static partial class Scenes
 		/* The time attack menu's background shows the monster car when the rewards name none. */
 		Set(refs, "_carContentInfoEntries", refs.CarContentInfoEntries.Append(Info<CarContentInfoScriptable>(ItemType.Car, (int)CarID.monster, Car((int)CarID.monster))).ToArray());
 	}
+
+	static partial void EventsResources()
+	{
+		/* The ticket packs the event menus and the time attack's end screen offer when tickets run out. */
+		foreach ((string sku, int tickets, int hotTickets) in new[] { ("sku_event_currency_pack", 10, 0), ("sku_small_hot_tickets_pack", 0, 5),
+			("sku_large_hot_tickets_pack", 0, 15), ("sku_medium_hot_tickets_sale_pack", 0, 10) }) {
+			var pack = ScriptableObject.CreateInstance<IapControllers.IAPContentInfo>();
+			pack.name = sku;
+			Fill(pack);
+			Set(pack, "_IAPSKUString", sku);
+			Set(pack, "_googlePlayName", sku);
+			Set(pack, "_isConsumable", true);
+			Set(pack, "_eventCurrencyAmount", tickets);
+			Set(pack, "_hotTicketAmount", hotTickets);
+			Resources.Register("IAPContentInfos/ContentInfos/" + sku, pack);
+		}
+	}
 }
