@@ -5,6 +5,7 @@
  */
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Utils;
@@ -19,6 +20,31 @@ public static partial class Scenes
 		CarSlot(timeAttack.gameObject, "Car0", 0, "_timeAttackMenu", timeAttack);
 		ModeSelectionMenu modes = handler.modeSelectionMenuObj.GetComponent<ModeSelectionMenu>();
 		TimedButton(modes.transform.Find("SpecialTimeAttackMenu").gameObject, LiveOpsEventType.SpecialTimeAttack, UnlockedContentWithPlayerLevel.None, "wheels_on_wednesday");
+		RaidMenu(handler.raidBossMenuPrefab.GetComponent<RaidBossMenu>(), modes.transform.Find("RaidBoss").gameObject);
+	}
+
+	/* The raid boss menu: four car slots, the stage badge on its progression bar, a number per stage; its entry button opens at level 2 during the raid. */
+	static void RaidMenu(RaidBossMenu raid, GameObject entry)
+	{
+		for (int i = 0; i < 4; i++) {
+			CarSlot(raid.gameObject, "Car" + i, i, "_raidBossMenu", raid);
+		}
+		RaidBossLevelBadge badge = (RaidBossLevelBadge)typeof(RaidBossMenu).GetField("_levelBadge", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(raid);
+		Transform stages = Child(badge.gameObject, "Progression").transform;
+		Set(badge, "_progressionBG", stages);
+		Set(badge, "_stageIndicator", Child(badge.gameObject, "Marker").transform);
+		var numbers = new Sprite[4];
+		for (int i = 0; i < numbers.Length; i++) {
+			Child(stages.gameObject, "Stage" + i).transform.localPosition = new Vector3(100 * i, 0, 0);
+			numbers[i] = new Sprite { name = "Boss" + (i + 1) };
+		}
+		Set(raid, "bossNumbers", numbers);
+		if (entry.GetComponent<Image>() == null) entry.AddComponent<Image>();
+		EnterRaidBossButton enter = entry.AddComponent<EnterRaidBossButton>();
+		Set(enter, "_timerText", Child(entry, "Timer", typeof(Text)).GetComponent<Text>());
+		Set(enter, "_titleText", Child(entry, "Title", typeof(Text)).GetComponent<Text>());
+		Set(enter, "_disabled", Child(entry, "Disabled"));
+		Set(enter, "_objectsToDisableOutsideEvent", new GameObject[0]);
 	}
 
 	/* The full-screen picker every car slot opens: one car a row, every row in reach (click CarList/Row <n>/CarItem(Clone)). */
@@ -82,14 +108,72 @@ public static partial class Scenes
 		Set(timed, "itemsToEnableWhenNotActive", new GameObject[0]);
 	}
 
+	/* The raid boss: a car whose helmet takes the hits for the boss (BossHelmet, BossController, BossSounds). */
+	const int bossCar = 100;
+
 	static partial void EventsContent(ContentInfoReferences refs)
 	{
+		CarContentInfoScriptable boss = Info<CarContentInfoScriptable>(ItemType.Car, bossCar, Boss());
+		Set(boss, "_rarity", Rarity.Boss);
+		Set(boss, "_gameAvailibility", UnlockedBy.NotAvailableAtAll);
+		Set(refs, "_carContentInfoEntries", refs.CarContentInfoEntries.Append(boss).ToArray());
+		/* One stage a mission: the boss alone, against the player's four cars, until it falls or the event time runs out. */
+		MissionLayout raid = Layout(Serializer.MissionPoolType.Tutorial, 30001, 30002, 30003, 30004);
+		foreach (MissionTemplate m in raid.Missions) {
+			m.gameMode = GameMode.RaidBoss;
+			m.carPoolP1 = new CarID[0];
+			m.helmetPoolP1 = new HelmetID[0];
+			m.useMultipleCarsSelectedByPlayer = true;
+			m.carPoolP2 = new[] { (CarID)bossCar };
+			m.spawnEnemies = 1;
+			m.suddenDeathEnabled = false;
+			m.winByTime = true;
+			m.winTime = 60f;
+			m.playerToWinByTime = 2;
+			m.showTimer = true;
+			m.endConditions = new[] { new Serializer.Mission.EndCondition(true, Serializer.Mission.EndConditionType.KillBoss, 1) };
+		}
+		Set(refs, "_bossLayouts", new[] { raid });
 		/* The time attack menu's background shows the monster car when the rewards name none. */
 		Set(refs, "_carContentInfoEntries", refs.CarContentInfoEntries.Append(Info<CarContentInfoScriptable>(ItemType.Car, (int)CarID.monster, Car((int)CarID.monster))).ToArray());
 	}
 
+	static GameObject Boss()
+	{
+		GameObject car = Car(bossCar);
+		GameObject helmet = car.transform.Find("Helmet").gameObject;
+		UnityEngine.Object.DestroyImmediate(helmet.GetComponent<HelmetBehavior>());
+		helmet.AddComponent<RaidBoss.BossHelmet>();
+		Fill(helmet.GetComponent<RaidBoss.BossSounds>());
+		Fill(helmet.GetComponent<RaidBoss.BossController>());
+		return car;
+	}
+
+	static partial void EventsGame(GameObject canvas, GameUI ui)
+	{
+		/* The raid HUD: the boss health bar inside its frame (the frame's holder hides with a beaten boss), the player's four car icons. */
+		RaidBossUI raid = ui.panelRaidBossUI.GetComponent<RaidBossUI>();
+		Image health = (Image)typeof(RaidBossUI).GetField("_healthBar", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(raid);
+		health.transform.SetParent(Child(Child(raid.gameObject, "BossHealth"), "Frame").transform, false);
+		Set(raid, "_cars", Enumerable.Range(0, 4).Select(i => Child(raid.gameObject, "CarIcon" + i, typeof(Image)).GetComponent<Image>()).ToArray());
+		/* A beaten stage offers the mission's coins on the raid panel's own slider bar. */
+		SliderPanel sliders = (SliderPanel)typeof(RaidBossUI).GetField("_sliderPanelScript", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(raid);
+		Slider bar = sliders.missionCompleteBar;
+		Fill(bar);
+		bar.gameObject.AddComponent<CanvasGroup>();
+		bar.gameObject.AddComponent<Animator>();
+		ChooseMissionReward reward = bar.gameObject.AddComponent<ChooseMissionReward>();
+		reward.sparklePrefab = Engine.Prefab("Sparkle");
+		reward.sparklePrefab.AddComponent<RectTransform>();
+		Fill(reward);
+		Buttons(reward);
+	}
+
 	static partial void EventsResources()
 	{
+		GameObject shield = Engine.Prefab("HelmetShieldEffect");
+		shield.AddComponent<SpriteRenderer>();
+		Resources.Register("Level Items/HelmetShieldEffect", shield);
 		/* The ticket packs the event menus and the time attack's end screen offer when tickets run out. */
 		foreach ((string sku, int tickets, int hotTickets) in new[] { ("sku_event_currency_pack", 10, 0), ("sku_small_hot_tickets_pack", 0, 5),
 			("sku_large_hot_tickets_pack", 0, 15), ("sku_medium_hot_tickets_sale_pack", 0, 10) }) {
