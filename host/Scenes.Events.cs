@@ -20,11 +20,11 @@ public static partial class Scenes
 		CarSlot(timeAttack.gameObject, "Car0", 0, "_timeAttackMenu", timeAttack);
 		ModeSelectionMenu modes = handler.modeSelectionMenuObj.GetComponent<ModeSelectionMenu>();
 		TimedButton(modes.transform.Find("SpecialTimeAttackMenu").gameObject, LiveOpsEventType.SpecialTimeAttack, UnlockedContentWithPlayerLevel.None, "wheels_on_wednesday");
-		RaidMenu(handler.raidBossMenuPrefab.GetComponent<RaidBossMenu>(), modes.transform.Find("RaidBoss").gameObject);
+		RaidMenu(handler.raidBossMenuPrefab.GetComponent<RaidBossMenu>());
 	}
 
-	/* The raid boss menu: four car slots, the stage badge on its progression bar, a number per stage; its entry button opens at level 2 during the raid. */
-	static void RaidMenu(RaidBossMenu raid, GameObject entry)
+	/* The raid boss menu: four car slots, the stage badge on its progression bar, a number per stage. */
+	static void RaidMenu(RaidBossMenu raid)
 	{
 		for (int i = 0; i < 4; i++) {
 			CarSlot(raid.gameObject, "Car" + i, i, "_raidBossMenu", raid);
@@ -39,12 +39,6 @@ public static partial class Scenes
 			numbers[i] = new Sprite { name = "Boss" + (i + 1) };
 		}
 		Set(raid, "bossNumbers", numbers);
-		if (entry.GetComponent<Image>() == null) entry.AddComponent<Image>();
-		EnterRaidBossButton enter = entry.AddComponent<EnterRaidBossButton>();
-		Set(enter, "_timerText", Child(entry, "Timer", typeof(Text)).GetComponent<Text>());
-		Set(enter, "_titleText", Child(entry, "Title", typeof(Text)).GetComponent<Text>());
-		Set(enter, "_disabled", Child(entry, "Disabled"));
-		Set(enter, "_objectsToDisableOutsideEvent", new GameObject[0]);
 	}
 
 	/* The full-screen picker every car slot opens: one car a row, every row in reach (click CarList/Row <n>/CarItem(Clone)). */
@@ -134,8 +128,6 @@ public static partial class Scenes
 			m.endConditions = new[] { new Serializer.Mission.EndCondition(true, Serializer.Mission.EndConditionType.KillBoss, 1) };
 		}
 		Set(refs, "_bossLayouts", new[] { raid });
-		/* The time attack menu's background shows the monster car when the rewards name none. */
-		Set(refs, "_carContentInfoEntries", refs.CarContentInfoEntries.Append(Info<CarContentInfoScriptable>(ItemType.Car, (int)CarID.monster, Car((int)CarID.monster))).ToArray());
 	}
 
 	static GameObject Boss()
@@ -144,6 +136,7 @@ public static partial class Scenes
 		GameObject helmet = car.transform.Find("Helmet").gameObject;
 		UnityEngine.Object.DestroyImmediate(helmet.GetComponent<HelmetBehavior>());
 		helmet.AddComponent<RaidBoss.BossHelmet>();
+		car.GetComponent<CarBehavior>().rarity = Rarity.Boss;
 		Fill(helmet.GetComponent<RaidBoss.BossSounds>());
 		Fill(helmet.GetComponent<RaidBoss.BossController>());
 		return car;
@@ -174,18 +167,12 @@ public static partial class Scenes
 		GameObject shield = Engine.Prefab("HelmetShieldEffect");
 		shield.AddComponent<SpriteRenderer>();
 		Resources.Register("Level Items/HelmetShieldEffect", shield);
-		/* The ticket packs the event menus and the time attack's end screen offer when tickets run out. */
-		foreach ((string sku, int tickets, int hotTickets) in new[] { ("sku_event_currency_pack", 10, 0), ("sku_small_hot_tickets_pack", 0, 5),
-			("sku_large_hot_tickets_pack", 0, 15), ("sku_medium_hot_tickets_sale_pack", 0, 10) }) {
-			var pack = ScriptableObject.CreateInstance<IapControllers.IAPContentInfo>();
-			pack.name = sku;
-			Fill(pack);
-			Set(pack, "_IAPSKUString", sku);
-			Set(pack, "_googlePlayName", sku);
-			Set(pack, "_isConsumable", true);
-			Set(pack, "_eventCurrencyAmount", tickets);
-			Set(pack, "_hotTicketAmount", hotTickets);
-			Resources.Register("IAPContentInfos/ContentInfos/" + sku, pack);
-		}
+		/* The guide the first time attack reward step queues: how to craft with the bolts it pays. */
+		GameObject guide = Engine.Prefab("ObdeLiaWednesdayWheelsEventInfoPopup06_HowToCraft");
+		guide.AddComponent<RectTransform>();
+		Fill(guide.AddComponent<ScaleAnimationEffect>());
+		DADialog dialog = guide.AddComponent<DADialog>();
+		Child(guide, "Close", typeof(SoundButton)).GetComponent<Button>().onClick.AddPersistentListener(dialog, "Close");
+		Resources.Register("Dialogs/" + guide.name, guide);
 	}
 }

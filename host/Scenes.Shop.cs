@@ -66,9 +66,9 @@ public static partial class Scenes
 		return types.Select(t => {
 			GameObject prefab = Engine.Prefab(t.dialog.Name);
 			prefab.AddComponent<RectTransform>();
-			prefab.AddComponent<ScaleAnimationEffect>();
-			if (t.dialog == typeof(ItemRewardDialog)) {
-				prefab.AddComponent<CoroutineController>();
+			Fill(prefab.AddComponent<ScaleAnimationEffect>());
+			if (t.dialog == typeof(ItemRewardDialog) || t.dialog == typeof(BoughtItemDialog)) {
+				Fill(prefab.AddComponent<CoroutineController>());
 			}
 			var dialog = (DADialog)prefab.AddComponent(t.dialog);
 			dialog.DialogType = t.type;
