@@ -94,8 +94,7 @@ public class EventsTests
 		DateTime today = DateTime.Today;
 		Start(json => json["timeattackspecial.events"] = "100,900," + today.AddDays(-1).ToString("yyyy'/'MM'/'dd HH:mm") + "," + today.AddDays(6).ToString("yyyy'/'MM'/'dd HH:mm"));
 		try {
-			// The button looks at the event every ten seconds; the first look came before the settings.
-			Play("wait 10", "click MainMenu/ModeSelection", "wait 1");
+			Play("click MainMenu/ModeSelection", "wait 1");
 			Assert.Equal("wheels_on_wednesday", GameObject.Find("SpecialTimeAttackMenu/Content/Title").GetComponent<UnityEngine.UI.Text>().text);
 			Play("click ModeSelectionMenu/SpecialTimeAttackMenu", "wait 1", "click wheelsOnWednesdayCombinedPopup(Clone)/button1Obj", "wait 1");
 			Assert.Equal(TimeAttackEvent.Special, TimeAttackMenu.TimeAttackType);
@@ -114,6 +113,63 @@ public class EventsTests
 			Play("click Canvas/Back", "wait 3", "click TimeAttackMenu/Play", "wait 1", "click CarList/Row 0/CarItem(Clone)", "wait 1", "click TimeAttackMenu/Play", "wait 1");
 			Assert.NotNull(GameObject.Find("Canvas/buyHotTicketsPopup(Clone)"));
 			Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+			GameSetup.AssertNoException();
+		}
+		finally {
+			Stop();
+		}
+	}
+
+	[Fact]
+	public void ALevelTwoPlayerPicksFourCarsHitsTheBossDownAndOpensTheLootChest()
+	{
+		Start(json => {
+			json["RaidBossStageCount"] = 1;
+			json["RaidBossMissions"] = "30001";
+			json["RaidBossStageHealths"] = "3";
+			json["RaidBossCarLoot"] = 19;
+			json["RaidBossHelmetLoot"] = 24;
+		});
+		try {
+			foreach (int id in new[] { 3, 4, 41, 86 }) {
+				Data.openCarIds.Add(id);
+			}
+			GameManager.Instance.RefreshPlayerLevel();
+			Assert.Equal(2, GameManager.Instance.PlayerLevel);
+			Play("click MainMenu/ModeSelection", "wait 1", "click ModeSelectionMenu/RaidBoss", "wait 1",
+				"click raidBossTutorialPopup1Prefab(Clone)/button1Obj", "click raidBossTutorialPopup2Prefab(Clone)/button1Obj", "click giveTicketsPopup(Clone)/button1Obj", "wait 1");
+			Assert.Equal(12, Data.eventCurrency);
+			Play("click RaidBossMenu/Play", "wait 1");
+			Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+			for (int slot = 0; slot < 4; slot++) {
+				Play("click RaidBossMenu/Car" + slot, "click CarList/Row " + slot + "/CarItem(Clone)");
+			}
+			int[] cars = PlayerDataManager.Instance.GetBossCars();
+			Assert.Equal(4, cars.Distinct().Count());
+			Assert.All(cars, id => Assert.True(PlayerDataManager.Instance.PlayerHasCar(id)));
+			Play("click RaidBossMenu/Play", "wait 2", "click Canvas/TutorialButton", "wait 3");
+			Assert.Equal(10, Data.eventCurrency);
+			Assert.Equal("Car" + cars[0] + "(Clone)", Car(false).name);
+
+			string boss = Car(true).name;
+			Assert.Equal("Car100(Clone)", boss);
+			Play("hit " + boss + "/Helmet " + Car(false).name + "/Body", "wait 0.5");
+			Assert.Equal(2, PlayerDataManager.Instance.RaidBossInfo.health);
+			Play("hit " + boss + "/Helmet " + Car(false).name + "/Body", "wait 0.5", "hit " + boss + "/Helmet " + Car(false).name + "/Body", "wait 2");
+			Assert.True(MissionManager.Instance.IsCurrentlyComplete());
+			Assert.True(PlayerDataManager.Instance.RaidBossInfo.EventCompleted);
+			Play("click missionCompleteBar/NormalReward", "wait 1");
+			Assert.Equal("you_win", GameObject.Find("panelRaidBossUI/_messageBox/_headline").GetComponent<UnityEngine.UI.Text>().text);
+			Play("click Canvas/Back", "wait 3");
+			Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+
+			// Back in the raid menu the beaten boss offers its loot chest.
+			int coins = Data.coins;
+			Play("click raidBossWinPopup(Clone)/button1Obj", "wait 5");
+			Assert.True(PlayerDataManager.Instance.RaidBossInfo.LootCollected);
+			Assert.Equal(coins + 5000, Data.coins);
+			Assert.True(PlayerDataManager.Instance.PlayerHasCar(19));
+			Assert.Equal("", output.ToString());
 			GameSetup.AssertNoException();
 		}
 		finally {
