@@ -23,7 +23,7 @@ public static partial class Scenes
 		RaidMenu(handler.raidBossMenuPrefab.GetComponent<RaidBossMenu>());
 	}
 
-	/* The raid boss menu: four car slots, the stage badge on its progression bar, a number per stage. */
+	/* The raid boss menu: four car slots, the stage badge on its progression bar, a number per stage, the fight and hunt buttons that play. */
 	static void RaidMenu(RaidBossMenu raid)
 	{
 		for (int i = 0; i < 4; i++) {
@@ -39,6 +39,9 @@ public static partial class Scenes
 			numbers[i] = new Sprite { name = "Boss" + (i + 1) };
 		}
 		Set(raid, "bossNumbers", numbers);
+		foreach (string button in new[] { "_playButton", "_huntButton" }) {
+			((SoundButton)typeof(RaidBossMenu).GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(raid)).onClick.AddPersistentListener(raid, "OnClickPlay");
+		}
 	}
 
 	/* The full-screen picker every car slot opens: one car a row, every row in reach (click CarList/Row <n>/CarItem(Clone)). */
