@@ -2,9 +2,10 @@
  * The networked game player, one per connection, created by MyNetworkManager when the match scene
  * loads. It carries its owner's steering input (synced from owner to everyone), the readiness flags
  * the server waits on (isInitialized, readyForLevelItems, readyForCars, readyToPlay) and the match
- * messages: commands go from a client to the server, RPCs from the server to the clients. A message
- * that reaches the side that sent it is ignored. The owner registers itself as GameManager's
- * multiplayer player; the player of the host's own connection is MyNetworkManager.HostPlayer.
+ * messages: commands go from a client to the server, RPCs from the server to the clients (among them
+ * the helmet hits, which only the server detects). A message that reaches the side that sent it is
+ * ignored. The owner registers itself as GameManager's multiplayer player; the player of the host's
+ * own connection is MyNetworkManager.HostPlayer.
  */
 using System;
 using System.Runtime.InteropServices;
@@ -165,6 +166,17 @@ public class Multiplayer : NetworkBehaviour
 		GameManager.Instance.multiplayerSettings.player.CallCmdSetReadyForRound();
 	}
 
+	/// <summary>
+	/// The server's helmet hit, scored on a client as the server scored it.
+	/// </summary>
+	[ClientRpc]
+	void RpcHelmetHit(int player)
+	{
+		MultiplayerScene scene = GetScene() as MultiplayerScene;
+		if (!isServer && scene != null)
+			scene.ClientHelmetHit(player);
+	}
+
 	[ClientRpc]
 	void RpcFootballGoalScored(int player)
 	{
@@ -192,7 +204,8 @@ public class Multiplayer : NetworkBehaviour
 	}
 
 	// U_NET - BEGIN FROM HERE
-	// Server and client share this process, so a command or RPC is a plain call of its method.
+	// What UNet's code generator writes: a command runs at once on the host and goes from a client to the server; an RPC
+	// goes from the server to every client, the host's own among them.
 
 	public float Networkinput
 	{
@@ -201,19 +214,20 @@ public class Multiplayer : NetworkBehaviour
 		set { SetSyncVar(value, ref input, 1u); }
 	}
 
-	public void CallCmdSetInitialized() { CmdSetInitialized(); }
-	public void CallCmdSetInput(float value) { CmdSetInput(value); }
-	public void CallCmdSetReadyForRound() { CmdSetReadyForRound(); }
-	public void CallCmdOpponentLeft(bool showWinMessage) { CmdOpponentLeft(showWinMessage); }
-	public void CallCmdSetReadyToPlay(bool readyToPlay) { CmdSetReadyToPlay(readyToPlay); }
-	public void CallRpcOpponentLeft(bool showWinMessage) { RpcOpponentLeft(showWinMessage); }
-	public void CallRpcSetReadyToPlay(bool readyToPlay) { RpcSetReadyToPlay(readyToPlay); }
+	public void CallCmdSetInitialized() { if (isServer) { CmdSetInitialized(); return; } SendCommandInternal("CmdSetInitialized"); }
+	public void CallCmdSetInput(float value) { if (isServer) { CmdSetInput(value); return; } SendCommandInternal("CmdSetInput", value); }
+	public void CallCmdSetReadyForRound() { if (isServer) { CmdSetReadyForRound(); return; } SendCommandInternal("CmdSetReadyForRound"); }
+	public void CallCmdOpponentLeft(bool showWinMessage) { if (isServer) { CmdOpponentLeft(showWinMessage); return; } SendCommandInternal("CmdOpponentLeft", showWinMessage); }
+	public void CallCmdSetReadyToPlay(bool readyToPlay) { if (isServer) { CmdSetReadyToPlay(readyToPlay); return; } SendCommandInternal("CmdSetReadyToPlay", readyToPlay); }
+	public void CallRpcOpponentLeft(bool showWinMessage) { SendRPCInternal("RpcOpponentLeft", showWinMessage); }
+	public void CallRpcSetReadyToPlay(bool readyToPlay) { SendRPCInternal("RpcSetReadyToPlay", readyToPlay); }
 	public void CallRpcPrepareClientForRound(int levelId, bool spawnSidesSwapped, int p1Car, int p2Car, int p1Helmet, int p2Helmet, bool useMultipleCars)
 	{
-		RpcPrepareClientForRound(levelId, spawnSidesSwapped, p1Car, p2Car, p1Helmet, p2Helmet, useMultipleCars);
+		SendRPCInternal("RpcPrepareClientForRound", levelId, spawnSidesSwapped, p1Car, p2Car, p1Helmet, p2Helmet, useMultipleCars);
 	}
-	public void CallRpcFootballGoalScored(int player) { RpcFootballGoalScored(player); }
-	public void CallRpcStartSuddenDeathCountdown(int seconds) { RpcStartSuddenDeathCountdown(seconds); }
-	public void CallRpcTriggerMine(NetworkInstanceId mineId) { RpcTriggerMine(mineId); }
+	public void CallRpcHelmetHit(int player) { SendRPCInternal("RpcHelmetHit", player); }
+	public void CallRpcFootballGoalScored(int player) { SendRPCInternal("RpcFootballGoalScored", player); }
+	public void CallRpcStartSuddenDeathCountdown(int seconds) { SendRPCInternal("RpcStartSuddenDeathCountdown", seconds); }
+	public void CallRpcTriggerMine(NetworkInstanceId mineId) { SendRPCInternal("RpcTriggerMine", mineId); }
 	// U_NET - END ABOVE
 }

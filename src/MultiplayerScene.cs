@@ -3,8 +3,11 @@
  * player to initialize and builds the round: the level and both cars, each car steered by its
  * player's Multiplayer object and made a network object. It sends every client the level, car and
  * helmet ids, waits until all clients report readyForCars, spawns the cars and counts down 3, 2, 1,
- * go through CountdownTick before the game starts. Clients build the round when that RPC reaches them.
- * A retry holds off until every player reports readyToPlay when WaitForPlayers is set.
+ * go through CountdownTick before the game starts. Clients build the round when that RPC reaches them,
+ * make the server's cars as they are spawned, count down the same way, and score the helmet hits the
+ * server sends. On the multiplayer entry, before any network runs, the scene starts the matchmaking
+ * with the game UI's info screen. A retry holds off until every player reports readyToPlay when
+ * WaitForPlayers is set.
  */
 using System;
 using System.Collections;
@@ -43,6 +46,46 @@ public class MultiplayerScene : ClassicScene
 		{
 			StartCoroutine(WaitForClientsAndRestartRound());
 		}
+		else if (!NetworkClient.active)
+		{
+			GameObject infoScreen = FindObjectOfType<GameUI>().multiplayerInfoScreen;
+			infoScreen.SetActive(true);
+			GameManager.Instance.GetComponent<NetworkConnector>().FindGame(infoScreen);
+		}
+	}
+
+	/// <summary>
+	/// Nothing is scored until the round's two cars are there: while waiting for the opponent, or on a
+	/// client before the server's cars are spawned.
+	/// </summary>
+	protected override void HandleHits()
+	{
+		if (cars.Count < 2)
+		{
+			return;
+		}
+		base.HandleHits();
+	}
+
+	/// <summary>
+	/// Only the server detects a hit; it sends it on to the clients.
+	/// </summary>
+	public override void HelmetHit(int player, bool ai, GameObject helmet)
+	{
+		if (NetworkServer.active)
+		{
+			GameManager.Instance.multiplayerSettings.player.CallRpcHelmetHit(player);
+		}
+		base.HelmetHit(player, ai, helmet);
+	}
+
+	public void ClientHelmetHit(int player)
+	{
+		CarBehavior car = cars.FirstOrDefault(x => x.GetPlayer() == player);
+		if (car != null)
+		{
+			base.HelmetHit(player, false, car.Helmet.gameObject);
+		}
 	}
 
 	private IEnumerator WaitForClientsAndRestartRound()
@@ -70,17 +113,34 @@ public class MultiplayerScene : ClassicScene
 		base.Retry();
 	}
 
+	/// <summary>
+	/// A client's round: the level now, each car when the server spawns it under its player's asset id.
+	/// </summary>
 	public void ClientLoadNewLevel()
 	{
-		RestartRound();
+		RestartRoundWithoutSpawning();
+		for (int player = 1; player <= 2; player++)
+		{
+			int carPlayer = player;
+			ClientScene.RegisterSpawnHandler(NetworkHash128.Parse("Car" + player), (position, assetId) => ClientSpawnCar(carPlayer, position), car => Destroy(car));
+		}
+	}
+
+	private GameObject ClientSpawnCar(int player, Vector3 position)
+	{
+		CarBehavior car = player == 1 ? LoadCar(MatchSettings.Instance.P1Car, MatchSettings.Instance.p1Helmet, 1, false, position) : LoadCar(MatchSettings.Instance.P2Car, MatchSettings.Instance.p2Helmet, 2, false, position);
+		if (cars.Count == 2)
+		{
+			StartCoroutine(Countdown());
+		}
+		return car.gameObject;
 	}
 
 	protected override void RestartRound()
 	{
-		// Clients receive the server's cars when they are spawned.
+		// A client's rounds are built by the server's RPC (ClientLoadNewLevel), not by its own round end.
 		if (!NetworkServer.active)
 		{
-			RestartRoundWithoutSpawning();
 			return;
 		}
 
@@ -91,21 +151,21 @@ public class MultiplayerScene : ClassicScene
 
 	/// <summary>
 	/// Cars of the server's round are driven by the Multiplayer object of their player number and
-	/// registered under an asset id made from that number.
+	/// registered under an asset id made from that number; a client's copies carry the same network parts.
 	/// </summary>
 	protected override CarBehavior LoadCar(int carID, int helmetID, int player, bool ai, Vector3 spawnPosition)
 	{
-		if (!NetworkServer.active || player > MyNetworkManager.Players.Count)
+		if (NetworkServer.active ? player > MyNetworkManager.Players.Count : !NetworkClient.active)
 		{
 			return base.LoadCar(carID, helmetID, player, ai, spawnPosition);
 		}
 
-		CarBehavior car = LoadCar(carID, helmetID, player, false, spawnPosition, MyNetworkManager.Players[player - 1]);
+		CarBehavior car = NetworkServer.active ? LoadCar(carID, helmetID, player, false, spawnPosition, MyNetworkManager.Players[player - 1]) : base.LoadCar(carID, helmetID, player, false, spawnPosition);
 		GameObject carObject = car.gameObject;
 		carObject.AddComponent<NetworkIdentity>().localPlayerAuthority = true;
 		carObject.AddComponent<AdvancedSyncTransform>().playerNumber = player;
 		ClientScene.RegisterPrefab(carObject, NetworkHash128.Parse("Car" + player));
-		if (_carsSpawned)
+		if (_carsSpawned && NetworkServer.active)
 		{
 			NetworkServer.Spawn(carObject);
 		}
@@ -124,7 +184,11 @@ public class MultiplayerScene : ClassicScene
 
 		cars.ForEach(x => { NetworkServer.Spawn(x.gameObject); });
 		_carsSpawned = true;
+		yield return StartCoroutine(Countdown());
+	}
 
+	private IEnumerator Countdown()
+	{
 		// The countdown runs in real time, since the round is paused until it ends.
 		for (int secondsLeft = countdownSeconds; secondsLeft >= -1; secondsLeft--)
 		{

@@ -1,9 +1,9 @@
 /*
  * Finds an online match on the local network, from the GameManager object. FindGame starts the
- * network transport, then listens for a host on the same Wi-Fi for searchTime seconds of real
- * time; when none answers, this device hosts the match through the network manager, marks its
- * lobby player ready to begin and waits for an opponent; if hosting fails, the info screen it was
- * given shows the network error. StopMatchmaking ends the search.
+ * network transport, then looks for a host at the network manager's address for searchTime seconds
+ * of real time and joins it; when none answers, this device hosts the match and waits for an
+ * opponent; if hosting fails, the info screen it was given shows the network error. Either way its
+ * lobby player is then ready to begin. StopMatchmaking ends the search.
  */
 using System.Collections;
 using System.Linq;
@@ -38,18 +38,31 @@ public class NetworkConnector : MonoBehaviour
 
 	private IEnumerator SearchAndHost()
 	{
-		// No other device on this network answers, so the search runs out and this device hosts.
-		yield return StartCoroutine(CoroutineUtils.WaitForUnscaledSeconds(searchTime));
+		NetworkClient client = NetworkManager.singleton.StartClient();
+		float searchEnd = Time.realtimeSinceStartup + searchTime;
+		while (!client.isConnected && Time.realtimeSinceStartup < searchEnd)
+		{
+			yield return null;
+		}
 		_searchRoutine = null;
 
-		if (!NetworkServer.active && !NetworkClient.active && NetworkManager.singleton.StartHost() == null)
+		if (!client.isConnected)
 		{
-			_infoScreen.GetComponent<MultiplayerInfoScreen>().ShowDisconnectedScreen();
-			yield break;
+			NetworkManager.singleton.StopClient();
+			if (NetworkManager.singleton.StartHost() == null)
+			{
+				_infoScreen.GetComponent<MultiplayerInfoScreen>().ShowDisconnectedScreen();
+				yield break;
+			}
 		}
 
-		// The host is ready to begin as soon as the lobby has its opponent.
-		NetworkLobbyPlayer localLobbyPlayer = FindObjectsOfType<NetworkLobbyPlayer>().FirstOrDefault(x => x.isLocalPlayer);
+		// The lobby begins once both players are ready (the lobby's minimum).
+		NetworkLobbyPlayer localLobbyPlayer = null;
+		while (localLobbyPlayer == null && NetworkClient.active)
+		{
+			localLobbyPlayer = FindObjectsOfType<NetworkLobbyPlayer>().FirstOrDefault(x => x.isLocalPlayer);
+			yield return null;
+		}
 		if (localLobbyPlayer != null)
 		{
 			localLobbyPlayer.SendReadyToBeginMessage();

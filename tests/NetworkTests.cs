@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
@@ -20,12 +22,18 @@ public class NetworkTests
 		GameObject bgScreen = Engine.Prefab("BgScreen");
 		new GameObject("BgScreenCamera", typeof(BgScreen)).transform.SetParent(bgScreen.transform);
 		Resources.Register("Scene/BgScreen", bgScreen);
+		var free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		int port = ((IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
 
 		GameObject infoScreen = null;
 		Engine.RegisterScene("Menu", () =>
 		{
 			new GameObject("GameManager", typeof(GameManager), typeof(NetworkConnector), typeof(MatchSettings), typeof(MissionManager), typeof(PlayerDataManager));
 			var manager = new GameObject("NetworkManager").AddComponent<MyNetworkManager>();
+			manager.networkAddress = "127.0.0.1";
+			manager.networkPort = port;
 			manager.lobbyScene = "Menu";
 			manager.playScene = "Game";
 			manager.lobbyPlayerPrefab = lobbyPlayer.GetComponent<NetworkLobbyPlayer>();

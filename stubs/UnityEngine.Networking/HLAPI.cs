@@ -1,10 +1,14 @@
-// Stand-in for Unity's UNet high-level API (UnityEngine.Networking, the legacy Multiplayer HLAPI) as a loopback:
-// the local player hosts, server and local client run in this process and share the spawned objects, the lobby
-// callbacks come in UNet's order, and no remote peer or relay is reached (a pure client finds no server).
+// Stand-in for Unity's UNet high-level API (UnityEngine.Networking, the legacy Multiplayer HLAPI) between starts of the
+// game on this machine (Transport.cs carries the messages): the server listens on NetworkManager.networkAddress and
+// networkPort, a client connects there; a host's own client shares the server's objects. Connection callbacks, lobby
+// players and their ready state, the network scene change, spawned objects with their SyncVars, [Command] and
+// [ClientRpc] calls come in UNet's order. The lobby lasts until the server changes to the play scene (here the lobby
+// waits in the play scene itself). No relay or matchmaker of Unity's is reached.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine.Networking
@@ -17,6 +21,7 @@ namespace UnityEngine.Networking
 	{
 		readonly uint m_Value;
 		public NetworkInstanceId(uint value) { m_Value = value; }
+		public uint Value => m_Value;
 		public bool IsEmpty() => m_Value == 0;
 		public static bool operator ==(NetworkInstanceId a, NetworkInstanceId b) => a.m_Value == b.m_Value;
 		public static bool operator !=(NetworkInstanceId a, NetworkInstanceId b) => a.m_Value != b.m_Value;
@@ -81,39 +86,175 @@ namespace UnityEngine.Networking
 		}
 	}
 
+	public delegate GameObject SpawnDelegate(Vector3 position, NetworkHash128 assetId);
+	public delegate void UnSpawnDelegate(GameObject spawned);
+
 	public class NetworkConnection
 	{
 		public int connectionId;
+		public bool isReady;
+		internal Link link;
 		internal readonly List<NetworkIdentity> players = new List<NetworkIdentity>();
 		public NetworkConnection(int connectionId) { this.connectionId = connectionId; }
+
+		public void Disconnect()
+		{
+			link?.Close();
+			NetworkServer.connections.Remove(this);
+		}
+
+		internal void Send(MsgType type, Action<BinaryWriter> body = null) => link?.Send(type, body);
 	}
 
+	// The client of a start: the host's own (local, sharing the server's objects) or one that reaches a server at an address.
 	public class NetworkClient
 	{
 		static readonly List<NetworkClient> allClients = new List<NetworkClient>();
+		internal static readonly Dictionary<NetworkInstanceId, NetworkIdentity> objects = new Dictionary<NetworkInstanceId, NetworkIdentity>();
 		public static bool active => allClients.Count > 0;
 		public NetworkConnection connection { get; internal set; }
 		public bool isConnected => connection != null;
-		internal NetworkClient() { allClients.Add(this); }
-		internal void Shutdown() { connection = null; allClients.Remove(this); }
-	}
 
-	public sealed class NetworkTransport
-	{
-		public static void Init() { }
-		public static void Shutdown() { }
+		// UNet's default connection config: ten attempts a second apart before a Timeout.
+		const float connectTimeout = 10f;
+		System.Net.IPEndPoint target;
+		float connectUntil, nextAttempt;
+		bool loading;
+		readonly Queue<BinaryReader> inbox = new Queue<BinaryReader>();
+
+		internal NetworkClient() { allClients.Add(this); }
+
+		internal void Connect(string address, int port)
+		{
+			try { target = NetworkTransport.EndPoint(address, port); }
+			catch (SocketException) { target = null; }
+			connectUntil = Time.realtimeSinceStartup + connectTimeout;
+		}
+
+		internal void Shutdown()
+		{
+			connection?.link?.Close();
+			connection = null;
+			allClients.Remove(this);
+		}
+
+		internal static void DestroyAllClientObjects()
+		{
+			foreach (NetworkIdentity id in objects.Values) if (id != null) id.Unspawned();
+			objects.Clear();
+		}
+
+		internal void Update(NetworkManager manager)
+		{
+			if (target == null) return;
+			if (connection == null)
+			{
+				if (Time.realtimeSinceStartup < nextAttempt) return;
+				Link link = Link.Connect(target);
+				if (link != null)
+				{
+					connection = new NetworkConnection(1) { link = link };
+					manager.OnClientConnect(connection);
+				}
+				else if (Time.realtimeSinceStartup >= connectUntil)
+				{
+					Debug.LogError("UNet Client Disconnect Error: Timeout");
+					target = null;
+					manager.OnClientDisconnect(new NetworkConnection(1));
+				}
+				else nextAttempt = Time.realtimeSinceStartup + 1f;
+				return;
+			}
+			foreach (BinaryReader r in connection.link.Receive()) inbox.Enqueue(r);
+			// Messages after a scene change wait until the scene is loaded.
+			while (!loading && inbox.Count > 0 && connection != null) Handle(manager, inbox.Dequeue());
+			if (connection != null && connection.link.closed && inbox.Count == 0) manager.OnClientDisconnect(connection);
+		}
+
+		internal void SceneLoaded() => loading = false;
+
+		void Handle(NetworkManager manager, BinaryReader r)
+		{
+			switch ((MsgType)r.ReadByte())
+			{
+				case MsgType.Scene:
+					loading = true;
+					manager.ClientChangeScene(r.ReadString());
+					break;
+				case MsgType.Spawn:
+					Spawn(new NetworkInstanceId(r.ReadUInt32()), r.ReadString(), new Vector3(r.ReadSingle(), r.ReadSingle(), r.ReadSingle()), r.ReadBoolean(), r);
+					break;
+				case MsgType.SyncVars:
+					NetworkIdentity changed = Find(new NetworkInstanceId(r.ReadUInt32()));
+					if (changed != null) Wire.ReadState(r, changed);
+					break;
+				case MsgType.ObjectDestroy:
+					var netId = new NetworkInstanceId(r.ReadUInt32());
+					NetworkIdentity gone = Find(netId);
+					objects.Remove(netId);
+					if (gone == null) break;
+					if (ClientScene.unspawnHandlers.TryGetValue(gone.assetKey ?? "", out UnSpawnDelegate unspawn)) unspawn(gone.gameObject);
+					else Object.Destroy(gone.gameObject);
+					break;
+				case MsgType.Rpc:
+					Wire.Invoke(r, Find);
+					break;
+			}
+		}
+
+		static NetworkIdentity Find(NetworkInstanceId netId) => objects.TryGetValue(netId, out NetworkIdentity id) && id != null ? id : null;
+
+		// The server's object made here from its registered prefab or spawn handler (or the one already here, brought up to date).
+		void Spawn(NetworkInstanceId netId, string assetKey, Vector3 position, bool isLocalPlayer, BinaryReader state)
+		{
+			NetworkIdentity id = Find(netId);
+			bool created = id == null;
+			if (created)
+			{
+				GameObject obj = null;
+				if (ClientScene.spawnHandlers.TryGetValue(assetKey, out SpawnDelegate handler)) obj = handler(position, NetworkHash128.Parse(assetKey));
+				else if (ClientScene.prefabs.TryGetValue(assetKey, out GameObject prefab)) obj = Object.Instantiate(prefab, position, Quaternion.identity);
+				id = obj == null ? null : obj.GetComponent<NetworkIdentity>();
+				if (id == null) { Debug.LogError("Failed to spawn server object, did you forget to add it to the NetworkManager? assetId=" + assetKey + " netId=" + netId); return; }
+				id.netId = netId;
+				id.assetKey = assetKey;
+				objects[netId] = id;
+			}
+			Wire.ReadState(state, id);
+			if (created) foreach (NetworkBehaviour b in id.behaviours) b.OnStartClient();
+			if (isLocalPlayer && !id.isLocalPlayer)
+			{
+				id.isLocalPlayer = true;
+				connection.players.Add(id);
+				foreach (NetworkBehaviour b in id.behaviours) b.OnStartLocalPlayer();
+			}
+		}
 	}
 
 	public sealed class NetworkIdentity : MonoBehaviour
 	{
 		public bool localPlayerAuthority;
 		internal bool server;
+		internal string assetKey;
 		public NetworkInstanceId netId { get; internal set; }
 		public NetworkConnection connectionToClient { get; internal set; }
 		public short playerControllerId { get; internal set; } = -1;
 		public bool isServer => server && NetworkServer.active;
 		public bool isLocalPlayer { get; internal set; }
 		internal NetworkBehaviour[] behaviours => GetComponents<NetworkBehaviour>();
+
+		// A stopped client's copy is nobody's player any more; it goes at the end of the frame.
+		internal void Unspawned()
+		{
+			isLocalPlayer = false;
+			Destroy(gameObject);
+		}
+
+		// A server object destroyed by the game goes from its clients too.
+		void OnDestroy()
+		{
+			if (isServer) NetworkServer.Unspawn(this);
+		}
 	}
 
 	[RequireComponent(typeof(NetworkIdentity))]
@@ -123,15 +264,33 @@ namespace UnityEngine.Networking
 		NetworkIdentity identity => view != null ? view : (view = GetComponent<NetworkIdentity>());
 		public bool isServer => identity != null && identity.isServer;
 		public bool isLocalPlayer => identity != null && identity.isLocalPlayer;
+		public NetworkInstanceId netId => identity != null ? identity.netId : default(NetworkInstanceId);
 		public NetworkConnection connectionToClient => identity != null ? identity.connectionToClient : null;
 		public uint syncVarDirtyBits { get; private set; }
 
 		public void SetDirtyBit(uint dirtyBit) => syncVarDirtyBits |= dirtyBit;
+		internal void ClearAllDirtyBits() => syncVarDirtyBits = 0;
 		protected void SetSyncVar<T>(T value, ref T fieldValue, uint dirtyBit)
 		{
 			if (value == null ? fieldValue == null : value.Equals(fieldValue)) return;
 			SetDirtyBit(dirtyBit);
 			fieldValue = value;
+		}
+
+		// What the generated CallCmd… member does on a client that is not the server: the command goes to the server.
+		protected void SendCommandInternal(string cmdName, params object[] args)
+		{
+			NetworkClient client = NetworkManager.singleton != null ? NetworkManager.singleton.client : null;
+			if (client == null || !client.isConnected) { Debug.LogError("Send command attempted with no client running [client=" + client + "]."); return; }
+			if (!isLocalPlayer) { Debug.LogWarning("Trying to send command for object without authority."); return; }
+			client.connection.Send(MsgType.Command, w => Wire.WriteCall(w, this, cmdName, args));
+		}
+
+		// What the generated CallRpc… member does: the server's clients, the host's own among them, run the RPC.
+		protected void SendRPCInternal(string rpcName, params object[] args)
+		{
+			if (!isServer) { Debug.LogError("RPC Function " + rpcName + " called on client."); return; }
+			NetworkServer.SendRpc(this, rpcName, args);
 		}
 
 		public virtual bool OnSerialize(NetworkWriter writer, bool initialState)
@@ -152,8 +311,15 @@ namespace UnityEngine.Networking
 	{
 		public bool readyToBegin;
 
+		public override void OnStartClient() => DontDestroyOnLoad(gameObject);
+
 		public void SendReadyToBeginMessage()
 		{
+			if (!isServer)
+			{
+				NetworkManager.singleton.client?.connection?.Send(MsgType.LobbyReadyToBegin, w => w.Write(netId.Value));
+				return;
+			}
 			readyToBegin = true;
 			(NetworkManager.singleton as NetworkLobbyManager)?.CheckReadyToBegin();
 		}
@@ -163,24 +329,143 @@ namespace UnityEngine.Networking
 	{
 		static readonly Dictionary<NetworkInstanceId, NetworkIdentity> objects = new Dictionary<NetworkInstanceId, NetworkIdentity>();
 		internal static readonly List<NetworkConnection> connections = new List<NetworkConnection>();
+		static Socket listener;
 		static uint nextNetworkId = 1;
+		static int nextConnectionId = 1;
 		public static bool active { get; internal set; }
 		public static bool localClientActive { get; internal set; }
+
+		internal static bool Listen(string address, int port)
+		{
+			try
+			{
+				System.Net.IPEndPoint endPoint = NetworkTransport.EndPoint(address, port);
+				listener = new Socket(endPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
+				listener.Bind(endPoint);
+				listener.Listen(4);
+			}
+			catch (SocketException e)
+			{
+				Debug.LogError("UNet Server: cannot listen on " + address + ":" + port + " (" + e.Message + ")");
+				listener?.Close();
+				listener = null;
+				return false;
+			}
+			active = true;
+			return true;
+		}
 
 		internal static void Shutdown()
 		{
 			active = localClientActive = false;
+			listener?.Close();
+			listener = null;
+			foreach (NetworkConnection conn in connections) conn.link?.Close();
 			connections.Clear();
 		}
 
 		// The local client's copies are the spawned objects themselves: stopping the client destroys them.
 		internal static void DestroyAllClientObjects()
 		{
-			foreach (NetworkIdentity id in objects.Values) if (id != null) Object.Destroy(id.gameObject);
+			foreach (NetworkIdentity id in objects.Values.ToList()) if (id != null) id.Unspawned();
 			objects.Clear();
 		}
 
-		internal static GameObject FindLocalObject(NetworkInstanceId netId) => objects.TryGetValue(netId, out NetworkIdentity id) && id != null ? id.gameObject : null;
+		internal static GameObject FindLocalObject(NetworkInstanceId netId) => Find(netId)?.gameObject;
+		static NetworkIdentity Find(NetworkInstanceId netId) => objects.TryGetValue(netId, out NetworkIdentity id) && id != null ? id : null;
+		static IEnumerable<NetworkConnection> ReadyClients => connections.Where(c => c.link != null && c.isReady).ToList();
+
+		// New connections, the clients' messages and lost connections; then the SyncVars that changed go to the clients.
+		internal static void Update(NetworkManager manager)
+		{
+			while (active && listener != null && listener.Poll(0, SelectMode.SelectRead))
+			{
+				var conn = new NetworkConnection(nextConnectionId++) { link = new Link(listener.Accept()) };
+				connections.Add(conn);
+				manager.OnServerConnect(conn);
+			}
+			foreach (NetworkConnection conn in connections.Where(c => c.link != null).ToList())
+			{
+				foreach (BinaryReader r in conn.link.Receive())
+				{
+					if (!active || !connections.Contains(conn)) return;
+					Handle(manager, conn, r);
+				}
+				if (!active) return;
+				if (conn.link.closed && connections.Remove(conn)) manager.OnServerDisconnect(conn);
+			}
+			if (!active) return;
+			foreach (NetworkIdentity id in objects.Values.Where(id => id != null && id.behaviours.Any(b => b.syncVarDirtyBits != 0)).ToList())
+			{
+				foreach (NetworkConnection conn in ReadyClients) conn.Send(MsgType.SyncVars, w => { w.Write(id.netId.Value); Wire.WriteState(w, id); });
+				foreach (NetworkBehaviour b in id.behaviours) b.ClearAllDirtyBits();
+			}
+		}
+
+		static void Handle(NetworkManager manager, NetworkConnection conn, BinaryReader r)
+		{
+			switch ((MsgType)r.ReadByte())
+			{
+				case MsgType.AddPlayer:
+					manager.OnServerAddPlayer(conn, r.ReadInt16());
+					break;
+				case MsgType.Ready:
+					manager.OnServerReady(conn);
+					break;
+				case MsgType.LobbyReadyToBegin:
+					NetworkLobbyPlayer lobbyPlayer = Find(new NetworkInstanceId(r.ReadUInt32()))?.GetComponent<NetworkLobbyPlayer>();
+					if (lobbyPlayer == null) break;
+					lobbyPlayer.readyToBegin = true;
+					(manager as NetworkLobbyManager)?.CheckReadyToBegin();
+					break;
+				case MsgType.Command:
+					Wire.Invoke(r, Find);
+					break;
+			}
+		}
+
+		// A client that is ready gets every spawned object.
+		public static void SetClientReady(NetworkConnection conn)
+		{
+			conn.isReady = true;
+			if (conn.link == null) return;
+			foreach (NetworkIdentity id in objects.Values.Where(id => id != null).ToList()) SendSpawn(conn, id);
+		}
+
+		internal static void SetAllClientsNotReady()
+		{
+			foreach (NetworkConnection conn in connections) conn.isReady = false;
+		}
+
+		static void SendSpawn(NetworkConnection conn, NetworkIdentity id)
+		{
+			Vector3 position = id.transform.position;
+			conn.Send(MsgType.Spawn, w =>
+			{
+				w.Write(id.netId.Value);
+				w.Write(id.assetKey ?? "");
+				w.Write(position.x); w.Write(position.y); w.Write(position.z);
+				w.Write(id.connectionToClient == conn);
+				Wire.WriteState(w, id);
+			});
+		}
+
+		internal static void SendToAll(MsgType type, Action<BinaryWriter> body)
+		{
+			foreach (NetworkConnection conn in connections) conn.Send(type, body);
+		}
+
+		internal static void SendToReady(MsgType type, Action<BinaryWriter> body)
+		{
+			foreach (NetworkConnection conn in ReadyClients) conn.Send(type, body);
+		}
+
+		internal static void SendRpc(NetworkBehaviour b, string rpcName, object[] args)
+		{
+			SendToReady(MsgType.Rpc, w => Wire.WriteCall(w, b, rpcName, args));
+			if (localClientActive) b.GetType().GetMethod(rpcName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+				.Invoke(b, System.Reflection.BindingFlags.DoNotWrapExceptions, null, args, null);
+		}
 
 		public static void Spawn(GameObject obj)
 		{
@@ -192,14 +477,27 @@ namespace UnityEngine.Networking
 			id.server = true;
 			foreach (NetworkBehaviour b in id.behaviours) b.OnStartServer();
 			if (NetworkClient.active && localClientActive) foreach (NetworkBehaviour b in id.behaviours) b.OnStartClient();
+			foreach (NetworkConnection conn in ReadyClients) SendSpawn(conn, id);
+		}
+
+		internal static void Unspawn(NetworkIdentity id)
+		{
+			if (!objects.Remove(id.netId)) return;
+			SendToReady(MsgType.ObjectDestroy, w => w.Write(id.netId.Value));
 		}
 
 		public static void Destroy(GameObject obj)
 		{
 			NetworkIdentity id = obj == null ? null : obj.GetComponent<NetworkIdentity>();
 			if (id == null) { Debug.LogError("DestroyObject: " + obj + " has no NetworkIdentity"); return; }
-			objects.Remove(id.netId);
+			Unspawn(id);
 			Object.Destroy(obj);
+		}
+
+		internal static void DestroyPlayersForConnection(NetworkConnection conn)
+		{
+			foreach (NetworkIdentity player in conn.players.Where(p => p != null)) Destroy(player.gameObject);
+			conn.players.Clear();
 		}
 
 		public static bool AddPlayerForConnection(NetworkConnection conn, GameObject player, short playerControllerId)
@@ -209,12 +507,9 @@ namespace UnityEngine.Networking
 			id.connectionToClient = conn;
 			id.playerControllerId = playerControllerId;
 			conn.players.Add(id);
+			if (conn.link == null && localClientActive) id.isLocalPlayer = true;
 			Spawn(player);
-			if (conn.connectionId == 0 && localClientActive)
-			{
-				id.isLocalPlayer = true;
-				foreach (NetworkBehaviour b in id.behaviours) b.OnStartLocalPlayer();
-			}
+			if (id.isLocalPlayer) foreach (NetworkBehaviour b in id.behaviours) b.OnStartLocalPlayer();
 			return true;
 		}
 
@@ -231,12 +526,33 @@ namespace UnityEngine.Networking
 
 	public class ClientScene
 	{
-		public static void RegisterPrefab(GameObject prefab, NetworkHash128 newAssetId)
+		internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+		internal static readonly Dictionary<string, SpawnDelegate> spawnHandlers = new Dictionary<string, SpawnDelegate>();
+		internal static readonly Dictionary<string, UnSpawnDelegate> unspawnHandlers = new Dictionary<string, UnSpawnDelegate>();
+
+		// A prefab's asset id is the one given, else its name.
+		public static void RegisterPrefab(GameObject prefab) => Register(prefab, prefab.name);
+		public static void RegisterPrefab(GameObject prefab, NetworkHash128 newAssetId) => Register(prefab, newAssetId.ToString());
+
+		static void Register(GameObject prefab, string assetKey)
 		{
-			if (prefab.GetComponent<NetworkIdentity>() == null) Debug.LogError("Could not register '" + prefab.name + "' since it contains no NetworkIdentity component");
+			NetworkIdentity id = prefab.GetComponent<NetworkIdentity>();
+			if (id == null) { Debug.LogError("Could not register '" + prefab.name + "' since it contains no NetworkIdentity component"); return; }
+			id.assetKey = assetKey;
+			prefabs[assetKey] = prefab;
 		}
 
-		public static GameObject FindLocalObject(NetworkInstanceId netId) => NetworkServer.FindLocalObject(netId);
+		public static void RegisterSpawnHandler(NetworkHash128 assetId, SpawnDelegate spawnHandler, UnSpawnDelegate unspawnHandler)
+		{
+			spawnHandlers[assetId.ToString()] = spawnHandler;
+			unspawnHandlers[assetId.ToString()] = unspawnHandler;
+		}
+
+		public static GameObject FindLocalObject(NetworkInstanceId netId)
+		{
+			if (NetworkServer.active) return NetworkServer.FindLocalObject(netId);
+			return NetworkClient.objects.TryGetValue(netId, out NetworkIdentity id) && id != null ? id.gameObject : null;
+		}
 	}
 
 	public class NetworkManager : MonoBehaviour
@@ -244,6 +560,8 @@ namespace UnityEngine.Networking
 		public static NetworkManager singleton;
 		public static string networkSceneName = "";
 
+		public string networkAddress = "localhost";
+		public int networkPort = 7777;
 		public bool dontDestroyOnLoad = true;
 		public string onlineScene = "";
 		public string offlineScene = "";
@@ -260,6 +578,13 @@ namespace UnityEngine.Networking
 			if (dontDestroyOnLoad) DontDestroyOnLoad(gameObject);
 		}
 
+		void Update()
+		{
+			NetworkTransport.Pace();
+			if (NetworkServer.active) NetworkServer.Update(this);
+			if (client != null && !NetworkServer.localClientActive) client.Update(this);
+		}
+
 		public virtual NetworkClient StartHost()
 		{
 			OnStartHost();
@@ -267,27 +592,26 @@ namespace UnityEngine.Networking
 			client = new NetworkClient { connection = new NetworkConnection(0) };
 			NetworkServer.localClientActive = true;
 			NetworkServer.connections.Add(client.connection);
-			OnServerConnect(client.connection);
 			OnStartClient(client);
+			OnServerConnect(client.connection);
 			OnClientConnect(client.connection);
 			return client;
 		}
 
 		public bool StartServer()
 		{
-			NetworkServer.active = true;
+			if (!NetworkServer.Listen(networkAddress, networkPort)) return false;
 			OnStartServer();
 			if (!string.IsNullOrEmpty(onlineScene) && onlineScene != SceneManager.GetActiveScene().name) ServerChangeScene(onlineScene);
 			return true;
 		}
 
-		// A pure client looks for a server; no host runs outside this process, so the connection fails.
+		// A client looks for the server at networkAddress:networkPort; connected, it is ready and asks for its player.
 		public NetworkClient StartClient()
 		{
 			client = new NetworkClient();
+			client.Connect(networkAddress, networkPort);
 			OnStartClient(client);
-			Debug.LogError("UNet Client Disconnect Error: Timeout");
-			OnClientDisconnect(new NetworkConnection(0));
 			return client;
 		}
 
@@ -303,6 +627,7 @@ namespace UnityEngine.Networking
 			if (!NetworkServer.active) return;
 			OnStopServer();
 			NetworkServer.Shutdown();
+			networkSceneName = "";
 			if (!string.IsNullOrEmpty(offlineScene)) ServerChangeScene(offlineScene);
 		}
 
@@ -311,9 +636,20 @@ namespace UnityEngine.Networking
 			OnStopClient();
 			if (client != null) { client.Shutdown(); client = null; }
 			NetworkServer.DestroyAllClientObjects();
+			NetworkClient.DestroyAllClientObjects();
+			networkSceneName = "";
 		}
 
 		public virtual void ServerChangeScene(string newSceneName)
+		{
+			networkSceneName = newSceneName;
+			NetworkServer.SetAllClientsNotReady();
+			NetworkServer.SendToAll(MsgType.Scene, w => w.Write(newSceneName));
+			SceneManager.sceneLoaded += FinishLoadScene;
+			SceneManager.LoadScene(newSceneName);
+		}
+
+		internal void ClientChangeScene(string newSceneName)
 		{
 			networkSceneName = newSceneName;
 			SceneManager.sceneLoaded += FinishLoadScene;
@@ -324,6 +660,7 @@ namespace UnityEngine.Networking
 		{
 			SceneManager.sceneLoaded -= FinishLoadScene;
 			if (NetworkServer.active) OnServerSceneChanged(networkSceneName);
+			client?.SceneLoaded();
 			if (client != null && client.isConnected) OnClientSceneChanged(client.connection);
 		}
 
@@ -334,7 +671,8 @@ namespace UnityEngine.Networking
 		public virtual void OnStopServer() { }
 		public virtual void OnStopClient() { }
 		public virtual void OnServerConnect(NetworkConnection conn) { }
-		public virtual void OnServerReady(NetworkConnection conn) { }
+		public virtual void OnServerDisconnect(NetworkConnection conn) { NetworkServer.DestroyPlayersForConnection(conn); }
+		public virtual void OnServerReady(NetworkConnection conn) { NetworkServer.SetClientReady(conn); }
 		public virtual void OnServerSceneChanged(string sceneName) { }
 
 		public virtual void OnServerAddPlayer(NetworkConnection conn, short playerControllerId)
@@ -346,7 +684,7 @@ namespace UnityEngine.Networking
 		public virtual void OnClientConnect(NetworkConnection conn)
 		{
 			ClientReady(conn);
-			if (autoCreatePlayer) OnServerAddPlayer(conn, 0);
+			if (autoCreatePlayer) AddPlayer(conn);
 		}
 
 		public virtual void OnClientDisconnect(NetworkConnection conn) { StopClient(); }
@@ -354,13 +692,20 @@ namespace UnityEngine.Networking
 		public virtual void OnClientSceneChanged(NetworkConnection conn)
 		{
 			ClientReady(conn);
-			if (autoCreatePlayer && conn.players.Count(p => p != null) == 0) OnServerAddPlayer(conn, 0);
+			if (autoCreatePlayer && conn.players.Count(p => p != null) == 0) AddPlayer(conn);
 		}
 
-		// ClientScene.Ready of the local client reaches the server in the same process.
+		// ClientScene.Ready and ClientScene.AddPlayer: the host's own client reaches the server in this process, another by a message.
 		void ClientReady(NetworkConnection conn)
 		{
-			if (NetworkServer.active) OnServerReady(conn);
+			if (conn.link != null) conn.Send(MsgType.Ready);
+			else if (NetworkServer.active) OnServerReady(conn);
+		}
+
+		void AddPlayer(NetworkConnection conn)
+		{
+			if (conn.link != null) conn.Send(MsgType.AddPlayer, w => w.Write((short)0));
+			else OnServerAddPlayer(conn, 0);
 		}
 	}
 
@@ -374,9 +719,10 @@ namespace UnityEngine.Networking
 		public GameObject gamePlayerPrefab;
 		public NetworkLobbyPlayer[] lobbySlots = new NetworkLobbyPlayer[4];
 
+		bool inLobby => networkSceneName != playScene;
+
 		public override void OnStartHost() => OnLobbyStartHost();
 		public override void OnStopHost() => OnLobbyStopHost();
-		public override void OnStartClient(NetworkClient lobbyClient) => OnLobbyStartClient(lobbyClient);
 		public override void OnStopClient() => OnLobbyStopClient();
 		public override void OnClientDisconnect(NetworkConnection conn) => OnLobbyClientDisconnect(conn);
 
@@ -385,12 +731,28 @@ namespace UnityEngine.Networking
 			if (string.IsNullOrEmpty(lobbyScene)) Debug.LogError("NetworkLobbyManager LobbyScene is empty. Set the LobbyScene in the inspector for the NetworkLobbyMangaer");
 			if (string.IsNullOrEmpty(playScene)) Debug.LogError("NetworkLobbyManager PlayScene is empty. Set the PlayScene in the inspector for the NetworkLobbyMangaer");
 			lobbySlots = new NetworkLobbyPlayer[maxPlayers];
+			ClientScene.RegisterPrefab(lobbyPlayerPrefab.gameObject);
+			ClientScene.RegisterPrefab(gamePlayerPrefab);
+		}
+
+		public override void OnStartClient(NetworkClient lobbyClient)
+		{
+			ClientScene.RegisterPrefab(lobbyPlayerPrefab.gameObject);
+			ClientScene.RegisterPrefab(gamePlayerPrefab);
+			OnLobbyStartClient(lobbyClient);
 		}
 
 		public override void OnServerConnect(NetworkConnection conn)
 		{
-			if (numPlayers >= maxPlayers || SceneManager.GetActiveScene().name != lobbyScene) { NetworkServer.connections.Remove(conn); return; }
+			if (numPlayers >= maxPlayers || !inLobby) { conn.Disconnect(); return; }
 			OnLobbyServerConnect(conn);
+		}
+
+		public override void OnServerDisconnect(NetworkConnection conn)
+		{
+			base.OnServerDisconnect(conn);
+			for (int i = 0; i < lobbySlots.Length; i++) if (lobbySlots[i] == null || lobbySlots[i].connectionToClient == conn) lobbySlots[i] = null;
+			OnLobbyServerDisconnect(conn);
 		}
 
 		public override void OnClientConnect(NetworkConnection conn)
@@ -401,7 +763,7 @@ namespace UnityEngine.Networking
 
 		public override void OnServerAddPlayer(NetworkConnection conn, short playerControllerId)
 		{
-			if (SceneManager.GetActiveScene().name != lobbyScene) return;
+			if (!inLobby) return;
 			int slot = Array.FindIndex(lobbySlots, s => s == null);
 			if (slot < 0) return;
 			GameObject lobbyPlayer = OnLobbyServerCreateLobbyPlayer(conn, playerControllerId);
@@ -414,7 +776,7 @@ namespace UnityEngine.Networking
 
 		internal void CheckReadyToBegin()
 		{
-			if (SceneManager.GetActiveScene().name != lobbyScene) return;
+			if (!inLobby) return;
 			int ready = lobbySlots.Count(s => s != null && s.readyToBegin);
 			if (ready < lobbySlots.Count(s => s != null) || ready < minPlayers) return;
 			foreach (NetworkLobbyPlayer s in lobbySlots) if (s != null) s.readyToBegin = false;
@@ -427,7 +789,7 @@ namespace UnityEngine.Networking
 		{
 			base.OnServerReady(conn);
 			NetworkIdentity player = conn.players.FirstOrDefault(p => p != null);
-			if (player == null || player.GetComponent<NetworkLobbyPlayer>() == null || SceneManager.GetActiveScene().name == lobbyScene) return;
+			if (player == null || player.GetComponent<NetworkLobbyPlayer>() == null || inLobby) return;
 			GameObject gamePlayer = OnLobbyServerCreateGamePlayer(conn, player.playerControllerId);
 			if (gamePlayer == null) gamePlayer = Instantiate(gamePlayerPrefab, Vector3.zero, Quaternion.identity);
 			NetworkServer.ReplacePlayerForConnection(conn, gamePlayer, player.playerControllerId);
