@@ -3,11 +3,12 @@
  * its lobby and game player prefabs, in every menu and game scene, listening and looking for a host at
  * the address that GAME_MULTIPLAYER_HOST names (address:port; default this machine, localhost:7777).
  * The lobby waits in the Game scene until both players are ready, then the match begins there. The
- * game UI's multiplayer info screen is hidden until a match shows it.
+ * game UI's multiplayer info screen is hidden until a match shows it; the end screen has its Back.
  */
 using System;
 using UnityEngine;
 using UnityEngine.Networking;
+using UnityEngine.UI;
 
 public static partial class Scenes
 {
@@ -24,6 +25,9 @@ public static partial class Scenes
 	{
 		MultiplayerManager();
 		ui.multiplayerInfoScreen.SetActive(false);
+		/* Leaving from the end screen tells the opponent. */
+		GameOverPanel gameOver = ui.panelGameOverMenu.GetComponent<GameOverPanel>();
+		Child(gameOver.buttonPanelObj, "Back", typeof(SoundButton)).GetComponent<Button>().onClick.AddListener(gameOver.OnClickBack);
 	}
 
 	static void MultiplayerManager()
