@@ -97,6 +97,7 @@ public class MultiplayerTests
 			Wait(other, 0.5f);
 			Assert.True(scene.roundOver);
 			Assert.True(GameObject.Find("Canvas/panelClassicModeUI").GetComponent<ClassicModeUI>().p1ScoreStars[0].activeSelf);
+			Wait(other, 1f);
 			other.StandardInput.WriteLine("show");
 			other.StandardInput.WriteLine("quit");
 			other.WaitForExit();

@@ -1,6 +1,7 @@
 // Stand-in for UNet's transport layer (UnityEngine.Networking.NetworkTransport) between the starts of the game on this
 // machine: each connection is a TCP socket carrying length-framed messages; SyncVar values, command and RPC arguments
-// travel as typed values. While the transport is up, frames keep to the wall clock, as a device's frame rate does.
+// travel as typed values. While the transport is up and a server or client runs, frames keep to the wall clock, as a
+// device's frame rate does.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -28,10 +29,11 @@ namespace UnityEngine.Networking
 
 		public static void Shutdown() { started = false; }
 
-		// One frame a sixtieth of a second: a start that runs ahead of the clock waits, one that falls behind does not catch up.
+		// One frame a sixtieth of a second while a server or client runs: a start that runs ahead of the clock waits, one that
+		// falls behind does not catch up.
 		internal static void Pace()
 		{
-			if (!started) return;
+			if (!started || !NetworkServer.active && !NetworkClient.active) return;
 			played += Time.unscaledDeltaTime;
 			double ahead = played - clock.Elapsed.TotalSeconds;
 			if (ahead > 0) Thread.Sleep(TimeSpan.FromSeconds(ahead));
