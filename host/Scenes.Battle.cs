@@ -1,0 +1,132 @@
+/*
+ * The scene data of local two-player, football and battle mode: the garage's red lists for player
+ * two, its event play button and the event soccer template, the football arenas with their ball,
+ * goals and score counter, the helmet shield, the battle menu's deck, helmet and play buttons with
+ * its opponent names, and the battle panel's intro car slots.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Utils;
+using ZENBERA.Menu;
+
+public static partial class Scenes
+{
+	/* The arenas of the soccer pack, played as football fields. */
+	static readonly int[] footballArenas = { 151, 152, 153 };
+	static readonly int[] winterCars = { 7, 83, 84 };
+
+	static partial void BattleMenu(GameObject canvas, MenuHandler handler)
+	{
+		CarSelectionMenu garage = handler.carSelectionMenuObj.GetComponent<CarSelectionMenu>();
+		/* The red lists pick player two's car and helmet (also on the match branch). */
+		garage.scrollViewCarsRed.GetComponent<CarScrollView>().playerIndex = 2;
+		garage.scrollViewHelmetsRed.GetComponent<HelmetScrollView>().playerIndex = 2;
+		/* Event soccer: two players on a football field, paid with an event ticket. */
+		GameObject playEvent = garage.transform.Find("playButtonEvent").gameObject;
+		playEvent.AddComponent<SoundButton>().onClick.AddPersistentListener(garage, "OnClickPlayEvent");
+		var soccer = ScriptableObject.CreateInstance<MissionTemplate>();
+		Fill(soccer);
+		soccer.name = soccer.missionName = "event_soccer";
+		soccer.gameMode = GameMode.Football;
+		soccer.levelPool = footballArenas.Select(id => (LevelID)id).ToArray();
+		soccer.carPoolP1 = new[] { (CarID)cars[3] };
+		soccer.carPoolP2 = new[] { (CarID)cars[4] };
+		soccer.helmetPoolP1 = new[] { (HelmetID)helmets[0] };
+		soccer.helmetPoolP2 = new[] { (HelmetID)helmets[1] };
+		Set(garage, "eventTemplates", new[] { new EventMissionTemplate { requiredGameMode = GameMode.EventSoccer, missionTemplate = soccer,
+			elementsEnabled = new GameObject[0], elementsDisabled = new GameObject[0] } });
+		BattleDeck(handler.battleModeMenu);
+	}
+
+	/* The battle menu: three garage slots (and two shut), the helmet slot, the shuffle and play buttons, and the names the matchmaking draws. */
+	static void BattleDeck(GameObject menu)
+	{
+		BattleModeMenu battle = menu.GetComponent<BattleModeMenu>();
+		Set(battle, "_deckButtons", Enumerable.Range(1, 5).Select(i => {
+			GameObject slot = Child(menu, "ItemGarageButton" + i, typeof(Image), typeof(SoundButton));
+			GameObject mask = Child(slot, "CarMask");
+			DeckButton deck = slot.AddComponent<DeckButton>();
+			Set(deck, "_iconMap", ScriptableObject.CreateInstance<IconMap>());
+			Set(deck, "_garageDoor", Child(mask, "GarageDoor").AddComponent<SmoothPositionAnimation>());
+			Set(deck, "_carThumb", Child(mask, "CarThumb", typeof(Image)).GetComponent<Image>());
+			Set(deck, "_rarityBorder", Child(mask, "CarRarity", typeof(Image)).GetComponent<Image>());
+			Set(deck, "_themeBorder", slot.GetComponent<Image>());
+			Set(deck, "_decorationBorder", Child(slot, "Decoration", typeof(Image)).GetComponent<Image>());
+			Set(deck, "_lockedThemeMarker", Child(slot, "LockedThemeMarker", typeof(Image)).GetComponent<Image>());
+			Set(deck, "_requirementCircle", Child(slot, "RequirementCircle", typeof(Image)).GetComponent<Image>());
+			Set(deck, "_carNumber", i);
+			return deck;
+		}).ToArray());
+		var names = ScriptableObject.CreateInstance<OpponentNamePool>();
+		Set(names, "_prefixes", new List<string> { "Mr", "Big", "Lil" });
+		Set(names, "_firstParts", new List<string> { "Turbo", "Rusty", "Crash", "Nitro", "Bumper" });
+		Set(names, "_secondaryParts", new List<string> { "Wheels", "Driver", "Rider", "Smasher" });
+		Set(names, "_suffixes", new List<string> { "X", "Pro", "Jr" });
+		Set(battle, "_namePool", names);
+		Child(menu, "Play", typeof(SoundButton)).GetComponent<Button>().onClick.AddPersistentListener(battle, "OnCLickPlay");
+	}
+
+	static partial void BattleGame(GameObject canvas, GameUI ui)
+	{
+		/* The battle panel's intro and game-over rows: five car slots a side. */
+		ZENBERA.Game.BattleModeUI battle = ui.panelBattleUI.GetComponent<ZENBERA.Game.BattleModeUI>();
+		foreach ((string field, GameObject row) in new[] { ("_blueCars", battle.gameObject), ("_redCars", battle.gameObject),
+			("_gameOverBlueCars", (GameObject)Private(battle, "_blueCarsContainer")), ("_gameOverRedCars", (GameObject)Private(battle, "_redCarsContainer")) }) {
+			Set(battle, field, Enumerable.Range(0, 5).Select(i => Child(row, field.Substring(1) + i, typeof(Image))).ToArray());
+		}
+	}
+
+	static object Private(object target, string field)
+	{
+		return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+	}
+
+	static partial void BattleContent(ContentInfoReferences refs)
+	{
+		/* Winter cars, the theme the battle deck's first slot asks for. */
+		foreach (ContentInfoScriptable car in refs.CarContentInfoEntries.Where(c => winterCars.Contains(c.ID))) {
+			Set(car, "_theme", LevelTheme.Winter);
+		}
+		foreach (Arena arena in refs.ArenaContentInfoEntries.Where(a => footballArenas.Contains(a.ID)).Select(a => a.Prefab.GetComponent<Arena>())) {
+			FootballField(arena);
+		}
+	}
+
+	/* A football field: the ball at the centre, a goal at each end scoring for the player who attacks it, and the score counter. */
+	static void FootballField(Arena arena)
+	{
+		arena.isFootballArena = true;
+		arena.theme = LevelTheme.Football;
+		GameObject ball = Child(arena.gameObject, "Ball", typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(Football), typeof(BallExplosion));
+		ball.layer = LayerMask.NameToLayer("Football");
+		ball.transform.localPosition = new Vector3(0, 2, 0);
+		ball.GetComponent<SpriteRenderer>().sprite = new Sprite { name = "ball" };
+		ball.GetComponent<Football>().alternativeBall = new Sprite { name = "ball_alternative" };
+		ball.GetComponent<BallExplosion>().explosionPrefab = Engine.Prefab("BallExplosion");
+		ScoreCounter counter = Child(arena.gameObject, "ScoreCounter").AddComponent<ScoreCounter>();
+		counter.ball = ball;
+		counter.ballHiddenPosition = Child(arena.gameObject, "BallHiddenPosition");
+		counter.ballHiddenPosition.transform.localPosition = new Vector3(0, -100, 0);
+		foreach ((string name, float x, int scorer) in new[] { ("GoalLeft", -10f, 2), ("GoalRight", 10f, 1) }) {
+			GameObject goal = Child(arena.gameObject, name, typeof(PolygonCollider2D));
+			goal.tag = "FootballGoal";
+			goal.transform.localPosition = new Vector3(x, 0, 0);
+			goal.GetComponent<PolygonCollider2D>().isTrigger = true;
+			FootballGoal scoring = goal.AddComponent<FootballGoal>();
+			scoring.game = counter;
+			scoring.scoringPlayer = scorer;
+		}
+	}
+
+	static partial void BattleResources()
+	{
+		/* The shield an immune helmet wears (football helmets are immune). */
+		GameObject shield = Engine.Prefab("HelmetShieldEffect");
+		shield.AddComponent<SpriteRenderer>().sprite = new Sprite { name = "helmet_shield" };
+		Resources.Register("Level Items/HelmetShieldEffect", shield);
+	}
+}
