@@ -18,15 +18,20 @@ public class PopupsTests : IDisposable
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Directory.CreateTempSubdirectory().FullName);
 		Console.SetError(log);
+		Environment.SetEnvironmentVariable("GAME_REMOTE_SETTINGS", Path.Combine(AppContext.BaseDirectory, "RemoteSettings.json"));
+		Environment.SetEnvironmentVariable("GAME_NTP_SERVER", ntp.Value);
 	}
 
 	public void Dispose()
 	{
 		Console.SetError(stderr);
 		Environment.SetEnvironmentVariable("GAME_WEB_SERVER", null);
+		Environment.SetEnvironmentVariable("GAME_REMOTE_SETTINGS", null);
+		Environment.SetEnvironmentVariable("GAME_NTP_SERVER", null);
 	}
 
-	static readonly Lazy<string> service = new Lazy<string>(DataRequestService.Start);
+	// The live-ops settings and the time server the host starts with, and the data request service's stand-in.
+	static readonly Lazy<string> ntp = new Lazy<string>(NtpServer.Start), service = new Lazy<string>(DataRequestService.Start);
 
 	void AssertNoException() => Assert.DoesNotContain("Exception: ", log.ToString());
 
@@ -209,12 +214,13 @@ public class PopupsTests : IDisposable
 	public void TheDailyChallengeShowsItsProgressAndItsRewardIsPaidOnTheMenuAfterTheWin()
 	{
 		Returning("US", 4);
-		Play("click dailyRewardPopUpPrefab(Clone)/closeButton");
+		Assert.Equal("", Play("click dailyRewardPopUpPrefab(Clone)/closeButton"));
 		Assert.Null(GameManager.Instance.CurrentDailyChallenge);
 		Data.openCarIds.UnionWith(new[] { 2, 3, 4, 19 });
 		GameManager.Instance.RefreshPlayerLevel();
 		Assert.True(GameManager.Instance.PlayerLevel >= 1);
-		Assert.Equal("", Play("click MainMenu/ModeSelection", "wait 1", "click ModeSelectionMenu/Back", "wait 1", "click MainMenu/DailyChallenge", "wait 0.1"));
+		Assert.Equal("", Play("click MainMenu/ModeSelection", "wait 1", "click ModeSelectionMenu/Back", "wait 1",
+			"click raidBossEventInfoPopupPrefab(Clone)/button2Obj", "click MainMenu/DailyChallenge", "wait 0.1"));
 		string screen = Screen();
 		Assert.Contains("_dailyChallengeItemPrefab(Clone)/_missionDescription: win_x_games 3", screen);
 		Assert.Contains("_dailyChallengeItemPrefab(Clone)/_progression: 0/3", screen);
