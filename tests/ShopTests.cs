@@ -17,10 +17,14 @@ public class ShopTests
 		return output;
 	}
 
-	static void NewPlayer()
+	static void NewPlayer(bool logged = false)
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Directory.CreateTempSubdirectory().FullName);
 		Engine.Reset();
+		if (logged) {
+			log = new StringWriter();
+			Console.SetError(log);
+		}
 		Scenes.Register();
 		SceneManager.LoadScene("Menu");
 		Engine.Run(1);
@@ -59,11 +63,9 @@ public class ShopTests
 	/* A new player with the live-ops settings and network time the start uses, on the main menu with the billing initialised. */
 	static void NewPlayerOnline()
 	{
-		log = new StringWriter();
-		Console.SetError(log);
 		Environment.SetEnvironmentVariable("GAME_REMOTE_SETTINGS", Path.Combine(AppContext.BaseDirectory, "RemoteSettings.json"));
 		Environment.SetEnvironmentVariable("GAME_NTP_SERVER", NtpServer.Start());
-		NewPlayer();
+		NewPlayer(true);
 		Engine.Run(1);
 		Assert.True(GameManager.Instance.IAPManager.IsInitialized());
 	}
