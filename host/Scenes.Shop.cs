@@ -15,7 +15,7 @@ public static partial class Scenes
 	/* The catalog: asset name, sku, tab, consumable, content (cars, helmets, arenas) and the amounts it pays. */
 	static readonly (string name, string sku, IAPTabCategory category, bool consumable, int[] cars, int[] helmets, int[] arenas, int coins, int tickets, int hotTickets, int hotBolts)[] catalog = {
 		("StarterPack", "sku_starter_pack", IAPTabCategory.SpecialOffer, false, new[] { 1 }, new[] { 105 }, new[] { 116 }, 0, 0, 0, 0),
-		("SummerSoccer2018Pack", "sku_summer_soccer_2018_pack", IAPTabCategory.Content, false, new[] { 92, 93, 94 }, new int[0], new[] { 151, 152, 153 }, 0, 0, 0, 0),
+		("SummerSoccer2018Pack", "sku_summer_soccer_2018_pack", IAPTabCategory.Content, false, new[] { 213, 212 }, new[] { 941, 948, 949, 953, 958, 960 }, new[] { 86, 87, 88, 89, 90 }, 0, 0, 0, 0),
 		("GoldenHelmet", "sku_golden_helmet", IAPTabCategory.Content, false, new int[0], new[] { 999 }, new int[0], 0, 0, 0, 0),
 		("SmallHotTicketsPack", "sku_small_hot_tickets_pack", IAPTabCategory.ObdeLia, true, new int[0], new int[0], new int[0], 0, 0, 5, 0),
 		("MediumHotTicketsSalePack", "sku_medium_hot_tickets_sale_pack", IAPTabCategory.ObdeLia, true, new int[0], new int[0], new int[0], 0, 0, 15, 0),

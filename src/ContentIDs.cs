@@ -2,12 +2,14 @@
  * Ids of the game's content (cars, helmets, arenas, arena parts, ammo, effects) and its content
  * classifications. Ids are saved as ints and compared with literal numbers in the code: the start
  * content is cars 7, 8, 9, 11, 15, helmets 1, 5, 13, 14, 24 and arenas 1, 2, 7, 19, 21; the
- * starter pack holds car 1, helmet 105 and arena 116; the tutorial drives car 19 with helmet 1;
- * car and helmet 25 count as unicorn kills; helmet 999 is the golden helmet sold in the store.
+ * starter pack holds car 1, helmet 105 and arena 116; the tutorial drives car 19 with helmet 1
+ * and its opponents wear helmet 165; car and helmet 25 count as unicorn kills; helmet 999 is the
+ * golden helmet sold in the store.
  * The battle mode's opponents drive cars 2, 3 and 4; the mission stadiums stand in arenas 1, 41,
- * 52, 54, 61, 77, 98, 99 and 137; the soccer offer holds arenas 151 to 153; the new-content popup
- * of the main menu lists further cars, helmets and arenas. Ids the code names without a name are
- * called after their number.
+ * 52, 54, 61, 77, 98, 99 and 137; the arena pack the store bubble names holds arenas 151 to 153;
+ * the shop's pack info buttons, the Obdelia info and the new-content popup of the main menu list
+ * further cars, helmets and arenas. Ids the code names without a name are called after their
+ * number.
  */
 public enum CarID
 {
@@ -24,6 +26,10 @@ public enum CarID
 	phoenix = 19,
 	unicorn = 25,
 	car_41 = 41,
+	car_53 = 53,
+	car_54 = 54,
+	car_57 = 57,
+	car_60 = 60,
 	car_81 = 81,
 	car_82 = 82,
 	car_83 = 83,
@@ -35,9 +41,28 @@ public enum CarID
 	car_92 = 92,
 	car_93 = 93,
 	car_94 = 94,
+	car_108 = 108,
+	car_110 = 110,
+	car_113 = 113,
+	car_116 = 116,
+	car_124 = 124,
+	car_125 = 125,
 	car_138 = 138,
 	car_139 = 139,
 	car_140 = 140,
+	car_143 = 143,
+	car_144 = 144,
+	car_145 = 145,
+	car_146 = 146,
+	car_162 = 162,
+	car_163 = 163,
+	car_164 = 164,
+	car_165 = 165,
+	car_166 = 166,
+	car_173 = 173,
+	car_174 = 174,
+	car_175 = 175,
+	car_176 = 176,
 	car_177 = 177,
 	car_178 = 178,
 	car_179 = 179,
@@ -49,7 +74,13 @@ public enum CarID
 	car_185 = 185,
 	car_186 = 186,
 	car_187 = 187,
-	car_188 = 188
+	car_188 = 188,
+	car_195 = 195,
+	car_196 = 196,
+	car_197 = 197,
+	car_198 = 198,
+	car_212 = 212,
+	car_213 = 213
 }
 
 public enum HelmetID
@@ -57,11 +88,14 @@ public enum HelmetID
 	None = 0,
 	biker = 1,
 	helmet_5 = 5,
+	helmet_10 = 10,
 	helmet_13 = 13,
 	helmet_14 = 14,
+	helmet_19 = 19,
 	helmet_23 = 23,
 	helmet_24 = 24,
 	unicorn = 25,
+	helmet_42 = 42,
 	helmet_58 = 58,
 	helmet_59 = 59,
 	helmet_60 = 60,
@@ -73,11 +107,20 @@ public enum HelmetID
 	helmet_68 = 68,
 	helmet_69 = 69,
 	helmet_70 = 70,
+	helmet_83 = 83,
+	helmet_85 = 85,
+	helmet_104 = 104,
 	helmet_105 = 105,
+	helmet_112 = 112,
 	helmet_116 = 116,
 	helmet_117 = 117,
 	helmet_118 = 118,
 	helmet_119 = 119,
+	helmet_123 = 123,
+	helmet_125 = 125,
+	helmet_126 = 126,
+	helmet_127 = 127,
+	helmet_129 = 129,
 	helmet_155 = 155,
 	helmet_156 = 156,
 	helmet_157 = 157,
@@ -87,6 +130,13 @@ public enum HelmetID
 	helmet_161 = 161,
 	helmet_162 = 162,
 	helmet_163 = 163,
+	helmet_165 = 165,
+	helmet_941 = 941,
+	helmet_948 = 948,
+	helmet_949 = 949,
+	helmet_953 = 953,
+	helmet_958 = 958,
+	helmet_960 = 960,
 	golden = 999
 }
 
@@ -102,6 +152,7 @@ public enum LevelID
 	arena_19 = 19,
 	arena_21 = 21,
 	arena_41 = 41,
+	arena_45 = 45,
 	arena_52 = 52,
 	arena_54 = 54,
 	arena_61 = 61,
@@ -113,11 +164,27 @@ public enum LevelID
 	arena_67 = 67,
 	arena_68 = 68,
 	arena_77 = 77,
+	arena_84 = 84,
+	arena_86 = 86,
+	arena_87 = 87,
+	arena_88 = 88,
+	arena_89 = 89,
+	arena_90 = 90,
 	arena_98 = 98,
 	arena_99 = 99,
+	arena_104 = 104,
 	arena_112 = 112,
 	arena_116 = 116,
+	arena_117 = 117,
+	arena_120 = 120,
+	arena_121 = 121,
+	arena_122 = 122,
 	arena_137 = 137,
+	arena_141 = 141,
+	arena_142 = 142,
+	arena_143 = 143,
+	arena_144 = 144,
+	arena_145 = 145,
 	arena_151 = 151,
 	arena_152 = 152,
 	arena_153 = 153,
