@@ -31,10 +31,14 @@ public static partial class Scenes
 	static partial void ShopResources()
 	{
 		foreach (var entry in catalog) {
-			/* The entry's shop card: amount texts, picture, buy button and ribbons. */
+			/* The entry's shop card: amount texts, picture, buy button and ribbons; the soccer pack's lists what it holds. */
 			GameObject card = Engine.Prefab(entry.name + "Card");
 			card.AddComponent<RectTransform>().sizeDelta = new Vector2(150, 195);
 			Fill(card.AddComponent<IAPCard>());
+			if (entry.name == "SummerSoccer2018Pack") {
+				GameObject contents = Child(card, "Info", typeof(SoundButton), typeof(IAPInfoButton));
+				contents.GetComponent<Button>().onClick.AddPersistentListener(contents.GetComponent<IAPInfoButton>(), "ShowInfoSummerSoccer2018Pack");
+			}
 			var info = ScriptableObject.CreateInstance<IAPContentInfo>();
 			info.name = entry.name;
 			Fill(info);
@@ -154,6 +158,7 @@ public static partial class Scenes
 				scroll.ScrollElementPrefabDoubleRow.AddComponent<LayoutElement>();
 				Child(Child(scroll.ScrollElementPrefabDoubleRow, "ImageParent"), "Image", typeof(Image));
 				Child(scroll.ScrollElementPrefabDoubleRow, "Text", typeof(Text));
+				Child(prefab, "Close", typeof(SoundButton)).GetComponent<Button>().onClick.AddPersistentListener(scroll, "Close");
 			}
 			prefab.SetActive(dialog is ItemRewardDialog);
 			return dialog;
