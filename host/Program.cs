@@ -3,9 +3,10 @@
  * loads the first scene (the one named on the command line, else "Tutorial" for a player who has
  * not yet played it, else "Menu"), then reads commands from standard input, one per line, running
  * the frame loop between them (see README.md). Unless settings name others, the game's live-ops
- * settings are the file shipped beside the host and network time comes from a small time server
- * on this machine. GAME_DEVELOPMENT_BUILD=1 makes it a development build (Debug.isDebugBuild),
- * which keeps the debug tools.
+ * settings are the file shipped beside the host, network time comes from a small time server on
+ * this machine and web requests go to the data request service's stand-in on this machine.
+ * GAME_DEVELOPMENT_BUILD=1 makes it a development build (Debug.isDebugBuild), which keeps the
+ * debug tools.
  */
 using System;
 using System.IO;
@@ -22,6 +23,9 @@ public static class Program
 		}
 		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_NTP_SERVER"))) {
 			Environment.SetEnvironmentVariable("GAME_NTP_SERVER", NtpServer.Start());
+		}
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_WEB_SERVER"))) {
+			Environment.SetEnvironmentVariable("GAME_WEB_SERVER", DataRequestService.Start());
 		}
 		Scenes.Register();
 		/* The tutorial scene stores its step when it hands over to the menu; until then a start plays it. */
