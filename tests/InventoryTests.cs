@@ -127,4 +127,31 @@ public class InventoryTests
 		Assert.Contains(2, Data.openCarIds);
 		Assert.Equal(20, Data.bolts);
 	}
+
+	[Fact]
+	public void TheDailyChallengeStepWaitsForLevelOneAndItsPopupEndsTheTutorial()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Directory.CreateTempSubdirectory().FullName);
+		Engine.Reset();
+		PlayerPrefs.SetInt("tutorialStep", (int)TutorialSteps.Steps.DailyChallenge);
+		PlayerPrefs.Save();
+		StringWriter output = Play("Menu", Application.persistentDataPath);
+		Assert.Equal(0, GameManager.Instance.PlayerLevel);
+		Run(output, "click MainMenu/DailyChallenge", "wait 1");
+		Assert.Null(GameObject.Find("Canvas/dailyChallengePopupPrefab(Clone)"));
+		Assert.Equal(0, PlayerPrefs.GetInt("tutorialPhase"));
+
+		Data.openCarIds.Add(3);
+		Data.openCarIds.Add(4);
+		Data.openCarIds.Add(19);
+		GameManager.Instance.RefreshPlayerLevel();
+		Assert.Equal(1, GameManager.Instance.PlayerLevel);
+		Run(output, "click MainMenu/Inventory", "wait 1", "click Inventory/Back", "wait 1", "click MainMenu/DailyChallenge", "wait 1");
+		Assert.Equal(1, PlayerPrefs.GetInt("tutorialPhase"));
+		Assert.Equal(0, PlayerPrefs.GetInt("tutorialCompleted"));
+		Run(output, "click dailyChallengePopupPrefab(Clone)/Play", "wait 1");
+		Assert.Equal("", output.ToString());
+		Assert.Equal(1, PlayerPrefs.GetInt("tutorialCompleted"));
+		Assert.True(GameObject.Find("Canvas/CarSelectionMenu").activeInHierarchy);
+	}
 }
