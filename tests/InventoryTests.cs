@@ -1,11 +1,9 @@
 using System;
 using System.IO;
-using System.Linq;
 using Serializer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Utils;
 using Xunit;
 
 // The collection screen and the first-run tutorial, played from the start through the host's scenes and commands.
@@ -30,39 +28,35 @@ public class InventoryTests
 		}
 	}
 
-	static void SetRarity(ContentInfoScriptable info, Rarity rarity) => GameSetup.Set(info, "_rarity", rarity);
-
 	static string Price(string slot) => GameObject.Find(slot + "/Buttons/Craft/Content/Price").GetComponent<Text>().text;
 
 	[Fact]
 	public void CraftingACarAndAHelmetFromTheInventoryOpenedThroughTheMainMenu()
 	{
 		StringWriter output = Play("Menu");
-		SetRarity(ResourceManagerMono.Instance.GetCarContentInfo(2), Rarity.Rare);
-		SetRarity(ResourceManagerMono.Instance.GetHelmetContentInfo(165), Rarity.Common);
-		SetRarity(ResourceManagerMono.Instance.GetArenaContentInfo(3), Rarity.Legendary);
-		Data.bolts = 130;
+		Data.bolts = 100;
 		Run(output, "click MainMenu/Inventory", "wait 1");
-		Assert.Equal("90", Price("Car2"));
+		Assert.Equal("30", Price("Car2"));
+		Assert.Equal("90", Price("Level3"));
 		Assert.Equal("Car7", GameObject.Find("Car7/Buttons/Name/Label").GetComponent<Text>().text);
 		Assert.Null(GameObject.Find("Car7/Buttons/Craft"));
 
 		Run(output, "click Car2/Buttons/Craft", "wait 3", "click Dialog/Craft", "wait 4", "click Dialog/Confirm", "wait 3");
-		Assert.Equal(40, Data.bolts);
+		Assert.Equal(70, Data.bolts);
 		Assert.Contains(2, Data.openCarIds);
 		Run(output, "click Helmet165/Buttons/Craft", "wait 2", "click Dialog/Craft", "wait 4", "click Dialog/Confirm", "wait 3");
-		Assert.Equal(10, Data.bolts);
+		Assert.Equal(40, Data.bolts);
 		Assert.Contains(165, Data.openHelmetIds);
 
 		Run(output, "click Level3/Buttons/Craft", "wait 2", "click Dialog/Craft", "wait 1");
 		Assert.Equal("not_enough_bolts", GameObject.Find("Canvas/noBoltsPopupPrefab(Clone)/titleObj").GetComponent<Text>().text);
 		Run(output, "click Dialog/Close", "wait 2");
 		Assert.Equal("", output.ToString());
-		Assert.Equal(10, Data.bolts);
+		Assert.Equal(40, Data.bolts);
 		Assert.DoesNotContain(3, Data.openLevelIds);
 
 		Play("Menu", Application.persistentDataPath);
-		Assert.Equal(10, Data.bolts);
+		Assert.Equal(40, Data.bolts);
 		Assert.Contains(2, Data.openCarIds);
 		Assert.Contains(165, Data.openHelmetIds);
 	}
@@ -112,7 +106,6 @@ public class InventoryTests
 		PlayerPrefs.SetInt("tutorialStep", (int)TutorialSteps.Steps.CraftVehicle);
 		PlayerPrefs.Save();
 		StringWriter output = Play("Menu", Application.persistentDataPath);
-		SetRarity(ResourceManagerMono.Instance.GetCarContentInfo(2), Rarity.Common);
 		Run(output, "click MainMenu/Inventory", "wait 1", "click Car2/Buttons/Craft", "wait 3");
 		Assert.Equal(3, TutorialSteps.CurrentStep.GetPhase());
 		Run(output, "click Dialog/Close", "wait 3");
