@@ -69,9 +69,11 @@ public class InventoryTests
 		Assert.Contains(19, Data.openCarIds);
 		Run(output, "click InvisibleButton", "wait 6", "axis HorizontalP1 1", "wait 1", "axis HorizontalP1 0");
 		foreach (int opponent in new[] { 2, 3, 4 }) {
+			Assert.Null(GameObject.Find("rewardButton"));
 			Run(output, "hit Car" + opponent + "(Clone)/Helmet Car19(Clone)/Body", "wait 3");
 		}
 		Run(output, "wait 3");
+		Assert.NotNull(GameObject.Find("rewardButton"));
 		Assert.Equal("", output.ToString());
 		int coins = Data.coins;
 		Run(output, "click rewardButton", "wait 5");
