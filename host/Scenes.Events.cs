@@ -167,13 +167,10 @@ public static partial class Scenes
 
 	static partial void EventsResources()
 	{
-		GameObject shield = Engine.Prefab("HelmetShieldEffect");
-		shield.AddComponent<SpriteRenderer>();
-		Resources.Register("Level Items/HelmetShieldEffect", shield);
 		/* The guide the first time attack reward step queues: how to craft with the bolts it pays. */
 		GameObject guide = Engine.Prefab("ObdeLiaWednesdayWheelsEventInfoPopup06_HowToCraft");
 		guide.AddComponent<RectTransform>();
-		Fill(guide.AddComponent<ScaleAnimationEffect>());
+		Curves(guide.AddComponent<ScaleAnimationEffect>());
 		DADialog dialog = guide.AddComponent<DADialog>();
 		Child(guide, "Close", typeof(SoundButton)).GetComponent<Button>().onClick.AddPersistentListener(dialog, "Close");
 		Resources.Register("Dialogs/" + guide.name, guide);
