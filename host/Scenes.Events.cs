@@ -1,7 +1,7 @@
 /*
  * The events' scene data: the car slots of the time attack and raid boss menus with the item list
- * they pick from, the special time attack's timed button, the raid menu's stage badge, and the
- * content those events play (the time attack menu's fallback car).
+ * they pick from, the special time attack's timed button, the raid menu's stage badge, the raid
+ * boss (its car and stage missions) with the raid HUD's parts, and the time attack's crafting guide.
  */
 using System;
 using System.Linq;
