@@ -1,7 +1,7 @@
 /*
  * The events' scene data: the car slots of the time attack and raid boss menus with the item list
- * they pick from, the special time attack's timed button, the raid menu's stage badge, and the
- * content those events play (the time attack menu's fallback car).
+ * they pick from, the special time attack's timed button, the raid menu's stage badge, the raid
+ * boss (its car and stage missions) with the raid HUD's parts, and the time attack's crafting guide.
  */
 using System;
 using System.Linq;
@@ -167,13 +167,10 @@ public static partial class Scenes
 
 	static partial void EventsResources()
 	{
-		GameObject shield = Engine.Prefab("HelmetShieldEffect");
-		shield.AddComponent<SpriteRenderer>();
-		Resources.Register("Level Items/HelmetShieldEffect", shield);
 		/* The guide the first time attack reward step queues: how to craft with the bolts it pays. */
 		GameObject guide = Engine.Prefab("ObdeLiaWednesdayWheelsEventInfoPopup06_HowToCraft");
 		guide.AddComponent<RectTransform>();
-		Fill(guide.AddComponent<ScaleAnimationEffect>());
+		Curves(guide.AddComponent<ScaleAnimationEffect>());
 		DADialog dialog = guide.AddComponent<DADialog>();
 		Child(guide, "Close", typeof(SoundButton)).GetComponent<Button>().onClick.AddPersistentListener(dialog, "Close");
 		Resources.Register("Dialogs/" + guide.name, guide);
