@@ -15,10 +15,6 @@ public static partial class Scenes
 	static partial void MultiplayerMenu(GameObject canvas, MenuHandler handler)
 	{
 		MultiplayerManager();
-		/* The red (player two) car and helmet lists. */
-		CarSelectionMenu selection = handler.carSelectionMenuObj.GetComponent<CarSelectionMenu>();
-		selection.scrollViewCarsRed.GetComponent<CarScrollView>().playerIndex = 2;
-		selection.scrollViewHelmetsRed.GetComponent<HelmetScrollView>().playerIndex = 2;
 	}
 
 	static partial void MultiplayerGame(GameObject canvas, GameUI ui)

@@ -20,7 +20,7 @@ public class MultiplayerTests
 
 	static Process SecondStart(string address)
 	{
-		var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll")) {
+		var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\" Menu") {
 			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
 		start.Environment["GAME_DATA_PATH"] = Directory.CreateTempSubdirectory().FullName;
 		start.Environment["GAME_MULTIPLAYER_HOST"] = address;
