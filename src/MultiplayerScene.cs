@@ -160,7 +160,9 @@ public class MultiplayerScene : ClassicScene
 			return base.LoadCar(carID, helmetID, player, ai, spawnPosition);
 		}
 
-		CarBehavior car = NetworkServer.active ? LoadCar(carID, helmetID, player, false, spawnPosition, MyNetworkManager.Players[player - 1]) : base.LoadCar(carID, helmetID, player, false, spawnPosition);
+		// A client's own player (player two) shows its car's steering there.
+		Multiplayer multiplayer = NetworkServer.active ? MyNetworkManager.Players[player - 1] : player == 2 ? GameManager.Instance.multiplayerSettings.player : null;
+		CarBehavior car = LoadCar(carID, helmetID, player, false, spawnPosition, multiplayer);
 		GameObject carObject = car.gameObject;
 		carObject.AddComponent<NetworkIdentity>().localPlayerAuthority = true;
 		carObject.AddComponent<AdvancedSyncTransform>().playerNumber = player;
