@@ -4,7 +4,8 @@
  * show, quit. Every command but show and quit is followed by one frame, as the player's input
  * arrives between frames; a bad argument prints an error and runs no frame. Application.Quit
  * ends the run as quit does. A path may pick among objects of the same name with #n (show
- * prints such paths).
+ * prints such paths). type <input field> <text> types into that field and ends the edit; each URL
+ * the game opens is printed as "open <url>", where the device would switch to the browser.
  */
 using System;
 using System.Collections.Generic;
@@ -18,6 +19,8 @@ using UnityStandardAssets.CrossPlatformInput;
 
 public static class Commands
 {
+	static int opened;
+
 	public static bool Run(string line, TextWriter output)
 	{
 		string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
@@ -85,11 +88,26 @@ public static class Commands
 					output.WriteLine("no contact: " + rest);
 				}
 				break;
+			case "type":
+				string[] typed = rest.Split(new[] { ' ' }, 2);
+				InputField field = Find(typed[0])?.GetComponent<InputField>();
+				if (field == null) {
+					output.WriteLine("nothing to type into: " + typed[0]);
+					break;
+				}
+				field.text = typed.Length > 1 ? typed[1] : "";
+				field.onEndEdit.Invoke(field.text);
+				break;
 			default:
 				output.WriteLine("unknown command: " + words[0]);
 				return true;
 		}
 		Engine.Step();
+		opened = Math.Min(opened, Application.openedURLs.Count);
+		foreach (string url in Application.openedURLs.Skip(opened)) {
+			output.WriteLine("open " + url);
+		}
+		opened = Application.openedURLs.Count;
 		return !Application.hasQuit;
 	}
 
