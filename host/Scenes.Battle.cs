@@ -1,8 +1,8 @@
 /*
- * The scene data of local two-player, football and battle mode: the garage's red lists for player
- * two, its event play button and the event soccer template, the football arenas with their ball,
- * goals and score counter, the helmet shield, the battle menu's deck, helmet and play buttons with
- * its opponent names, and the battle panel's intro car slots.
+ * The scene data of local two-player, football and battle mode: the garage's event play button
+ * and the event soccer template, the football arenas with their ball, goals and score counter, the
+ * helmet shield, the battle menu's deck, helmet and play buttons with its opponent names, and the
+ * battle panel's intro car slots.
  */
 using System;
 using System.Collections.Generic;
@@ -22,9 +22,6 @@ public static partial class Scenes
 	static partial void BattleMenu(GameObject canvas, MenuHandler handler)
 	{
 		CarSelectionMenu garage = handler.carSelectionMenuObj.GetComponent<CarSelectionMenu>();
-		/* The red lists pick player two's car and helmet (also on the match branch). */
-		garage.scrollViewCarsRed.GetComponent<CarScrollView>().playerIndex = 2;
-		garage.scrollViewHelmetsRed.GetComponent<HelmetScrollView>().playerIndex = 2;
 		/* Event soccer: two players on a football field, paid with an event ticket. */
 		GameObject playEvent = garage.transform.Find("playButtonEvent").gameObject;
 		playEvent.AddComponent<SoundButton>().onClick.AddPersistentListener(garage, "OnClickPlayEvent");

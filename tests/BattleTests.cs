@@ -3,12 +3,23 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
+using Utils;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 public class BattleTests
 {
 	static CarBehavior Car(int player) => UnityEngine.Object.FindObjectsOfType<CarBehavior>().Single(c => c.alive && c.GetPlayer() == player);
+
+	/* The path show prints for the player's living car (#n tells cars of the same name apart). */
+	static string Path(int player)
+	{
+		var shown = new StringWriter();
+		Commands.Show(shown);
+		string line = shown.ToString().Split('\n').Single(l => l.StartsWith("car ") && l.Contains(": player " + player + ",") && !l.Contains("dead"));
+		return line.Substring(4).Trim().Split(':')[0];
+	}
 
 	static object Get(object o, string field)
 	{
@@ -41,17 +52,21 @@ public class BattleTests
 		var scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<ClassicScene>();
 		Assert.False(Car(1).AIControlled);
 		Assert.False(Car(2).AIControlled);
-		Commands.Run("axis HorizontalP1 1", output);
-		Commands.Run("axis HorizontalP2 -1", output);
+		Commands.Run("press Canvas/panel2PControls/P1Right", output);
+		Commands.Run("press Canvas/panel2PControls/P2Left", output);
 		Commands.Run("wait 0.1", output);
 		Assert.Equal(-1f, Car(1).Input);
 		Assert.Equal(1f, Car(2).Input);
+		Commands.Run("release Canvas/panel2PControls/P1Right", output);
+		Commands.Run("release Canvas/panel2PControls/P2Left", output);
+		Commands.Run("wait 0.1", output);
+		Assert.Equal(0f, Car(1).Input);
+		Assert.Equal(0f, Car(2).Input);
 		int coins = PlayerDataManager.Instance.PlayerData.coins;
 
 		for (int round = 0; round < 6; round++) {
 			int loser = round == 1 ? 1 : 2;
-			Assert.True(round < 5, scene.roundOver + " " + string.Join(",", UnityEngine.Object.FindObjectsOfType<CarBehavior>().Select(c => c.name + c.alive + c.GetPlayer() + c.transform.Find("Helmet").GetComponent<Collider2D>().enabled)) + " " + GameObject.Find("Managers").GetComponent<GameManager>());
-			Commands.Run("hit " + Car(loser).name + "/Helmet " + Car(3 - loser).name + "/Body", output);
+			Commands.Run("hit " + Path(loser) + "/Helmet " + Path(3 - loser) + "/Body", output);
 			Commands.Run("wait 6", output);
 			Assert.Equal("", output.ToString());
 			Assert.Equal((round == 0 ? 1 : round) + "-" + (round == 0 ? 0 : 1), Get(scene, "p1Score") + "-" + Get(scene, "p2Score"));
@@ -61,5 +76,36 @@ public class BattleTests
 		Assert.True((bool)Get(scene, "_gameOver"));
 		Assert.Equal(coins + 5, PlayerDataManager.Instance.PlayerData.coins);
 		Assert.Equal(1, PlayerDataManager.Instance.PlayerData.statistics.GamesPlayed2PScore);
+	}
+
+	[Fact]
+	public void ABattleOfThreeCarsEndsWhenTheLastRedCarIsSmashedAndWinsABadge()
+	{
+		StringWriter output = Start();
+		foreach (string line in new[] { "click MainMenu/ModeSelection", "wait 1", "click ModeSelectionMenu/BattleMode", "wait 7", "click BattleModeMenu/Shuffle", "wait 2" }) {
+			Commands.Run(line, output);
+		}
+		var menu = UnityEngine.Object.FindObjectOfType<ZENBERA.Menu.BattleModeMenu>();
+		Assert.Equal(3, menu.SelectedCars.Count);
+		Assert.Equal(LevelTheme.Winter, menu.SelectedCars[0].Theme);
+		Assert.NotEqual("connecting to driver hub", GameObject.Find("BattleModeMenu/_opponentName").GetComponent<Text>().text);
+		int[] picked = menu.SelectedCars.Select(c => c.ID).ToArray();
+		foreach (string line in new[] { "click BattleModeMenu/Play", "wait 5" }) {
+			Commands.Run(line, output);
+		}
+		Assert.Equal("", output.ToString());
+		var scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<BattleScene>();
+		Assert.Equal(0, PlayerDataManager.Instance.PlayerData.battleBadges);
+		Assert.Equal(picked, MatchSettings.Instance.GetP1Cars());
+
+		for (int car = 0; car < 3; car++) {
+			Assert.False(scene.roundOver);
+			Commands.Run("hit " + Path(2) + "/Helmet " + Path(1) + "/Body", output);
+			Commands.Run("wait 3", output);
+			Assert.Equal("", output.ToString());
+		}
+		Assert.True(scene.roundOver);
+		PlayerDataManager.Instance.LoadGame();
+		Assert.Equal(1, PlayerDataManager.Instance.PlayerData.battleBadges);
 	}
 }
