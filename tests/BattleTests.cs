@@ -79,6 +79,39 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void EventSoccerCostsATicketAndAGoalScoresThroughTheGoal()
+	{
+		StringWriter output = Start();
+		var data = PlayerDataManager.Instance.PlayerData;
+		data.eventCurrency = 0;
+		foreach (string line in new[] { "click MainMenu/ModeSelection", "wait 1", "click ModeSelectionMenu/Classic2P", "wait 1", "click ModeSelection2PMenu/Soccer2P", "wait 1",
+			"click CarSelectionMenu/playButtonEvent", "wait 1" }) {
+			Commands.Run(line, output);
+		}
+		Assert.Equal("", output.ToString());
+		Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+		Commands.Show(output);
+		Assert.Contains("text   /Canvas/eventCurrencyIapPopupPrefab(Clone)/descriptionObj: get_more_tickets", output.ToString());
+		output.GetStringBuilder().Clear();
+
+		data.eventCurrency = 2;
+		foreach (string line in new[] { "click eventCurrencyIapPopupPrefab(Clone)/button2Obj", "wait 1", "click CarSelectionMenu/playButtonEvent", "wait 2" }) {
+			Commands.Run(line, output);
+		}
+		Assert.Equal("", output.ToString());
+		Assert.Equal(1, PlayerDataManager.Instance.PlayerData.eventCurrency);
+		var scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<FootballScene>();
+		Assert.True(UnityEngine.Object.FindObjectOfType<Arena>().isFootballArena);
+		Commands.Run("hit Ball GoalRight", output);
+		Commands.Run("wait 1", output);
+		Assert.Equal("", output.ToString());
+		Assert.Equal(1, GameManager.Instance.footballScore1);
+		Assert.Equal(0, GameManager.Instance.footballScore2);
+		Assert.False(UnityEngine.Object.FindObjectsOfType<CarBehavior>().Single(c => c.GetPlayer() == 2).alive);
+		Assert.True(UnityEngine.Object.FindObjectsOfType<CarBehavior>().Single(c => c.GetPlayer() == 1).alive);
+	}
+
+	[Fact]
 	public void ABattleOfThreeCarsEndsWhenTheLastRedCarIsSmashedAndWinsABadge()
 	{
 		StringWriter output = Start();
