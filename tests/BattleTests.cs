@@ -102,6 +102,7 @@ public class BattleTests
 		Assert.Equal(1, PlayerDataManager.Instance.PlayerData.eventCurrency);
 		var scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<FootballScene>();
 		Assert.True(UnityEngine.Object.FindObjectOfType<Arena>().isFootballArena);
+		Assert.All(UnityEngine.Object.FindObjectsOfType<HelmetBehavior>(), h => Assert.NotNull(h.transform.Find("HelmetShieldEffect(Clone)")));
 		Commands.Run("hit Ball GoalRight", output);
 		Commands.Run("wait 1", output);
 		Assert.Equal("", output.ToString());
