@@ -4,10 +4,8 @@
  * helmet shield, the battle menu's deck, helmet and play buttons with its opponent names, and the
  * battle panel's intro car slots.
  */
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Utils;
@@ -71,15 +69,10 @@ public static partial class Scenes
 	{
 		/* The battle panel's intro and game-over rows: five car slots a side. */
 		ZENBERA.Game.BattleModeUI battle = ui.panelBattleUI.GetComponent<ZENBERA.Game.BattleModeUI>();
-		foreach ((string field, GameObject row) in new[] { ("_blueCars", battle.gameObject), ("_redCars", battle.gameObject),
-			("_gameOverBlueCars", (GameObject)Private(battle, "_blueCarsContainer")), ("_gameOverRedCars", (GameObject)Private(battle, "_redCarsContainer")) }) {
-			Set(battle, field, Enumerable.Range(0, 5).Select(i => Child(row, field.Substring(1) + i, typeof(Image))).ToArray());
+		foreach ((string field, Transform row) in new[] { ("_blueCars", battle.transform), ("_redCars", battle.transform),
+			("_gameOverBlueCars", battle.transform.Find("_blueCarsContainer")), ("_gameOverRedCars", battle.transform.Find("_redCarsContainer")) }) {
+			Set(battle, field, Enumerable.Range(0, 5).Select(i => Child(row.gameObject, field.Substring(1) + i, typeof(Image))).ToArray());
 		}
-	}
-
-	static object Private(object target, string field)
-	{
-		return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 	}
 
 	static partial void BattleContent(ContentInfoReferences refs)

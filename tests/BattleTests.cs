@@ -3,9 +3,9 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Utils;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class BattleTests
@@ -64,15 +64,16 @@ public class BattleTests
 		Assert.Equal(0f, Car(2).Input);
 		int coins = PlayerDataManager.Instance.PlayerData.coins;
 
-		for (int round = 0; round < 6; round++) {
-			int loser = round == 1 ? 1 : 2;
-			Commands.Run("hit " + Path(loser) + "/Helmet " + Path(3 - loser) + "/Body", output);
+		/* Red wins the second round, blue the others. */
+		int[] losers = { 2, 1, 2, 2, 2, 2 };
+		for (int round = 0; round < losers.Length; round++) {
+			Assert.False((bool)Get(scene, "_gameOver"));
+			Commands.Run("hit " + Path(losers[round]) + "/Helmet " + Path(3 - losers[round]) + "/Body", output);
 			Commands.Run("wait 6", output);
 			Assert.Equal("", output.ToString());
-			Assert.Equal((round == 0 ? 1 : round) + "-" + (round == 0 ? 0 : 1), Get(scene, "p1Score") + "-" + Get(scene, "p2Score"));
+			Assert.Equal(losers.Take(round + 1).Count(l => l == 2), Get(scene, "p1Score"));
+			Assert.Equal(losers.Take(round + 1).Count(l => l == 1), Get(scene, "p2Score"));
 		}
-		Assert.Equal(5, Get(scene, "p1Score"));
-		Assert.Equal(1, Get(scene, "p2Score"));
 		Assert.True((bool)Get(scene, "_gameOver"));
 		Assert.Equal(coins + 5, PlayerDataManager.Instance.PlayerData.coins);
 		Assert.Equal(1, PlayerDataManager.Instance.PlayerData.statistics.GamesPlayed2PScore);
@@ -100,7 +101,7 @@ public class BattleTests
 		}
 		Assert.Equal("", output.ToString());
 		Assert.Equal(1, PlayerDataManager.Instance.PlayerData.eventCurrency);
-		var scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<FootballScene>();
+		Assert.NotNull(GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<FootballScene>());
 		Assert.True(UnityEngine.Object.FindObjectOfType<Arena>().isFootballArena);
 		Assert.All(UnityEngine.Object.FindObjectsOfType<HelmetBehavior>(), h => Assert.NotNull(h.transform.Find("HelmetShieldEffect(Clone)")));
 		Commands.Run("hit Ball GoalRight", output);
@@ -139,6 +140,7 @@ public class BattleTests
 			Assert.Equal("", output.ToString());
 		}
 		Assert.True(scene.roundOver);
+		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<CarBehavior>(), c => c.GetPlayer() == 2 && c.alive);
 		PlayerDataManager.Instance.LoadGame();
 		Assert.Equal(1, PlayerDataManager.Instance.PlayerData.battleBadges);
 	}
