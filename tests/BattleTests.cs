@@ -77,6 +77,8 @@ public class BattleTests
 		Assert.True((bool)Get(scene, "_gameOver"));
 		Assert.Equal(coins + 5, PlayerDataManager.Instance.PlayerData.coins);
 		Assert.Equal(1, PlayerDataManager.Instance.PlayerData.statistics.GamesPlayed2PScore);
+		Commands.Show(output);
+		Assert.Contains("text   /Canvas/panelClassicModeUI/winText: blue_wins", output.ToString());
 	}
 
 	[Fact]
