@@ -1,13 +1,11 @@
 /*
- * The scene data of local two-player, football and battle mode: the garage's red lists for player
- * two, its event play button and the event soccer template, the football arenas with their ball,
- * goals and score counter, the helmet shield, the battle menu's deck, helmet and play buttons with
- * its opponent names, and the battle panel's intro car slots.
+ * The scene data of local two-player, football and battle mode: the garage's event play button
+ * and the event soccer template, the football arenas with their ball, goals and score counter, the
+ * helmet shield, the battle menu's deck, helmet and play buttons with its opponent names, and the
+ * battle panel's intro car slots.
  */
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Utils;
@@ -22,9 +20,6 @@ public static partial class Scenes
 	static partial void BattleMenu(GameObject canvas, MenuHandler handler)
 	{
 		CarSelectionMenu garage = handler.carSelectionMenuObj.GetComponent<CarSelectionMenu>();
-		/* The red lists pick player two's car and helmet (also on the match branch). */
-		garage.scrollViewCarsRed.GetComponent<CarScrollView>().playerIndex = 2;
-		garage.scrollViewHelmetsRed.GetComponent<HelmetScrollView>().playerIndex = 2;
 		/* Event soccer: two players on a football field, paid with an event ticket. */
 		GameObject playEvent = garage.transform.Find("playButtonEvent").gameObject;
 		playEvent.AddComponent<SoundButton>().onClick.AddPersistentListener(garage, "OnClickPlayEvent");
@@ -74,15 +69,10 @@ public static partial class Scenes
 	{
 		/* The battle panel's intro and game-over rows: five car slots a side. */
 		ZENBERA.Game.BattleModeUI battle = ui.panelBattleUI.GetComponent<ZENBERA.Game.BattleModeUI>();
-		foreach ((string field, GameObject row) in new[] { ("_blueCars", battle.gameObject), ("_redCars", battle.gameObject),
-			("_gameOverBlueCars", (GameObject)Private(battle, "_blueCarsContainer")), ("_gameOverRedCars", (GameObject)Private(battle, "_redCarsContainer")) }) {
-			Set(battle, field, Enumerable.Range(0, 5).Select(i => Child(row, field.Substring(1) + i, typeof(Image))).ToArray());
+		foreach ((string field, Transform row) in new[] { ("_blueCars", battle.transform), ("_redCars", battle.transform),
+			("_gameOverBlueCars", battle.transform.Find("_blueCarsContainer")), ("_gameOverRedCars", battle.transform.Find("_redCarsContainer")) }) {
+			Set(battle, field, Enumerable.Range(0, 5).Select(i => Child(row.gameObject, field.Substring(1) + i, typeof(Image))).ToArray());
 		}
-	}
-
-	static object Private(object target, string field)
-	{
-		return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 	}
 
 	static partial void BattleContent(ContentInfoReferences refs)

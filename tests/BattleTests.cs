@@ -4,11 +4,22 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Utils;
 using Xunit;
 
 public class BattleTests
 {
 	static CarBehavior Car(int player) => UnityEngine.Object.FindObjectsOfType<CarBehavior>().Single(c => c.alive && c.GetPlayer() == player);
+
+	/* The path show prints for the player's living car (#n tells cars of the same name apart). */
+	static string Path(int player)
+	{
+		var shown = new StringWriter();
+		Commands.Show(shown);
+		string line = shown.ToString().Split('\n').Single(l => l.StartsWith("car ") && l.Contains(": player " + player + ",") && !l.Contains("dead"));
+		return line.Substring(4).Trim().Split(':')[0];
+	}
 
 	static object Get(object o, string field)
 	{
@@ -41,25 +52,98 @@ public class BattleTests
 		var scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<ClassicScene>();
 		Assert.False(Car(1).AIControlled);
 		Assert.False(Car(2).AIControlled);
-		Commands.Run("axis HorizontalP1 1", output);
-		Commands.Run("axis HorizontalP2 -1", output);
+		Commands.Run("press Canvas/panel2PControls/P1Right", output);
+		Commands.Run("press Canvas/panel2PControls/P2Left", output);
 		Commands.Run("wait 0.1", output);
 		Assert.Equal(-1f, Car(1).Input);
 		Assert.Equal(1f, Car(2).Input);
+		Commands.Run("release Canvas/panel2PControls/P1Right", output);
+		Commands.Run("release Canvas/panel2PControls/P2Left", output);
+		Commands.Run("wait 0.1", output);
+		Assert.Equal(0f, Car(1).Input);
+		Assert.Equal(0f, Car(2).Input);
 		int coins = PlayerDataManager.Instance.PlayerData.coins;
 
-		for (int round = 0; round < 6; round++) {
-			int loser = round == 1 ? 1 : 2;
-			Assert.True(round < 5, scene.roundOver + " " + string.Join(",", UnityEngine.Object.FindObjectsOfType<CarBehavior>().Select(c => c.name + c.alive + c.GetPlayer() + c.transform.Find("Helmet").GetComponent<Collider2D>().enabled)) + " " + GameObject.Find("Managers").GetComponent<GameManager>());
-			Commands.Run("hit " + Car(loser).name + "/Helmet " + Car(3 - loser).name + "/Body", output);
+		/* Red wins the second round, blue the others. */
+		int[] losers = { 2, 1, 2, 2, 2, 2 };
+		for (int round = 0; round < losers.Length; round++) {
+			Assert.False((bool)Get(scene, "_gameOver"));
+			Commands.Run("hit " + Path(losers[round]) + "/Helmet " + Path(3 - losers[round]) + "/Body", output);
 			Commands.Run("wait 6", output);
 			Assert.Equal("", output.ToString());
-			Assert.Equal((round == 0 ? 1 : round) + "-" + (round == 0 ? 0 : 1), Get(scene, "p1Score") + "-" + Get(scene, "p2Score"));
+			Assert.Equal(losers.Take(round + 1).Count(l => l == 2), Get(scene, "p1Score"));
+			Assert.Equal(losers.Take(round + 1).Count(l => l == 1), Get(scene, "p2Score"));
 		}
-		Assert.Equal(5, Get(scene, "p1Score"));
-		Assert.Equal(1, Get(scene, "p2Score"));
 		Assert.True((bool)Get(scene, "_gameOver"));
 		Assert.Equal(coins + 5, PlayerDataManager.Instance.PlayerData.coins);
 		Assert.Equal(1, PlayerDataManager.Instance.PlayerData.statistics.GamesPlayed2PScore);
+		Commands.Show(output);
+		Assert.Contains("text   /Canvas/panelClassicModeUI/winText: blue_wins", output.ToString());
+	}
+
+	[Fact]
+	public void EventSoccerCostsATicketAndAGoalScoresThroughTheGoal()
+	{
+		StringWriter output = Start();
+		var data = PlayerDataManager.Instance.PlayerData;
+		data.eventCurrency = 0;
+		foreach (string line in new[] { "click MainMenu/ModeSelection", "wait 1", "click ModeSelectionMenu/Classic2P", "wait 1", "click ModeSelection2PMenu/Soccer2P", "wait 1",
+			"click CarSelectionMenu/playButtonEvent", "wait 1" }) {
+			Commands.Run(line, output);
+		}
+		Assert.Equal("", output.ToString());
+		Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+		Commands.Show(output);
+		Assert.Contains("text   /Canvas/eventCurrencyIapPopupPrefab(Clone)/descriptionObj: get_more_tickets", output.ToString());
+		output.GetStringBuilder().Clear();
+
+		data.eventCurrency = 2;
+		foreach (string line in new[] { "click eventCurrencyIapPopupPrefab(Clone)/button2Obj", "wait 1", "click CarSelectionMenu/playButtonEvent", "wait 2" }) {
+			Commands.Run(line, output);
+		}
+		Assert.Equal("", output.ToString());
+		Assert.Equal(1, PlayerDataManager.Instance.PlayerData.eventCurrency);
+		Assert.NotNull(GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<FootballScene>());
+		Assert.True(UnityEngine.Object.FindObjectOfType<Arena>().isFootballArena);
+		Assert.All(UnityEngine.Object.FindObjectsOfType<HelmetBehavior>(), h => Assert.NotNull(h.transform.Find("HelmetShieldEffect(Clone)")));
+		Commands.Run("hit Ball GoalRight", output);
+		Commands.Run("wait 1", output);
+		Assert.Equal("", output.ToString());
+		Assert.Equal(1, GameManager.Instance.footballScore1);
+		Assert.Equal(0, GameManager.Instance.footballScore2);
+		Assert.False(UnityEngine.Object.FindObjectsOfType<CarBehavior>().Single(c => c.GetPlayer() == 2).alive);
+		Assert.True(UnityEngine.Object.FindObjectsOfType<CarBehavior>().Single(c => c.GetPlayer() == 1).alive);
+	}
+
+	[Fact]
+	public void ABattleOfThreeCarsEndsWhenTheLastRedCarIsSmashedAndWinsABadge()
+	{
+		StringWriter output = Start();
+		foreach (string line in new[] { "click MainMenu/ModeSelection", "wait 1", "click ModeSelectionMenu/BattleMode", "wait 7", "click BattleModeMenu/Shuffle", "wait 2" }) {
+			Commands.Run(line, output);
+		}
+		var menu = UnityEngine.Object.FindObjectOfType<ZENBERA.Menu.BattleModeMenu>();
+		Assert.Equal(3, menu.SelectedCars.Count);
+		Assert.Equal(LevelTheme.Winter, menu.SelectedCars[0].Theme);
+		Assert.NotEqual("connecting to driver hub", GameObject.Find("BattleModeMenu/_opponentName").GetComponent<Text>().text);
+		int[] picked = menu.SelectedCars.Select(c => c.ID).ToArray();
+		foreach (string line in new[] { "click BattleModeMenu/Play", "wait 5" }) {
+			Commands.Run(line, output);
+		}
+		Assert.Equal("", output.ToString());
+		var scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<BattleScene>();
+		Assert.Equal(0, PlayerDataManager.Instance.PlayerData.battleBadges);
+		Assert.Equal(picked, MatchSettings.Instance.GetP1Cars());
+
+		for (int car = 0; car < 3; car++) {
+			Assert.False(scene.roundOver);
+			Commands.Run("hit " + Path(2) + "/Helmet " + Path(1) + "/Body", output);
+			Commands.Run("wait 3", output);
+			Assert.Equal("", output.ToString());
+		}
+		Assert.True(scene.roundOver);
+		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<CarBehavior>(), c => c.GetPlayer() == 2 && c.alive);
+		PlayerDataManager.Instance.LoadGame();
+		Assert.Equal(1, PlayerDataManager.Instance.PlayerData.battleBadges);
 	}
 }
