@@ -86,11 +86,15 @@ public static partial class Scenes
 		}
 	}
 
-	/* A football field: the ball at the centre, a goal at each end scoring for the player who attacks it, and the score counter. */
+	/* A football field: the ball at the centre, a goal at each end scoring for the player who attacks it, the score counter and the out-of-bounds area below. */
 	static void FootballField(Arena arena)
 	{
 		arena.isFootballArena = true;
 		arena.theme = LevelTheme.Football;
+		/* Wide enough that a car's spawn point is clear of the other car and the ball (a respawn waits for 30 free units). */
+		foreach (Transform spawn in arena.spawnPositions) {
+			spawn.localPosition *= 20;
+		}
 		GameObject ball = Child(arena.gameObject, "Ball", typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(Football), typeof(BallExplosion));
 		ball.layer = LayerMask.NameToLayer("Football");
 		ball.transform.localPosition = new Vector3(0, 2, 0);
@@ -101,7 +105,11 @@ public static partial class Scenes
 		counter.ball = ball;
 		counter.ballHiddenPosition = Child(arena.gameObject, "BallHiddenPosition");
 		counter.ballHiddenPosition.transform.localPosition = new Vector3(0, -100, 0);
-		foreach ((string name, float x, int scorer) in new[] { ("GoalLeft", -10f, 2), ("GoalRight", 10f, 1) }) {
+		GameObject outOfBounds = Child(arena.gameObject, "OutOfBounds", typeof(PolygonCollider2D));
+		outOfBounds.transform.localPosition = new Vector3(0, -60, 0);
+		outOfBounds.GetComponent<PolygonCollider2D>().isTrigger = true;
+		outOfBounds.AddComponent<FootballOB>().game = counter;
+		foreach ((string name, float x, int scorer) in new[] { ("GoalLeft", -200f, 2), ("GoalRight", 200f, 1) }) {
 			GameObject goal = Child(arena.gameObject, name, typeof(PolygonCollider2D));
 			goal.tag = "FootballGoal";
 			goal.transform.localPosition = new Vector3(x, 0, 0);

@@ -2,7 +2,7 @@
  * Keeps the football match's ball and counts goals. Offline or on the server a goal raises the
  * scorer's score in GameManager and is handed to the football scene; a network client only
  * replays what the server sent, so it counts nothing here. RespawnBall puts the ball back where
- * it started, at rest.
+ * it started, at rest: after every goal, once the scene has hidden it, and when it leaves the field.
  */
 using UnityEngine;
 using UnityEngine.Networking;
@@ -36,6 +36,7 @@ public class ScoreCounter : MonoBehaviour
 		if (scene != null) {
 			scene.GoalScored(player);
 		}
+		Invoke("RespawnBall", 2f);
 	}
 
 	public void RespawnBall()

@@ -113,6 +113,22 @@ public class BattleTests
 		Assert.Equal(0, GameManager.Instance.footballScore2);
 		Assert.False(UnityEngine.Object.FindObjectsOfType<CarBehavior>().Single(c => c.GetPlayer() == 2).alive);
 		Assert.True(UnityEngine.Object.FindObjectsOfType<CarBehavior>().Single(c => c.GetPlayer() == 1).alive);
+
+		/* The ball comes back after the goal; the wreck that leaves the field is replaced by a new car; the third goal ends the match. */
+		var shown = new StringWriter();
+		Commands.Show(shown);
+		string wreck = shown.ToString().Split('\n').Single(l => l.StartsWith("car ") && l.Contains("player 2, dead")).Substring(4).Trim().Split(':')[0] + "/Body";
+		foreach (string line in new[] { "wait 2", "hit " + wreck + " OutOfBounds", "wait 2" }) {
+			Commands.Run(line, output);
+		}
+		Assert.NotNull(Car(2));
+		foreach (string line in new[] { "hit Ball GoalRight", "wait 3", "hit Ball GoalRight", "wait 3" }) {
+			Commands.Run(line, output);
+		}
+		Assert.Equal("", output.ToString());
+		Assert.Equal(3, GameManager.Instance.footballScore1);
+		Assert.True(GameObject.Find("Canvas/panelGameOverMenu").activeInHierarchy);
+		Assert.Equal(5, PlayerDataManager.Instance.PlayerData.coins);
 	}
 
 	[Fact]
