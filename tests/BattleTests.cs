@@ -12,12 +12,12 @@ public class BattleTests
 {
 	static CarBehavior Car(int player) => UnityEngine.Object.FindObjectsOfType<CarBehavior>().Single(c => c.alive && c.GetPlayer() == player);
 
-	/* The path show prints for the player's living car (#n tells cars of the same name apart). */
-	static string Path(int player)
+	/* The path show prints for the player's living (or dead) car (#n tells cars of the same name apart). */
+	static string Path(int player, bool dead = false)
 	{
 		var shown = new StringWriter();
 		Commands.Show(shown);
-		string line = shown.ToString().Split('\n').Single(l => l.StartsWith("car ") && l.Contains(": player " + player + ",") && !l.Contains("dead"));
+		string line = shown.ToString().Split('\n').Single(l => l.StartsWith("car ") && l.Contains(": player " + player + ",") && l.Contains("dead") == dead);
 		return line.Substring(4).Trim().Split(':')[0];
 	}
 
@@ -115,10 +115,7 @@ public class BattleTests
 		Assert.True(UnityEngine.Object.FindObjectsOfType<CarBehavior>().Single(c => c.GetPlayer() == 1).alive);
 
 		/* The ball comes back after the goal; the wreck that leaves the field is replaced by a new car; the third goal ends the match. */
-		var shown = new StringWriter();
-		Commands.Show(shown);
-		string wreck = shown.ToString().Split('\n').Single(l => l.StartsWith("car ") && l.Contains("player 2, dead")).Substring(4).Trim().Split(':')[0] + "/Body";
-		foreach (string line in new[] { "wait 2", "hit " + wreck + " OutOfBounds", "wait 2" }) {
+		foreach (string line in new[] { "wait 2", "hit " + Path(2, true) + "/Body OutOfBounds", "wait 2" }) {
 			Commands.Run(line, output);
 		}
 		Assert.NotNull(Car(2));

@@ -24,7 +24,6 @@ namespace UnityEngine.EventSystems
 		GameObject m_CurrentSelected;
 
 		public static EventSystem current => m_EventSystems.Count > 0 ? m_EventSystems[0] : null;
-		public GameObject currentSelectedGameObject => m_CurrentSelected;
 
 		public void SetSelectedGameObject(GameObject selected) { m_CurrentSelected = selected; }
 

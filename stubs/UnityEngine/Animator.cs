@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
-
 	public struct AnimatorStateInfo
 	{
 		public float length { get; internal set; }
@@ -38,7 +36,6 @@ namespace UnityEngine
 
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1;
-		public AnimatorUpdateMode updateMode { get; set; }
 
 		public static int StringToHash(string name)
 		{
@@ -80,7 +77,7 @@ namespace UnityEngine
 		internal override void EngineUpdate()
 		{
 			if (pendingEvent == null) return;
-			stateTime += (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * speed;
+			stateTime += Time.deltaTime * speed;
 			if (stateTime < stateLength) return;
 			string method = pendingEvent;
 			pendingEvent = null;

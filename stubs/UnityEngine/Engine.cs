@@ -38,7 +38,6 @@ namespace UnityEngine
 			foreach (Component c in updateList.Where(c => c.GetType() == type).ToList()) { updateList.Remove(c); c.order = order; Insert(c); }
 		}
 		public static GameObject Prefab(string name) => new GameObject(name) { asset = true };
-		public static void SetPaused(bool paused) => SendToAll("OnApplicationPause", paused);
 		public static void Run(float seconds) { for (int i = Mathf.RoundToInt(seconds / Time.frameStep); i > 0; i--) Step(); }
 
 		public static void Step()

@@ -22,8 +22,6 @@ namespace UnityEngine
 		public bool isKinematic { get; set; }
 		public CollisionDetectionMode2D collisionDetectionMode { get; set; }
 		public RigidbodyConstraints2D constraints { get; set; }
-		public Vector2 totalForce { get; set; }
-		public float totalTorque { get; set; }
 		public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
 		public float rotation { get => transform.eulerAngles.z; set => transform.eulerAngles = new Vector3(0, 0, value); }
 
@@ -31,12 +29,8 @@ namespace UnityEngine
 		{
 			if (isKinematic) return;
 			if (mode == ForceMode2D.Impulse) velocity += force / mass;
-			else totalForce += force;
 		}
-		public void AddTorque(float torque)
-		{
-			if (!isKinematic) totalTorque += torque;
-		}
+		public void AddTorque(float torque) { }
 	}
 
 	public class Collider2D : Behaviour
