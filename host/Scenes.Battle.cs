@@ -91,10 +91,6 @@ public static partial class Scenes
 	{
 		arena.isFootballArena = true;
 		arena.theme = LevelTheme.Football;
-		/* Wide enough that a car's spawn point is clear of the other car and the ball (a respawn waits for 30 free units). */
-		foreach (Transform spawn in arena.spawnPositions) {
-			spawn.localPosition *= 20;
-		}
 		GameObject ball = Child(arena.gameObject, "Ball", typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(Football), typeof(BallExplosion));
 		ball.layer = LayerMask.NameToLayer("Football");
 		ball.transform.localPosition = new Vector3(0, 2, 0);

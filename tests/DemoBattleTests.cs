@@ -47,4 +47,16 @@ public class DemoBattleTests
 		Assert.True(now[0].AIControlled && now[0].alive && cars[1].alive);
 		Assert.Equal(saved, File.ReadAllBytes(save));
 	}
+
+	[Fact]
+	public void TheMenuDemoLeftAloneHoldsNoMoreCarsThanItsSpawnPoints()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Directory.CreateTempSubdirectory().FullName);
+		Engine.Reset();
+		Scenes.Register();
+		SceneManager.LoadScene("Menu");
+		Commands.Run("wait 60", new StringWriter());
+		var scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<BackgroundScene>();
+		Assert.InRange(Cars().Length, 2, scene.Level.spawnPositions.Length);
+	}
 }

@@ -155,8 +155,8 @@ public class EventsTests
 			Assert.Equal("Car100(Clone)", boss);
 			Play("hit " + boss + "/Helmet " + Car(false).name + "/Body", "wait 0.5");
 			Assert.Equal(2, PlayerDataManager.Instance.RaidBossInfo.health);
-			// The boss wrecks the first car and the second picked car comes in its place.
-			Play("hit " + Car(false).name + "/Helmet " + boss + "/Body", "wait 2");
+			// The boss wrecks the first car and the second picked car comes in its place once the wreck has gone.
+			Play("hit " + Car(false).name + "/Helmet " + boss + "/Body", "wait 4");
 			Assert.Equal("Car" + cars[1] + "(Clone)", Car(false).name);
 			Play("hit " + boss + "/Helmet " + Car(false).name + "/Body", "wait 0.5", "hit " + boss + "/Helmet " + Car(false).name + "/Body", "wait 2");
 			Assert.True(MissionManager.Instance.IsCurrentlyComplete());

@@ -41,7 +41,7 @@ public class KothTests
 		for (int kills = 1; kills <= 2; kills++) {
 			CarBehavior ai = Cars(true).First(), p1 = Cars(false).Single();
 			Commands.Run("hit " + ai.name + "/Helmet " + p1.name + "/Body", output);
-			Commands.Run("wait 2", output);
+			Commands.Run("wait 4", output);
 			Assert.Equal("", output.ToString());
 			Assert.False(scene.roundOver);
 			Assert.Equal(kills, PlayerDataManager.Instance.PlayerData.statistics.HelmetSmashed);
