@@ -17,7 +17,7 @@ public class BattleTests
 	{
 		var shown = new StringWriter();
 		Commands.Show(shown);
-		string line = shown.ToString().Split('\n').Single(l => l.StartsWith("car ") && l.Contains(": player " + player + ",") && l.Contains("dead") == dead);
+		string line = shown.ToString().Split('\n').Single(l => l.StartsWith("car ") && l.Contains(": player " + player) && l.Contains("dead") == dead);
 		return line.Substring(4).Trim().Split(':')[0];
 	}
 
@@ -147,6 +147,7 @@ public class BattleTests
 		var scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<BattleScene>();
 		Assert.Equal(0, PlayerDataManager.Instance.PlayerData.battleBadges);
 		Assert.Equal(picked, MatchSettings.Instance.GetP1Cars());
+		Assert.All(UnityEngine.Object.FindObjectsOfType<CarBehavior>().Where(c => c.GetPlayer() == 2), c => Assert.True(c.AIControlled));
 
 		for (int car = 0; car < 3; car++) {
 			Assert.False(scene.roundOver);

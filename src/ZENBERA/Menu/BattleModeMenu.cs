@@ -100,6 +100,7 @@ namespace ZENBERA.Menu
             _carsToSelect = 3;
             
             SingletonBase<MatchSettings>.Instance.SetP2Cars(new[] { 2, 3, 4 });
+            SingletonBase<MatchSettings>.Instance.p2AIOn = true;
             SingletonBase<MatchSettings>.Instance.level = 0;
             // Random.Range with ints excludes the upper bound, so the offset runs from -2 to 1;
             // with 1 badge and an offset of -2 the sum is -1, which Mathf.Max clamps to 0.
