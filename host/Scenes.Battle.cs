@@ -67,6 +67,13 @@ public static partial class Scenes
 
 	static partial void BattleGame(GameObject canvas, GameUI ui)
 	{
+		GameObject prizes = ui.panelSliders.GetComponent<SliderPanel>().winPrizesBar.buttonObj;
+		foreach (ContentInfoScriptable field in content.ArenaContentInfoEntries.Where(a => footballArenas.Contains(a.ID))) {
+			FootballModeUI overlay = field.Prefab.transform.Find("FootballModeUI").GetComponent<FootballModeUI>();
+			overlay.sliderPanel = ui.panelSliders;
+			overlay.prizesSoundButton = prizes.GetComponent<SoundButton>();
+			overlay.prizesImage = prizes.GetComponent<Image>();
+		}
 		/* The battle panel's intro and game-over rows: five car slots a side. */
 		ZENBERA.Game.BattleModeUI battle = ui.panelBattleUI.GetComponent<ZENBERA.Game.BattleModeUI>();
 		foreach ((string field, Transform row) in new[] { ("_blueCars", battle.transform), ("_redCars", battle.transform),
@@ -91,6 +98,18 @@ public static partial class Scenes
 	{
 		arena.isFootballArena = true;
 		arena.theme = LevelTheme.Football;
+		/* The field's score overlay: its texts, a star a goal for each side and the spinner on the star just lit (its end bars are the Game scene's sliders). */
+		FootballModeUI overlay = Child(arena.gameObject, "FootballModeUI", typeof(RectTransform), typeof(Animator)).AddComponent<FootballModeUI>();
+		overlay.scoreText = Child(overlay.gameObject, "scoreText", typeof(Text));
+		overlay.winText = Child(overlay.gameObject, "winText", typeof(Text));
+		overlay.daSportsLogo = new Sprite { name = "daSportsLogo" };
+		GameObject blueStars = Child(overlay.gameObject, "BlueStars"), redStars = Child(overlay.gameObject, "RedStars");
+		overlay.p1BlancStars = Stars(blueStars, "Blank");
+		overlay.p1ScoreStars = Stars(blueStars, "Score");
+		overlay.p2BlancStars = Stars(redStars, "Blank");
+		overlay.p2ScoreStars = Stars(redStars, "Score");
+		overlay.blueSpinner = Child(overlay.gameObject, "blueSpinner", typeof(Image));
+		overlay.redSpinner = Child(overlay.gameObject, "redSpinner", typeof(Image));
 		GameObject ball = Child(arena.gameObject, "Ball", typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(Football), typeof(BallExplosion));
 		ball.layer = LayerMask.NameToLayer("Football");
 		ball.transform.localPosition = new Vector3(0, 2, 0);

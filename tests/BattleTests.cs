@@ -111,6 +111,7 @@ public class BattleTests
 		Assert.Equal("", output.ToString());
 		Assert.Equal(1, GameManager.Instance.footballScore1);
 		Assert.Equal(0, GameManager.Instance.footballScore2);
+		Assert.Equal("blue_scores", GameObject.Find("FootballModeUI/scoreText").GetComponent<Text>().text);
 		Assert.False(UnityEngine.Object.FindObjectsOfType<CarBehavior>().Single(c => c.GetPlayer() == 2).alive);
 		Assert.True(UnityEngine.Object.FindObjectsOfType<CarBehavior>().Single(c => c.GetPlayer() == 1).alive);
 
@@ -125,6 +126,7 @@ public class BattleTests
 		Assert.Equal("", output.ToString());
 		Assert.Equal(3, GameManager.Instance.footballScore1);
 		Assert.True(GameObject.Find("Canvas/panelGameOverMenu").activeInHierarchy);
+		Assert.Equal("blue_wins", GameObject.Find("FootballModeUI/winText").GetComponent<Text>().text);
 		Assert.Equal(5, PlayerDataManager.Instance.PlayerData.coins);
 	}
 
