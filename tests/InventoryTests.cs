@@ -67,7 +67,7 @@ public class InventoryTests
 		StringWriter output = Play("Tutorial");
 		Run(output, "click boxSprite", "wait 4");
 		Assert.Contains(19, Data.openCarIds);
-		Run(output, "click InvisibleButton", "wait 6", "axis HorizontalP1 1", "wait 1", "axis HorizontalP1 0");
+		Run(output, "click InvisibleButton", "wait 6", "press Canvas/panel1PControls/Right", "wait 1", "release Canvas/panel1PControls/Right");
 		foreach (int opponent in new[] { 2, 3, 4 }) {
 			Assert.Null(GameObject.Find("rewardButton"));
 			Run(output, "hit Car" + opponent + "(Clone)/Helmet Car19(Clone)/Body", "wait 3");
