@@ -45,7 +45,7 @@ public static partial class Scenes
 		Slider(panel, panel.transform);
 
 		foreach (GameObject screen in new[] { handler.modeSelectionMenuObj, handler.modeSelection2PMenuObj, handler.carSelectionMenuObj, handler.settingsMenuObj,
-			handler.statisticsMenuObj, handler.casinoMenuObj, handler.playerLevelMenuPrefab }) {
+			handler.statisticsMenuObj, handler.PrizeMachineObj, handler.playerLevelMenuPrefab }) {
 			GameObject back = Child(screen, "Back", typeof(SoundButton));
 			back.AddComponent<MenuButton>().isBackButton = true;
 			back.GetComponent<Button>().onClick.AddPersistentListener(back.GetComponent<MenuButton>(), "Transition");
