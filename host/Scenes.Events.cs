@@ -110,8 +110,9 @@ public static partial class Scenes
 
 	static partial void EventsContent(ContentInfoReferences refs)
 	{
+		/* No one can get it: its entry has no rarity the item lists ask for (they take those past Achievement as Legendary). */
 		CarContentInfoScriptable boss = Info<CarContentInfoScriptable>(ItemType.Car, bossCar, Boss());
-		Set(boss, "_rarity", Rarity.Boss);
+		Set(boss, "_rarity", Rarity.None);
 		Set(boss, "_gameAvailibility", UnlockedBy.NotAvailableAtAll);
 		Set(refs, "_carContentInfoEntries", refs.CarContentInfoEntries.Append(boss).ToArray());
 		/* One stage a mission: the boss alone, against the player's four cars, until it falls or the event time runs out. */
