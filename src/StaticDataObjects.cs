@@ -61,6 +61,7 @@ public static class StaticDataObjects
 	public static readonly AchievementCondition[] achievementConditions =
 	{
 		new AchievementCondition { itemTypeToBeUnlocked = ItemType.Car, itemToBeUnlockedID = (int)CarID.monster, achievementConditionType = AchievementConditionType.MissionsCompleted, valueToAchieve = 10 },
+		new AchievementCondition { itemTypeToBeUnlocked = ItemType.Car, itemToBeUnlockedID = (int)CarID.car_90, achievementConditionType = AchievementConditionType.SuperStarMissionsCompleted, valueToAchieve = 10 },
 		new AchievementCondition { itemTypeToBeUnlocked = ItemType.Helmet, itemToBeUnlockedID = (int)HelmetID.biker, achievementConditionType = AchievementConditionType.FlawlessVictories, valueToAchieve = 5 }
 	};
 

@@ -62,6 +62,16 @@ public class InventoryTests
 	}
 
 	[Fact]
+	public void TheInfoOfALockedAchievementCarShowsTheConditionThatWinsIt()
+	{
+		StringWriter output = Play("Menu");
+		Run(output, "click MainMenu/Inventory", "wait 1", "click Car90/Buttons/Info", "wait 2");
+		Assert.Equal("", output.ToString());
+		Assert.Equal("how_to_get", GameObject.Find("Inventory/Dialog/Description").GetComponent<Text>().text);
+		Assert.Equal("achievement_SuperStarMissionsCompleted 10", GameObject.Find("Inventory/Dialog/Stats").GetComponent<Text>().text);
+	}
+
+	[Fact]
 	public void TheTutorialSceneGrantsTheFirstCarFightsThreeOpponentsAndPaysTheChestOnTheWayToTheMenu()
 	{
 		StringWriter output = Play("Tutorial");
