@@ -199,7 +199,7 @@ public static partial class Scenes
 		return mission;
 	}
 
-	/* A calendar month whose days are classic matches: win the given number of rounds before losing the match. */
+	/* A calendar month whose days are classic matches: win the given number of rounds before losing the match; a day pays 100 coins (200 with an ad). */
 	static MissionLayout Month(DateTime month, int rounds)
 	{
 		MissionLayout layout = Layout(MissionPoolType.ClassicStadium, Enumerable.Range(1, DateTime.DaysInMonth(month.Year, month.Month)).ToArray());
@@ -211,7 +211,7 @@ public static partial class Scenes
 			mission.missionDescriptionReplaceStrings = new[] { rounds.ToString() };
 			mission.endConditions = new[] { new Serializer.Mission.EndCondition(true, Serializer.Mission.EndConditionType.WinRounds, rounds),
 				new Serializer.Mission.EndCondition(false, Serializer.Mission.EndConditionType.LoseGames, 1) };
-			mission.rewards = new[] { new Reward(Utils.RewardType.Coins, 100) };
+			mission.rewards = new[] { new Reward(Utils.RewardType.Coins, 100), new Reward(Utils.RewardType.CoinsWithAdReward, 200) };
 		}
 		return layout;
 	}

@@ -103,6 +103,27 @@ public class CalendarTests
 	}
 
 	[Fact]
+	public void ADaysDoubleRewardPaysTheAdsCoinsOnTopOfTheNormalReward()
+	{
+		Start(4);
+		PlayerDataObject data = PlayerDataManager.Instance.PlayerData;
+		DateTime today = GameManager.Instance.today.Date;
+		Play("click MainMenu/ModeSelection", "wait 1", "click ModeSelectionMenu/dailyTrialButton", "wait 1");
+		Play("click " + Slot("SuperstarStadiumMenu", today), "wait 1", "click DailyMissionCard/cardObject/playButton", "wait 2", "click Canvas/TutorialButton", "wait 1");
+		for (int round = 0; round < 5; round++) {
+			Play("hit " + Car(true) + "/Helmet " + Car(false) + "/Body", "wait 5");
+		}
+		ChooseMissionReward reward = GameObject.Find("missionCompleteBar").GetComponent<ChooseMissionReward>();
+		int normal = int.Parse(reward.normalRewardText.text), doubled = int.Parse(reward.doubleRewardText.text);
+		Assert.True(doubled > normal, doubled + " against " + normal);
+		int coins = data.coins;
+
+		Play("click missionCompleteBar/DoubleReward", "wait 2");
+
+		Assert.Equal(coins + doubled, data.coins);
+	}
+
+	[Fact]
 	public void AnEventDayIsBoughtWithTicketsAndItsMissionStarted()
 	{
 		Start(2);
