@@ -1,5 +1,5 @@
 // Stand-in for the Android local-notification plugin (LocalNotification): nothing is shown; the notifications
-// asked for are kept in Pending by id until cancelled, and each one scheduled or cancelled is printed as a line.
+// asked for are kept in Pending by id until cancelled, and each one scheduled and each cancellation asked is printed as a line.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -32,9 +32,7 @@ public static class LocalNotification
 
 	public static void CancelNotification(int id)
 	{
-		if (Pending.Remove(id))
-		{
-			Debug.Log("reminder " + id + " cancelled");
-		}
+		Pending.Remove(id);
+		Debug.Log("reminder " + id + " cancelled");
 	}
 }
