@@ -1,6 +1,6 @@
 /*
  * The scene data of local two-player, football and battle mode: the garage's event play button
- * and the event soccer template, the football arenas with their ball, goals and score counter, the
+ * and the event soccer template, the football arenas with their ball, goals, score counter and score overlay, the
  * helmet shield, the battle menu's deck, helmet and play buttons with its opponent names, and the
  * battle panel's intro car slots.
  */
@@ -67,9 +67,10 @@ public static partial class Scenes
 
 	static partial void BattleGame(GameObject canvas, GameUI ui)
 	{
+		/* The football fields' score overlay slides its end bars in on this scene's sliders; its prizes button is the win prizes bar's. */
 		GameObject prizes = ui.panelSliders.GetComponent<SliderPanel>().winPrizesBar.buttonObj;
-		foreach (ContentInfoScriptable field in content.ArenaContentInfoEntries.Where(a => footballArenas.Contains(a.ID))) {
-			FootballModeUI overlay = field.Prefab.transform.Find("FootballModeUI").GetComponent<FootballModeUI>();
+		foreach (ContentInfoScriptable arena in content.ArenaContentInfoEntries.Where(a => footballArenas.Contains(a.ID))) {
+			FootballModeUI overlay = arena.Prefab.transform.Find("FootballModeUI").GetComponent<FootballModeUI>();
 			overlay.sliderPanel = ui.panelSliders;
 			overlay.prizesSoundButton = prizes.GetComponent<SoundButton>();
 			overlay.prizesImage = prizes.GetComponent<Image>();
