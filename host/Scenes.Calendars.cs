@@ -142,11 +142,14 @@ public static partial class Scenes
 			Child(boxes, "Box").transform.localPosition = new Vector3(x, 2, 0);
 		}
 		Resources.Register("SceneObjects/ObjectLayouts/Boxes", boxes);
-		GameObject collectable = Engine.Prefab("Star");
-		collectable.AddComponent<SpriteRenderer>().sprite = new Sprite { name = "Star" };
-		collectable.AddComponent<CircleCollider2D>().isTrigger = true;
-		Fill(collectable.AddComponent<CollectableItemBehavior>());
-		Resources.Register("Level Items/Star", collectable);
+		/* The stadium missions' star and the time attack's fuel. */
+		foreach (string name in new[] { "Star", "FuelPickUp" }) {
+			GameObject collectable = Engine.Prefab(name);
+			collectable.AddComponent<SpriteRenderer>().sprite = new Sprite { name = name };
+			collectable.AddComponent<CircleCollider2D>().isTrigger = true;
+			Fill(collectable.AddComponent<CollectableItemBehavior>());
+			Resources.Register("Level Items/" + name, collectable);
+		}
 	}
 
 	/* Stadium missions for the classic and the aliens stadiums; a calendar layout for each month around today. */

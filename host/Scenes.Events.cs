@@ -164,6 +164,9 @@ public static partial class Scenes
 		reward.sparklePrefab.AddComponent<RectTransform>();
 		Fill(reward);
 		Buttons(reward);
+		/* The time attack HUD's flames, shown while a fuel streak lasts. */
+		var flames = (GameObject)typeof(TimeAttackUI).GetField("streakFlames", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui.panelTimeAttackUI.GetComponent<TimeAttackUI>());
+		flames.AddComponent<Image>().sprite = new Sprite { name = "streakFlames" };
 	}
 
 	static partial void EventsResources()

@@ -11,15 +11,14 @@ public class TimeAttackTests
 	static object Get(object o, string field) => o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
 	static void Set(object o, string field, object value) => o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
 
-	[Fact]
-	public void ATicketStartsTheRunAKillScoresAndTheRunEndsWhenFuelRunsOut()
+	// A new player's run of the default time attack in the first car, started on its ticket.
+	static TimeAttack.Mechanics.TimeAttackScene StartRun(StringWriter output)
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Directory.CreateTempSubdirectory().FullName);
 		Engine.Reset();
 		Scenes.Register();
 		SceneManager.LoadScene("Menu");
 		Engine.Run(1);
-		var output = new StringWriter();
 		var data = PlayerDataManager.Instance.PlayerData;
 		data.TimeAttackInfo = new TimeAttackInfo { eventID = 1, missionID = 900 };
 		foreach (string line in new[] { "click MainMenu/ModeSelection", "wait 1", "click ModeSelectionMenu/TimeAttackMenu", "wait 1" }) {
@@ -34,6 +33,14 @@ public class TimeAttackTests
 		Assert.Equal(0, data.eventCurrency);
 		var scene = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<TimeAttack.Mechanics.TimeAttackScene>();
 		Assert.NotNull(scene);
+		return scene;
+	}
+
+	[Fact]
+	public void ATicketStartsTheRunAKillScoresAndTheRunEndsWhenFuelRunsOut()
+	{
+		var output = new StringWriter();
+		var scene = StartRun(output);
 		Assert.Equal("", output.ToString());
 		Commands.Run("wait 3", output);
 		string enemy = UnityEngine.Object.FindObjectsOfType<CarBehavior>().Single(c => c.AIControlled).name;
@@ -48,5 +55,36 @@ public class TimeAttackTests
 		Assert.True((float)Get(scene, "energy") < 0f);
 		Assert.False(UnityEngine.Object.FindObjectsOfType<CarBehavior>().Single(c => !c.AIControlled).alive);
 		Assert.Equal(200, Get(scene, "timeAttackScore"));
+	}
+
+	[Fact]
+	public void ARunWhoseCarTakesFuelPickupsOutlastsTheStartEnergyAndAFullTankStartsTheStreak()
+	{
+		var output = new StringWriter();
+		var scene = StartRun(output);
+		string player = UnityEngine.Object.FindObjectsOfType<CarBehavior>().Single(c => !c.AIControlled).name;
+		for (int i = 0; i < 4; i++) {
+			Commands.Run("hit FuelPickUp(Clone) " + player + "/Body", output);
+			Commands.Run("wait 15", output);
+		}
+		Assert.Equal("", output.ToString());
+		Assert.NotEqual("TimeAttackFinished", Get(scene, "state").ToString());
+		Assert.True(UnityEngine.Object.FindObjectsOfType<CarBehavior>().Single(c => !c.AIControlled).alive);
+
+		// Past the overcharge line a pickup fills the tank: the streak keeps the player's helmet from a hit, and no pickup
+		// is placed until it ends.
+		Commands.Run("hit FuelPickUp(Clone) " + player + "/Body", output);
+		Commands.Run("wait 0.5", output);
+		Commands.Run("hit FuelPickUp(Clone) " + player + "/Body", output);
+		Commands.Run("wait 1", output);
+		Assert.True(scene.StreakActive);
+		Assert.Null(GameObject.Find("FuelPickUp(Clone)"));
+		string enemy = UnityEngine.Object.FindObjectsOfType<CarBehavior>().First(c => c.AIControlled).name;
+		Commands.Run("hit " + enemy + "/Body " + player + "/Helmet", output);
+		Commands.Run("wait 13", output);
+		Assert.False(scene.StreakActive);
+		Assert.True(UnityEngine.Object.FindObjectsOfType<CarBehavior>().Single(c => !c.AIControlled).alive);
+		Assert.NotNull(GameObject.Find("FuelPickUp(Clone)"));
+		Assert.Equal("", output.ToString());
 	}
 }
