@@ -165,7 +165,7 @@ public static partial class Scenes
 		Fill(reward);
 		Buttons(reward);
 		/* The time attack HUD's flames, shown while a fuel streak lasts. */
-		var flames = (GameObject)typeof(TimeAttackUI).GetField("streakFlames", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui.panelTimeAttackUI.GetComponent<TimeAttackUI>());
+		GameObject flames = (GameObject)typeof(TimeAttackUI).GetField("streakFlames", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui.panelTimeAttackUI.GetComponent<TimeAttackUI>());
 		flames.AddComponent<Image>().sprite = new Sprite { name = "streakFlames" };
 	}
 
