@@ -369,7 +369,7 @@ public class AdsHelper : SingletonBase<AdsHelper> {
                 
 				// Unlocks one more mission in the normal or hardcore track, capped at the pool's
 				// mission count, e.g. 10 unlocked out of 10 stays 10.
-				if (!MissionManager.Instance.Mission.IsSuperstarMission)
+				if (!MissionManager.Instance.Mission.IsHardCoreVersion)
 					gameManager.CurrentMissionPool.missionsUnlocked = Mathf.Min(gameManager.CurrentMissionPool.missionsUnlocked + 1, gameManager.CurrentMissionPool.missions.Count);
 				else
 					gameManager.CurrentMissionPool.hardcoreMissionsUnlocked = Mathf.Min(gameManager.CurrentMissionPool.hardcoreMissionsUnlocked + 1, gameManager.CurrentMissionPool.missions.Count);
