@@ -16,6 +16,7 @@ public class ArenaContentInfoScriptable : ContentInfoScriptable
 		[SerializeField]
 		protected RestrictedArenaEntry[] _regionRestrictions;
 
+		[SerializeField]
 		protected GameObject _mirroredPrefab;
 
 		[Header("Unlocking with items")]
