@@ -112,6 +112,7 @@ public class ArenaScrollView : ScrollViewBehavior
         // bounds are recomputed for it.
         ItemCountChanged();
         
+        OnItemSelected -= ItemSelected;
         OnItemSelected += ItemSelected;
         // Setting CurrentItem jumps to the random entry; when that changes the reported index,
         // ItemSelected stores level 0.
@@ -121,13 +122,12 @@ public class ArenaScrollView : ScrollViewBehavior
     protected override void ItemCountChanged()
     {
         // Only a non-repeating list gets bounds here, with a 60-unit spring and a length of
-        // opened-level count × spacing. With n opened ids the top bound is slot n, which is the
-        // last opened arena when every opened id is listed, since opened arenas sort right after
-        // the random entry.
+        // count of listed opened arenas × spacing. With n of them the top bound is slot n, which is
+        // the last opened arena, since opened arenas sort right after the random entry.
         if(repeating == false)
         {
             _springLength = 60f;
-            _fullScrollingLength = PlayerDataManager.Instance.PlayerData.openLevelIds.Count * distanceBetweenItems;
+            _fullScrollingLength = _arenas.FindAll(a => PlayerDataManager.Instance.PlayerData.openLevelIds.Contains(a.ID)).Count * distanceBetweenItems;
             _scrollMinPosition = _springLength;
             _scrollMaxPosition = _fullScrollingLength + _springLength;
         }
@@ -175,6 +175,7 @@ public class ArenaScrollView : ScrollViewBehavior
     {
         List<Sprite> gameObjectSprites = new List<Sprite>();
         bool hasInfoButton = false;
+        string name;
 
         if (arena == null)
         {

@@ -92,6 +92,7 @@ public class CarScrollView : ScrollViewBehavior
 		// The extra slot is the random entry at index 0.
 		itemCount = _cars.Count + 1;
 
+		OnItemSelected -= new ItemSelectedDelegate(ItemSelected);
 		OnItemSelected += new ItemSelectedDelegate(ItemSelected);
 
 		// Starts on the random entry.
