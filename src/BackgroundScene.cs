@@ -96,6 +96,7 @@ public class BackgroundScene : BaseScene
         // keeps running.
         if (RemoteSettingsManager.Instance.RemoteSettingsLoaded && CheckRemoteThemes())
         {
+            GetMissionStadiumBackgroundLevel();
             ResetBackgroundBattle();
         }
     }
@@ -169,6 +170,10 @@ public class BackgroundScene : BaseScene
         _cameraHeight = _originalCameraHeight;
         _cameraTargetPosition = _originalCameraHeight;
 
+        if (_bgScreenObj != null)
+        {
+            Destroy(_bgScreenObj);
+        }
         _bgScreenObj = Instantiate(Resources.Load("Scene/BgScreen"), Vector3.zero, Quaternion.identity) as GameObject;
         _bgScreenScript = _bgScreenObj.transform.Find("BgScreenCamera").GetComponent<BgScreen>();
 
