@@ -336,17 +336,17 @@ public class BaseScene : MonoBehaviour {
 				// The mission timer ran out. PlayerToWinByTime picks who wins: 1 counts a won
 				// round for the player, 2 counts a lost round. Any other value ends nothing.
 				if(newGameTimerValue != originalGameTimerValue) {
-					MissionTimerTick(newGameTimerValue);
+					OnMissionTimerTick(newGameTimerValue);
 					// The roundOver check keeps a later tick from ending the same round twice.
 					if(newGameTimerValue <= 0 && !roundOver) {
 						if(MissionManager.Instance.Mission.PlayerToWinByTime == 1) {
 							IncreaseMissionEndCondition(Utils.EndConditionType.WinRounds, 1);
-							PlayerScored(1, 0, true);
-							EndRound (true, "won");
+							OnPlayerScored(1, 0, true);
+							EndRound (true, "win");
 						}
 						else if(MissionManager.Instance.Mission.PlayerToWinByTime == 2) {
 							IncreaseMissionEndCondition(Utils.EndConditionType.LoseRounds, 1);
-							PlayerScored(2, 0, true);
+							OnPlayerScored(2, 0, true);
 							EndRound (true, "lose");
 						}
 					}
@@ -481,11 +481,11 @@ public class BaseScene : MonoBehaviour {
 			if(MissionManager.Instance.Mission.WinByCollectingItems) {
 				if(MissionManager.Instance.Mission.ItemsToCollect <= _itemsCollected) {
 					IncreaseMissionEndCondition(Utils.EndConditionType.WinRounds, 1);
-					PlayerScored(1, _itemsCollected, true);
+					OnPlayerScored(1, _itemsCollected, true);
 					EndRound (true, "win");
 				}
 				else {
-					PlayerScored(1, _itemsCollected, false);
+					OnPlayerScored(1, _itemsCollected, false);
 				}
 			}
 		}
@@ -1529,10 +1529,10 @@ public class BaseScene : MonoBehaviour {
 			
 			// Sudden Deathilla normaalisti koko 180 sek paitsi jos mission level säätää sitä
 			if(SuddenDeathTimerTick != null) {
-				// When anyone listens, the display is set to the mission's sudden death time and
+				// When anyone listens, the display is set to the sudden death time just applied and
 				// the flag is raised. The later SetDefaultSuddenDeathSettings call then leaves
 				// _suddenDeathTimer as it is.
-				SuddenDeathTimerTick((int)mission.SuddenDeathTime);
+				SuddenDeathTimerTick((int)_suddenDeathTimer);
 				MissionChangedSuddenDeathTime = true;
 			}
 			
