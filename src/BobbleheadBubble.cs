@@ -97,7 +97,7 @@ public class BobbleheadBubble : MonoBehaviour
             dismissButton.enabled = item.dismissable;
         }
 
-        if (item.dismissable)
+        if (item.dismissable && dismissButton != null)
         {
             // A dismiss click is passed to the controller, which closes the bubble only for
             // dismissable items.
