@@ -78,9 +78,8 @@ public class BossRaidLootChestInfoPopup : Popup
 		//old instance help prizes
 		if(_rewardDescription)
 		{
-			// The reward's localization key itself, not its translated name, is passed as the
-			// format argument.
-			_rewardDescription.text = SingletonBase<LocalizationManager>.Instance.GetFormattedString("defeat_all_four_boss_phases", key);
+			// The reward's translated name is passed as the format argument.
+			_rewardDescription.text = SingletonBase<LocalizationManager>.Instance.GetFormattedString("defeat_all_four_boss_phases", SingletonBase<LocalizationManager>.Instance.GetString(key));
 		}
 	}
 }
