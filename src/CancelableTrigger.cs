@@ -1,7 +1,7 @@
 /*
  * Switches the EventTrigger on the same object off during a drag and back on when the drag ends.
  * OnBeginDrag stores the pointer position, and OnDrag disables the trigger whenever the pointer is
- * less than 10 units from that start. OnEndDrag re-enables it every time. Start must have run
+ * more than 10 units from that start. OnEndDrag re-enables it every time. Start must have run
  * first so _eventTrigger is set.
  */
 using UnityEngine;
@@ -23,7 +23,7 @@ public partial class CancelableTrigger : MonoBehaviour, IEndDragHandler, IDragHa
     public void OnDrag(PointerEventData eventData)
     {
         float dragDistance = (eventData.position - _dragStartPosition).magnitude;
-        if (dragDistance < _cancelDistance)
+        if (dragDistance > _cancelDistance)
         {
             _eventTrigger.enabled = false;
         }

@@ -52,7 +52,7 @@ public class UITests
 	}
 
 	[Fact]
-	public void ShortDragCancelsTheTriggerUntilTheDragEnds()
+	public void LongDragCancelsTheTriggerUntilTheDragEnds()
 	{
 		Engine.Reset();
 		var steer = new GameObject("Steer", typeof(EventTrigger), typeof(CancelableTrigger));
@@ -65,7 +65,7 @@ public class UITests
 
 		var pointer = new PointerEventData(null) { position = new Vector2(100, 100) };
 		ExecuteEvents.Execute(steer, pointer, ExecuteEvents.beginDragHandler);
-		pointer.position = new Vector2(104, 100);
+		pointer.position = new Vector2(120, 100);
 		ExecuteEvents.Execute(steer, pointer, ExecuteEvents.dragHandler);
 		ExecuteEvents.Execute(steer, pointer, ExecuteEvents.pointerClickHandler);
 		Assert.Equal(0, clicks);
