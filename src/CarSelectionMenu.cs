@@ -475,6 +475,8 @@ public class CarSelectionMenu : MenuScreenBase
 		// HandleEventCurrencyIapAnalytics is in place when the purchase result is reported.
 		Popup.BtnDelegate buyEventCurrencyCompanion = delegate {
 			
+			AnalyticsController.IapBought -= 
+				new AnalyticsController.IapBoughtEventHandler (HandleEventCurrencyIapAnalytics);
 			AnalyticsController.IapBought += 
 				new AnalyticsController.IapBoughtEventHandler (HandleEventCurrencyIapAnalytics);
 

@@ -354,6 +354,7 @@ public class MenuScreenBase : MonoBehaviour, IMenuScreen
             Popup.BtnDelegate firstButtonAction = () =>
                                                       {
                                                           //IAP ANALYTICS
+                                                          AnalyticsController.IapBought -= HandleCoinPackIapBought;
                                                           AnalyticsController.IapBought += HandleCoinPackIapBought;
                                                           IAPManager.PurchaseEventActive = true;
 

@@ -191,6 +191,7 @@ public class RaidBossMenu : MenuScreenBase
 			delegate {
 				// Subscribes just before buying, so the conversion event is tied to this popup;
 				// the handler removes itself on its first call.
+				AnalyticsController.IapBought -= HandleEventCurrencyIapAnalytics;
 				AnalyticsController.IapBought += HandleEventCurrencyIapAnalytics;
 				IAPManager.PurchaseEventActive = true;
 				SingletonBase<GameManager>.Instance.IAPManager.BuyItem(eventCurrencyPackSKU); popup.Hide();

@@ -84,6 +84,7 @@ public class TicketCounter : MonoBehaviour
 		// logs a conversion.
 		Popup.BtnDelegate onActionBtnClicked = delegate
 		{
+			AnalyticsController.IapBought -= HandleEventCurrencyIapAnalytics;
 			AnalyticsController.IapBought += HandleEventCurrencyIapAnalytics;
 			IAPManager.PurchaseEventActive = true;
 			SingletonBase<GameManager>.Instance.IAPManager.BuyItem(eventCurrencyPackSKU);
@@ -121,6 +122,7 @@ public class TicketCounter : MonoBehaviour
 		string hotTicketMiniPackSKU = "sku_small_hot_tickets_pack";
 		Popup.BtnDelegate onActionBtnClicked = delegate
 		{
+			AnalyticsController.IapBought -= HandleHotTicketIapAnalytics;
 			AnalyticsController.IapBought += HandleHotTicketIapAnalytics;
 			IAPManager.PurchaseEventActive = true;
 			SingletonBase<GameManager>.Instance.IAPManager.BuyItem(hotTicketMiniPackSKU);

@@ -700,6 +700,7 @@ public class TimeAttackUI : MonoBehaviour
         string productID = "sku_event_currency_pack";
         IAPManager.PurchaseEventActive = true;
         SingletonBase<GameManager>.Instance.IAPManager.BuyItem(productID);
+        AnalyticsController.IapBought -= HandleEventCurrencyIapAnalytics;
         AnalyticsController.IapBought += HandleEventCurrencyIapAnalytics;
 	    CloseTicketOffer();
     }
@@ -721,6 +722,7 @@ public class TimeAttackUI : MonoBehaviour
         string productID = "sku_medium_hot_tickets_sale_pack";
         IAPManager.PurchaseEventActive = true;
         SingletonBase<GameManager>.Instance.IAPManager.BuyItem(productID);
+        AnalyticsController.IapBought -= HandleHotTicketIapAnalytics;
         AnalyticsController.IapBought += HandleHotTicketIapAnalytics;
 	    CloseHotTicketOffer();
     }
