@@ -37,9 +37,9 @@ public class CarSelectionScrollViewItem : ScrollViewItem
 	{
 		if (rotate)
 		{
-			// Dividing by timeScale undoes the game's time scaling, so frames change every half
+			// Unscaled time ignores the game's time scaling, so frames change every half
 			// second of real time even when gameplay is slowed.
-			_timer += Time.deltaTime / Time.timeScale;
+			_timer += Time.unscaledDeltaTime;
 
 			if (_timer >= _rotateInterval)
 			{
