@@ -352,13 +352,13 @@ public class ClassicScene : BaseScene
 		PlayerDataManager.Instance.wonClassic = false;
 
 		//absolute win agianst AI, 25 coins regardless of the final score
-		if (MatchSettings.Instance.p2AIOn && p1Score >= 5)
+		if (MatchSettings.Instance.p2AIOn && p1Score >= winLimit)
 		{
 			coins += 25 * _gman.GetRewardMultiplier();
 			PlayerDataManager.Instance.wonClassic = true;
 			Debug.Log("player won: " + PlayerDataManager.Instance.wonClassic);
 		}
-		else if (MatchSettings.Instance.p2AIOn && p2Score >= 5)
+		else if (MatchSettings.Instance.p2AIOn && p2Score >= winLimit)
 		{
 			coins += Mathf.Max(p1Score * 2, 2) * _gman.GetRewardMultiplier();
 		}
