@@ -66,8 +66,8 @@ public class CollectionAchievementButton : CollectionButton
 			    Debug.Log("This item is limited to theme: " + info.exclusiveToThemeTemplate);
 			    
 			    var buttonController = GetComponent<SoundButton>();
-			    // Nothing in the else branch re-enables the SoundButton, so a button disabled here
-			    // stays disabled across later refreshes.
+			    // The else branch re-enables the SoundButton once the item becomes allowed on a
+			    // later refresh.
 			    buttonController.enabled = false;
 			    
 			    InfoIcon.SetActive(false);
@@ -84,6 +84,7 @@ public class CollectionAchievementButton : CollectionButton
 			    }
 			    
 			    InfoIcon.SetActive(true);
+			    GetComponent<SoundButton>().enabled = true;
 		    }
 	    }
 	    else
