@@ -79,6 +79,7 @@ public class CollectionBuyButton : CollectionButton
 			    GetComponentInChildren<Text>().text = boltPrice.ToString();
 			    
 			    BoltIcon.SetActive(true);
+			    GetComponent<SoundButton>().enabled = true;
 
 			    // Affordability only swaps the sprite and sprite state; this branch does not
 			    // change whether the button is enabled.
