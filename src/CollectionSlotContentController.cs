@@ -14,6 +14,8 @@ public class CollectionSlotContentController : MonoBehaviour
         CollectionSlotController slotController = GetComponentInParent<CollectionSlotController>();
 
         ContentInfoScriptable info = SingletonBase<ResourceManagerMono>.Instance.GetContentInfoForItem(slotController.itemType, slotController.id);
+        if (info == null)
+            return;
         
         // The tint multiplies the sprite, so 0.2 per channel darkens an unowned item to a fifth of
         // its brightness while alpha stays 1.
