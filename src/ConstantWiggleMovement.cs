@@ -44,6 +44,8 @@ public partial class ConstantWiggleMovement : MonoBehaviour
 		_rt = GetComponent<RectTransform> ();
 		_startRotation = _rt.localEulerAngles.z;
 		_startPosition = _rt.localPosition;
+		_move1Target = _startPosition.x;
+		_move2Target = _startPosition.y;
 
 		NewMovementTarget ( 1 );
 		NewMovementTarget ( 2 );
