@@ -119,8 +119,6 @@ public class CustomSpawner : MonoBehaviour
             itemToSpawn = this.SwitchToBasicProp();
         }
 
-        this.SpawnObject(UnityEngine.Resources.Load<GameObject>("Level Items/Cone"));
-
         switch (itemToSpawn)
         {
             case SpawnableItems.Penguin:
