@@ -194,9 +194,9 @@ public class DACalendarSlot : CalendarUIElement
         _missionTheme = placeHolderMission.MissionTheme;
 
         dayNumber = missionDate.Day;
-        // Common missions skip this step; RefreshSlotTheme at the end supplies their sprites when
-        // a theme is active.
-        if(placeHolderMission.Rarity != Rarity.Common)
+        // Common missions skip this step when a theme is active; RefreshSlotTheme at the end
+        // supplies their sprites.
+        if(placeHolderMission.Rarity != Rarity.Common || !SingletonBase<GameManager>.Instance.ThemeManager.HasTheme)
         {
             for (int i = 0; i < slotSprites.Length; i++)
             {

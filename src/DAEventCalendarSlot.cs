@@ -93,7 +93,7 @@ public class DAEventCalendarSlot : DACalendarSlot
         // with the same type.
         _type = type;
 
-        if (placeHolderMission.Rarity != Rarity.Common)
+        if (placeHolderMission.Rarity != Rarity.Common || !SingletonBase<GameManager>.Instance.ThemeManager.HasTheme)
         {
             for (int i = 0; i < slotSprites.Length; i++)
             {
