@@ -50,7 +50,7 @@ public class DADialog : MonoBehaviour
         ScaleAnimationEffect animationComponent = this.GetComponent<ScaleAnimationEffect>();
         if (animationComponent != null)
         {
-            yield return StartCoroutine(animationComponent.GetScaleInAnimation());
+            yield return animationComponent.GetScaleInAnimation();
         }
         else
         {
