@@ -60,9 +60,13 @@ public class DADialogManager : SingletonBase<DADialogManager>
             currentDialog = _dialogQueue.Dequeue();
             currentDialog.Open();
         }
-        else if(_fadeBackground.IsActive)
+        else
         {
-            FadeOut();
+            currentDialog = null;
+            if (_fadeBackground.IsActive)
+            {
+                FadeOut();
+            }
         }
     }
 
@@ -70,8 +74,8 @@ public class DADialogManager : SingletonBase<DADialogManager>
     {
         _dialogQueue.Enqueue(dialog);
 
-        // currentDialog is never reset in this class. Once its object is destroyed, Unity's
-        // overloaded equality makes it compare equal to null.
+        // currentDialog is reset when the queue runs empty. Once its object is destroyed, Unity's
+        // overloaded equality also makes it compare equal to null.
         if (currentDialog == null)
         {
             NextDialog();
