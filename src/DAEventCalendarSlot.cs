@@ -304,6 +304,7 @@ public class DAEventCalendarSlot : DACalendarSlot
                 // through IapBought is caught; the handler removes itself on its first call.
                 Popup.BtnDelegate button1 = () =>
                 {
+                    AnalyticsController.IapBought -= HandleEventCurrencyIapAnalytics;
                     AnalyticsController.IapBought += HandleEventCurrencyIapAnalytics;
                     IAPManager.PurchaseEventActive = true;
                     SingletonBase<GameManager>.Instance.IAPManager.BuyItem(eventCurrencyPackSKU);
@@ -334,6 +335,11 @@ public class DAEventCalendarSlot : DACalendarSlot
             SingletonBase<GameManager>.Instance.SelectedEventMission = myMissionDate;
             GetComponentInParent<CalendarController>().SelectedDASlot = this;
         }
+    }
+
+    private void OnDestroy()
+    {
+        AnalyticsController.IapBought -= HandleEventCurrencyIapAnalytics;
     }
 
     /// <summary>
