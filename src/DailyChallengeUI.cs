@@ -110,7 +110,11 @@ public class DailyChallengeUI : MonoBehaviour
 	{
 		challengeTitleText.SetKey("daily_challenge_complete");
 		if (GameManager.Instance.CurrentDailyChallenge.descriptionReplaceStrings != null) {
-			challengeDescriptionText.SetKey(GameManager.Instance.CurrentDailyChallenge.descriptionKey, GameManager.Instance.CurrentDailyChallenge.descriptionReplaceStrings);
+			string[] description_string = new string[GameManager.Instance.CurrentDailyChallenge.descriptionReplaceStrings.Length];
+			for (int i=0; i<GameManager.Instance.CurrentDailyChallenge.descriptionReplaceStrings.Length; i++) {
+				description_string[i] = SingletonBase<LocalizationManager>.Instance.GetString (GameManager.Instance.CurrentDailyChallenge.descriptionReplaceStrings[i]);
+			}
+			challengeDescriptionText.SetKey(GameManager.Instance.CurrentDailyChallenge.descriptionKey, description_string);
 		} else {
 			challengeDescriptionText.SetKey(GameManager.Instance.CurrentDailyChallenge.descriptionKey);
 		}
@@ -172,9 +176,9 @@ public class DailyChallengeUI : MonoBehaviour
 
 	IEnumerator UpdateTimeField()
 	{
-		// Loops until the component's coroutines stop, updating the label once per unscaled
+		// Loops while the challenge stays completed, updating the label once per unscaled
 		// second.
-		while (true)
+		while (GameManager.Instance.CurrentDailyChallenge.status >= GameManager.Instance.CurrentDailyChallenge.requirement)
 		{
 			SetTimerLabel();
 			yield return StartCoroutine(CoroutineUtils.WaitForUnscaledSeconds(1.0f));

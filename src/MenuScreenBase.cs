@@ -495,7 +495,7 @@ public class MenuScreenBase : MonoBehaviour, IMenuScreen
         // Uses the formatted lookup only when replace strings exist; otherwise it uses the plain
         // localized description.
         var descString = challenge.descriptionReplaceStrings != null
-                             ? loc.GetFormattedString(challenge.descriptionKey, challenge.descriptionReplaceStrings)
+                             ? loc.GetFormattedString(challenge.descriptionKey, Array.ConvertAll(challenge.descriptionReplaceStrings, loc.GetString))
                              : loc.GetString(challenge.descriptionKey);
 
         // The two labels show the single and the doubled reward; for example, base 50 with
