@@ -295,9 +295,9 @@ public class DailyMissionCard : MonoBehaviour {
 		
 		// Texts and sprites are set after the backdrop has faded in and before the card grows, so
 		// the card never appears holding the previous mission's content.
-		yield return StartCoroutine(FadeBackgroundRoutine(1));
+		yield return FadeBackgroundRoutine(1);
         RefreshCardInfo();
-		yield return StartCoroutine(ScaleRoutine(1));
+		yield return ScaleRoutine(1);
 
 	}
 
@@ -327,9 +327,9 @@ public class DailyMissionCard : MonoBehaviour {
 		
 		// Closing reverses the order of opening: the card shrinks first, then the backdrop fades
 		// out.
-		yield return StartCoroutine(ScaleRoutine(-1));
+		yield return ScaleRoutine(-1);
 		
-		yield return StartCoroutine(FadeBackgroundRoutine(-1));
+		yield return FadeBackgroundRoutine(-1);
 		
 	}
 
@@ -469,7 +469,7 @@ public class DailyMissionCard : MonoBehaviour {
 			cardObject.gameObject.SetActive(true);
 			float progress = 0f;
 			while(process){
-				progress += Time.deltaTime * fadeEasingSpeed;
+				progress += Time.deltaTime * cardEasingSpeed;
 
 				float scale = cardEasingCurve.Evaluate(progress);
 				cardObject.transform.localScale = new Vector3(scale, scale, scale);
