@@ -74,6 +74,8 @@ public class DailyRewardPopup : PopupBase
 	private bool _initialized;
 	private int _clicksOnImageAreacount;
 	private bool _showingBubble;
+	private Dictionary<Image, Sprite> _defaultSprites = new Dictionary<Image, Sprite>();
+	private Dictionary<Image, Vector2> _defaultSizes = new Dictionary<Image, Vector2>();
 
 	private class RewardItem
 	{
@@ -339,6 +341,8 @@ public class DailyRewardPopup : PopupBase
 			var label = dayObjects[i].transform.Find("RewardLabel").GetComponent<Text>();
 			var rewardImage = dayObjects[i].transform.Find("RewardImage").GetComponent<Image>();
 			var coinImage = dayObjects[i].transform.Find("Coin").GetComponent<Image>();
+			ResetToDefaultSprite(rewardImage);
+			ResetToDefaultSprite(coinImage);
 
 			// Get the actual day (today + x days for each of the next in the week)
 			DateTime targetDate = new DateTime(GameManager.Instance.today.Year, GameManager.Instance.today.Month, GameManager.Instance.today.Day).AddDays(i - _dayIndex + futureOffset);
@@ -723,6 +727,18 @@ public class DailyRewardPopup : PopupBase
 		{
 			spinLights[i].SetActive(false);
 		}
+	}
+
+	private void ResetToDefaultSprite(Image image)
+	{
+		if (!_defaultSprites.ContainsKey(image))
+		{
+			_defaultSprites[image] = image.sprite;
+			_defaultSizes[image] = image.rectTransform.sizeDelta;
+			return;
+		}
+		image.sprite = _defaultSprites[image];
+		image.rectTransform.sizeDelta = _defaultSizes[image];
 	}
 
 	void HideSparkles()
