@@ -27,6 +27,7 @@ public partial class DelayElement : MonoBehaviour
     public void StartCounter()
     {
         StopAllCoroutines();
+        _transform.localScale = new Vector3(0, 0, _scale.z);
         StartCoroutine(DelayedScale());
     }
 
