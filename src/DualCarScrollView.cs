@@ -21,8 +21,8 @@ public class DualCarScrollView : CarScrollView {
 	}
 
 	public void Select( CarContentInfoScriptable info ) {
-		// If no car matches, num stays -1, so -1/2 gives item 0 and the random entry at index 0 is
-		// preselected.
+		// If no car matches, num stays -1, so (num + 1) / 2 gives column 0 and the random entry at
+		// index 0 is preselected.
 		int num = -1;
 		for( int i = 0, L = _cars.Count; i < L; i++ ) {
 			if( _cars[i].ID == info.ID ) {
@@ -30,7 +30,7 @@ public class DualCarScrollView : CarScrollView {
 				break;
 			}
 		}
-		GoToItem( num / 2 );
+		GoToItem( (num + 1) / 2 );
 		// Car i's item lives at index i+1 because of the random slot.
 		var item = ObjectAtIndex( num + 1, true ).GetComponent<DualCarSelectionScrollViewItem>();
 		item.PreSelect();
