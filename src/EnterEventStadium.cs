@@ -41,6 +41,8 @@ public class EnterEventStadium : UnityEngine.MonoBehaviour
 
         var mission = SingletonBase<MissionManager>.Instance.GetDailyMission(today, CalendarType.Event);
         if (mission.IsGeneratedMission) {
+            button.interactable = false;
+            effects.SetActive(false);
             disabled.SetActive(true);
             disabledText.text = string.Empty;
 
@@ -71,7 +73,7 @@ public class EnterEventStadium : UnityEngine.MonoBehaviour
             var endDateCalculator = today;
             var exceededDaysCounter = 0;
 
-            // Counts each of the next 90 days that has an event mission, excluding today; for
+            // Counts the consecutive days, up to 90, following today that have an event mission; for
             // example, if only days 1 to 4 ahead are event days, the label reads 4 days.
             for (int i = exceededDays; i > 0; i--) {
                 endDateCalculator = endDateCalculator + new System.TimeSpan(1, 0, 0, 0);
@@ -79,6 +81,8 @@ public class EnterEventStadium : UnityEngine.MonoBehaviour
                 var generical = SingletonBase<MissionManager>.Instance.GetDailyMission(endDateCalculator, CalendarType.Event);
                 if (!generical.IsGeneratedMission) {
                     exceededDaysCounter++;
+                } else {
+                    break;
                 }
             }
 
