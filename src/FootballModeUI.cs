@@ -234,8 +234,9 @@ public partial class FootballModeUI : MonoBehaviour
                         _sliderPanelScript.RunSlideAction(
                             new SliderPanel.SlideAction(_sliderPanelScript.viewReplayBar, SliderPanel.Animations.slideInFromLeft, 1.5f, _sliderPanelScript.position1));
 
-                        _sliderPanelScript.RunSlideAction(
-                            new SliderPanel.SlideAction(_sliderPanelScript.watchAdBar, SliderPanel.Animations.slideInFromRight, 1.7f, _sliderPanelScript.position3));
+                        if (SingletonBase<ResourceManagerMono>.Instance.IsAdsEnabled())
+                            _sliderPanelScript.RunSlideAction(
+                                new SliderPanel.SlideAction(_sliderPanelScript.watchAdBar, SliderPanel.Animations.slideInFromRight, 1.7f, _sliderPanelScript.position3));
 
                         menuButtonPos = _sliderPanelScript.position5;
                     }
@@ -246,8 +247,9 @@ public partial class FootballModeUI : MonoBehaviour
                     }
                     else
                     {
-                        _sliderPanelScript.RunSlideAction(
-                            new SliderPanel.SlideAction(_sliderPanelScript.watchAdBar, SliderPanel.Animations.slideInFromRight, 1.7f, _sliderPanelScript.position2));
+                        if (SingletonBase<ResourceManagerMono>.Instance.IsAdsEnabled())
+                            _sliderPanelScript.RunSlideAction(
+                                new SliderPanel.SlideAction(_sliderPanelScript.watchAdBar, SliderPanel.Animations.slideInFromRight, 1.7f, _sliderPanelScript.position2));
 
                         menuButtonPos = _sliderPanelScript.position4;
                     }
