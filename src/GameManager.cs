@@ -1338,7 +1338,7 @@ public class GameManager : SingletonBase<GameManager>
             int iterations = 0;
             for (; ; iterations++)
             {
-                dc = StaticDataObjects.DailyChallenges[UnityEngine.Random.Range(0, StaticDataObjects.DailyChallenges.Length - 1)];
+                dc = StaticDataObjects.DailyChallenges[UnityEngine.Random.Range(0, StaticDataObjects.DailyChallenges.Length)];
                 bool skip = false;
                 if (dc.shootingCarRequired)
                 {
@@ -2068,6 +2068,10 @@ public class GameManager : SingletonBase<GameManager>
             {
                 _error = "WebClient.DownloadString doesn't support calling simultaneously from multiple threads";
                 return;
+            }
+            finally
+            {
+                webClient.Dispose();
             }
 
             // Captures the text between the softwareVersion attribute's closing quote and bracket

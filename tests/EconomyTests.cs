@@ -246,7 +246,7 @@ public class EconomyTests : IDisposable
 		Assert.Equal("win_x_rounds", Game.CurrentDailyChallenge.descriptionKey);
 		Assert.Equal(2, Data.previousDailyChallenges.Count);
 
-		Data.completedDailyChallenges.AddRange(new[] { "win_x_games%0%0%0", "smash_x_helmets%0%0%0" });
+		Data.completedDailyChallenges.AddRange(new[] { "win_x_games%0%0%0", "smash_x_helmets%0%0%0", "make_x_headshots%0%0%0" });
 		Game.UpdateDailyChallenge(forceRefresh: true);
 		Assert.Equal("win_x_rounds", Game.CurrentDailyChallenge.descriptionKey);
 	}
