@@ -786,16 +786,21 @@ public class IAPShopMenu : MenuScreenBase
 	IEnumerator _transitionRoutine;
 	/// <summary>
 	/// Damps the content position toward the target each frame, taking about 0.05 s and capped at
-	/// 3500 units per second. It ends once x is within 1 unit, and y is not checked.
+	/// 3500 units per second. It ends once x is within 1 unit, and y is not checked, or when the
+	/// position was changed by something else between frames.
 	/// </summary>
 	IEnumerator SmoothTransition(Vector2 targetPosition)
 	{
 		bool done = false;
 		var speed = Vector2.zero;
+		Vector2 writtenPosition = _contentPanel.anchoredPosition;
 		
 		while(!done)
 		{
+			if(_contentPanel.anchoredPosition != writtenPosition)
+				yield break;
 			_contentPanel.anchoredPosition = Vector2.SmoothDamp(_contentPanel.anchoredPosition, targetPosition, ref speed, .05f, 3500, Time.deltaTime);
+			writtenPosition = _contentPanel.anchoredPosition;
 			if(FastApproximately(_contentPanel.anchoredPosition.x, targetPosition.x, 1f))
 				done = true;
 			yield return null;
