@@ -278,11 +278,11 @@ namespace IapControllers
 					{
 						// The first same-category filler whose content is not fully owned and that
 						// passes its special condition takes the slot. The weekday check here uses
-						// the replaced offer's SKU, and if no filler qualifies the slot is left
+						// the filler's own SKU, and if no filler qualifies the slot is left
 						// out.
 						if (fillIAP.Category == iap.Category)
 						{
-							if (PlayerDoesNotOwnAllContent(fillIAP) && !IsIAPDisabledToday(iap))
+							if (PlayerDoesNotOwnAllContent(fillIAP) && !IsIAPDisabledToday(fillIAP))
 							{
 								// preserve the special checks
 								if (CheckSpecialConditions(fillIAP))
