@@ -22,7 +22,7 @@ public class InfoBeforeBuyingDialog : DADialog
 		{
 			GameObject gameObject = Object.Instantiate<GameObject>(imagePrefab);
 			gameObject.transform.SetParent(this.ImagePrefab.transform);
-			gameObject.transform.position = Vector3.zero;
+			gameObject.transform.localPosition = Vector3.zero;
 		}
 		// Kept for Buy; until SetUp runs it is null.
 		this._sku = sku;
