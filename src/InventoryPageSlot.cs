@@ -61,10 +61,12 @@ public class InventoryPageSlot : MonoBehaviour {
 		if( info != null )
 		{
 			_info = info;
+			HasContent = true;
 			Refresh();
 		}
 		else
 		{
+			HasContent = false;
 			DisableSlot();
 		}
 	}
