@@ -27,9 +27,9 @@ public class JointSpring : MonoBehaviour
 		// maximum value is really variable, this is just a hack to get the correct value
 		var max = Mathf.Max( _joint.limits.max, _joint.limits.min );
 
-		if ( _joint.jointAngle > _joint.limits.max ) {
+		if ( _joint.jointAngle > max ) {
 			jointDistance = _joint.jointAngle - max;
-		} else if ( _joint.jointAngle < _joint.limits.min ) {
+		} else if ( _joint.jointAngle < min ) {
 			jointDistance = _joint.jointAngle - min;
 		}
 
