@@ -105,8 +105,11 @@ public class KrampusHelmetBehaviour : HelmetBehavior
                 Instantiate(blueStars, transform.position, Quaternion.identity);
             }
 
-            MissionManager.Instance.Mission.UseAlternativeCarPool = true;
-            MissionManager.Instance.Mission.UseCustomSpawnInterval = true;
+            if (MissionManager.Instance.Mission != null)
+            {
+                MissionManager.Instance.Mission.UseAlternativeCarPool = true;
+                MissionManager.Instance.Mission.UseCustomSpawnInterval = true;
+            }
         }
     }
 
