@@ -47,7 +47,7 @@ public class RandomRotator : MonoBehaviour
                     {
                         moveBy.y = 0;
                     }
-                    joint.connectedBody.transform.Translate(moveBy);
+                    joint.connectedBody.transform.Translate(moveBy, Space.World);
                 }
                 else
                 {

@@ -26,7 +26,7 @@ namespace Level.Mechanics
 		    if (Vector3.Distance(_startPosition, _transform.position) > moveAmount) {
                  // Translating by the gap returns it to the start; for example, with a moveAmount
                  // of 2 it snaps back just after passing 2 units.
-                 _transform.Translate(_startPosition - _transform.position);
+                 _transform.Translate(_startPosition - _transform.position, Space.World);
             }
 		}
 	}
