@@ -23,6 +23,7 @@ public class LocalizedLabel : MonoBehaviour
 	{
 		// The handler is subscribed only while the object is enabled, and removed in OnDisable.
 		LocalizationManager.LanguageChanged += this.SetText;
+		this.SetText();
 	}
 
 	private void OnDisable()
