@@ -76,7 +76,14 @@ public class MatchSettings : SingletonBase<MatchSettings>
 
     public int P2Car
     {
-        get { return this._p2Cars[P2CarIndex]; }
+        get
+        {
+            if(P2CarIndex >= this._p2Cars.Count) {
+                return 0;
+            }
+
+            return this._p2Cars[P2CarIndex];
+        }
     }
 
     #endregion // Properties
