@@ -19,6 +19,8 @@ public class MenuCurrencyCounter : MonoBehaviour
     [SerializeField]
     private CurrencyType _currencyType;
 
+    private Coroutine _currencyAddedRoutine;
+
     public CurrencyType Currency
     {
         get
@@ -100,7 +102,11 @@ public class MenuCurrencyCounter : MonoBehaviour
     {
         UpdateCounter();
 
-        StartCoroutine(AnimateCurrencyAddedInfo(amount));
+        if (_currencyAddedRoutine != null)
+        {
+            StopCoroutine(_currencyAddedRoutine);
+        }
+        _currencyAddedRoutine = StartCoroutine(AnimateCurrencyAddedInfo(amount));
     }
     
     private void UpdateCounter()
