@@ -346,6 +346,7 @@ public class MenuScreenBase : MonoBehaviour, IMenuScreen
         if(playerData.coinpackPopupSequence.NeedsToBeShownThisSession(sessionCount, sessionCountToShow))
         {
             var warmUpPackSKU = "sku_warm_up_pack";
+            _advertisedCoinPackSku = warmUpPackSKU;
             var iconSprite = AssetManager.Instance.GetSprite("prize_1");
             var price = GameManager.Instance.IAPManager.GetPriceAndCurrency(warmUpPackSKU);
             var popup = MenuHandlerScript.GetPopup(Popups.CoinPackIapPopup);
