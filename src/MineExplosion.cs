@@ -6,8 +6,8 @@ using UnityEngine;
 public class MineExplosion : MonoBehaviour {
 
     public void OnExplosionAnimationFinished() {
-        foreach (Transform child in transform) {
-            child.parent = null;
+        for (int i = transform.childCount - 1; i >= 0; i--) {
+            transform.GetChild(i).parent = null;
         }
 
         Destroy(gameObject);
