@@ -232,7 +232,8 @@ public class MissionMenu : MenuScreenBase
     public void PlaySelectedMission()
     {
         // Do not load when the mission is not unlocked (E.g. selecting a mission by keyboard)
-        if (GameManager.Instance.IsMissionLocked(MissionManager.Instance.Mission.MissionID) &&
+        if (MissionManager.Instance.Mission != null &&
+            GameManager.Instance.IsMissionLocked(MissionManager.Instance.Mission.MissionID) &&
             !MissionRingView.ALL_MISSIONS_OPEN)
             return;
 
