@@ -439,7 +439,10 @@ public class ModeSelectionMenu : MenuScreenBase
         // The stored value keeps only the date, so it parses as that day's midnight and the
         // 24-hour gap counts from there. With nothing stored, the date of DateTime.MinValue is
         // used, so a first check passes.
-        lastSeen = DateTime.Parse(PlayerPrefs.GetString(key, DateTime.MinValue.ToLongDateString()));
+        if (!DateTime.TryParse(PlayerPrefs.GetString(key, DateTime.MinValue.ToLongDateString()), out lastSeen))
+        {
+            lastSeen = DateTime.MinValue;
+        }
         if ((DateTime.Now - lastSeen).TotalHours < 24)
         {
             return;
