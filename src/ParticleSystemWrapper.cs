@@ -15,6 +15,8 @@ public class ParticleSystemWrapper : MonoBehaviour
 	private bool _rotate;
 	private bool _dieBelowSpecifiedHeight;
 	private float _dieBelowHeight;
+	private float _baseRateMax;
+	private float _baseStartSpeed;
 
 	public bool IsPlaying {get; private set;}
 
@@ -60,15 +62,17 @@ public class ParticleSystemWrapper : MonoBehaviour
 		{
 			_particleSystem = Instantiate(particleSystemPrefab).GetComponent<ParticleSystem>();
 			_particleSystem.transform.parent = transform;
+			_baseRateMax = _particleSystem.emission.rate.constantMax;
+			_baseStartSpeed = _particleSystem.startSpeed;
 		}
 
 		// Adjust the particle stream for the given intensity.
 		_particleSystem.enableEmission = true;
 		ParticleSystem.EmissionModule emission = _particleSystem.emission;
 		ParticleSystem.MinMaxCurve curve = emission.rate;
-		curve.constantMax *= intensity;
+		curve.constantMax = _baseRateMax * intensity;
 		emission.rate = curve;
-		_particleSystem.startSpeed *= intensity;
+		_particleSystem.startSpeed = _baseStartSpeed * intensity;
 		// Initialize _particles, its array used in tandem with ParticleSystem.GetParticles and
 		// ParticleSystem.SetParticles.
 		_particles = new ParticleSystem.Particle[_particleSystem.maxParticles];
