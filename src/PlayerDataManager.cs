@@ -159,7 +159,7 @@ public class PlayerDataManager : SingletonBase<PlayerDataManager>
     public void ApplySaveDataVersionFixes()
     {
         // if savefile version 0, give player 1000 coins
-        if (VersionIsOlderThan(PlayerData.saveVersion, "1.18.3") && oldSaveFileAvailable == false)
+        if (SaveFileVersionIsOlderThan("1.18.3") && oldSaveFileAvailable == false)
         {
             PlayerData.AddCoins(1000, Utils.CoinSinkOrSource.InitialCoins);
             GameManager.Instance.PlayFlyingCoins(1000, false);
@@ -512,10 +512,11 @@ public class PlayerDataManager : SingletonBase<PlayerDataManager>
         try
         {
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = new FileStream(Application.persistentDataPath + "/" + saveFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite, 4096, true);
-
-            bf.Serialize(file, PlayerData);
-            file.Close();
+            using (FileStream file = new FileStream(Application.persistentDataPath + "/" + saveFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite, 4096, true))
+            {
+                bf.Serialize(file, PlayerData);
+                file.Close();
+            }
 
             Debug.Log("Data saved at: " + Application.persistentDataPath + "/" + saveFileName);
         }
@@ -1502,7 +1503,11 @@ public class PlayerDataManager : SingletonBase<PlayerDataManager>
         DateTime dateTimeOfLastWin;
         DateTime defaultDateTime = DateTime.MinValue;
         string key = "firstClassicWinOfDayDate";
-        dateTimeOfLastWin = Convert.ToDateTime(PlayerPrefs.GetString(key, defaultDateTime.ToString()));
+        string storedDate = PlayerPrefs.GetString(key, string.Empty);
+        if (!DateTime.TryParse(storedDate, out dateTimeOfLastWin))
+        {
+            dateTimeOfLastWin = defaultDateTime;
+        }
 
         if( currentDateTime.Date != dateTimeOfLastWin.Date)
         {
@@ -1781,8 +1786,14 @@ public class PlayerDataManager : SingletonBase<PlayerDataManager>
 
             string[] splitEventData = eventData.Split(new char[] { ',' });
 
-            info.eventID = Int32.Parse(splitEventData[0]);
-            info.missionID = Int32.Parse(splitEventData[1]);
+            int eventID;
+            int missionID;
+            if (splitEventData.Length < 4 || !Int32.TryParse(splitEventData[0], out eventID) || !Int32.TryParse(splitEventData[1], out missionID))
+            {
+                continue;
+            }
+            info.eventID = eventID;
+            info.missionID = missionID;
 
             DateTime startDate;
             if (DateTime.TryParseExact(splitEventData[2], "yyyy/MM/dd HH:mm", CultureInfo.InvariantCulture, DateTimeStyles.None, out startDate))
