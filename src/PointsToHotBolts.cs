@@ -53,7 +53,7 @@ public class PointsToHotBolts : MonoBehaviour {
         int itemId = SingletonBase<PlayerDataManager>.Instance.GetTimeAttackRewards(Utils.TimeAttackEvent.Special)[3].value;
         CarContentInfoScriptable CarInfo = SingletonBase<ResourceManagerMono>.Instance.GetCarContentInfo(itemId);
 
-        _carName.text = CarInfo.NameKey;
+        _carName.text = SingletonBase<LocalizationManager>.Instance.GetString(CarInfo.NameKey);
         _carThumb.sprite = CarInfo.Thumb;
         // Resizes the image to the pixel size of the new sprite, because car thumbnails can differ
         // in size.
