@@ -180,7 +180,7 @@ public class ProgressBarBehaviour : MonoBehaviour
 			markerB.UpdateTooltip(reward.value + " " + LocalizationManager.Instance.GetString("bolts"), reward.requiredScore);
 			break;
 		case Utils.TimeAttackRewardType.Tickets:
-			markerB.SetRewardImage(RewardCoins);
+			markerB.SetRewardImage(RewardTickets);
 			markerB.UpdateTooltip(LocalizationManager.Instance.GetFormattedString("tickets", reward.value.ToString()), reward.requiredScore);
 			break;
 		case Utils.TimeAttackRewardType.Car:
