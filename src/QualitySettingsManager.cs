@@ -32,6 +32,7 @@ public class QualitySettingsManager : MonoBehaviour {
 
     public void RunFrameRateTest() {
         if(!_testIsRunning) {
+            _testIsRunning = true;
             StartCoroutine(TestFrameRate());
         }
         else {
@@ -50,7 +51,7 @@ public class QualitySettingsManager : MonoBehaviour {
         // BEGIN MEASURE FPS CODE
         int frames = 0;
         float accumulatedTime = 0f;
-        float previousMeasureTime = 0f;
+        float previousMeasureTime = Time.realtimeSinceStartup;
         List<int> fpsRecords = new List<int>();
 
         // testTime is counted down in place, so a later run starts with whatever remains of it.
@@ -72,6 +73,7 @@ public class QualitySettingsManager : MonoBehaviour {
             testTime -= Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }
+        _testIsRunning = false;
     }
     #endregion
 }
