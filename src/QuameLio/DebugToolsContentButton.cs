@@ -151,12 +151,15 @@ namespace QuameLio
 				Debug.LogError("Error! Pool type couldn't be resolved! poold id: " + mission.MissionPoolType.ToString());
 			}
 
-			// The button is forced off first, then turned on only when MissionManager reports the
-			// mission completed. Each assignment runs Toggle.
-			IsToggled = false;
+			// The button is turned on when MissionManager reports the mission completed, and off
+			// otherwise. Each assignment runs Toggle.
 			if (SingletonBase<MissionManager>.Instance.IsMissionCompleted(mission.MissionID))
 			{
 				IsToggled = true;
+			}
+			else
+			{
+				IsToggled = false;
 			}
 
 			GetComponentInParent<DebugToolsBehaviour>().OnDebugToolsRefreshed += RefreshButton;
@@ -224,23 +227,23 @@ namespace QuameLio
 
 		/// <summary>
 		/// Handler for OnDebugToolsRefreshed. It rereads ownership or completion for this id and
-		/// passes the result to Toggle.
+		/// assigns the result to IsToggled, which runs Toggle.
 		/// </summary>
 		private void RefreshButton()
 		{
 			switch (debugToolsItemType)
 			{
 				case DebugToolsContentItemType.CAR:
-					Toggle(SingletonBase<PlayerDataManager>.Instance.PlayerData.HasItem(ItemType.Car, id));
+					IsToggled = SingletonBase<PlayerDataManager>.Instance.PlayerData.HasItem(ItemType.Car, id);
 					break;
 				case DebugToolsContentItemType.HELMET:
-					Toggle(SingletonBase<PlayerDataManager>.Instance.PlayerData.HasItem(ItemType.Helmet, id));
+					IsToggled = SingletonBase<PlayerDataManager>.Instance.PlayerData.HasItem(ItemType.Helmet, id);
 					break;
 				case DebugToolsContentItemType.LEVEL:
-					Toggle(SingletonBase<PlayerDataManager>.Instance.PlayerData.HasItem(ItemType.Level, id));
+					IsToggled = SingletonBase<PlayerDataManager>.Instance.PlayerData.HasItem(ItemType.Level, id);
 					break;
 				case DebugToolsContentItemType.MISSION:
-					Toggle(SingletonBase<MissionManager>.Instance.IsMissionCompleted(id));
+					IsToggled = SingletonBase<MissionManager>.Instance.IsMissionCompleted(id);
 					break;
 				case DebugToolsContentItemType.THEME:
 					break;
