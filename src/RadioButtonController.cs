@@ -78,9 +78,13 @@ public class RadioButtonController : MonoBehaviour
         {
             if (_radioButtons.ContainsKey(buttonID))
             {
-                // The previous ID is read straight from the map. It starts at 0 and survives
-                // RemoveButtons, so it must name a registered button or the lookup throws.
-                _radioButtons[_toggledRadioButton].IsToggled = false;
+                // The previous ID starts at 0 and survives RemoveButtons, so it is only turned
+                // off when it still names a registered button.
+                RadioButton previousButton;
+                if (_radioButtons.TryGetValue(_toggledRadioButton, out previousButton))
+                {
+                    previousButton.IsToggled = false;
+                }
                 _toggledRadioButton = buttonID;
                 _radioButtons[_toggledRadioButton].IsToggled = true;
             }
