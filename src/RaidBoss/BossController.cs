@@ -94,6 +94,7 @@ public class BossController : MonoBehaviour {
 	/// DoEscapeActions.
 	/// </summary>
 	protected Coroutine EntranceCoroutine;
+	private Coroutine EntranceLoopCoroutine;
 	protected Coroutine ContinuosCoroutine;
 	protected Coroutine AfterHitCoroutine;
 	protected Coroutine EscapeCoroutine;
@@ -245,7 +246,8 @@ public class BossController : MonoBehaviour {
 		// some custom actions before boss enters
 		bossSounds.PlaySound (BossSounds.BossSound.Entrance);
 
-		yield return StartCoroutine(ActionLoop(EntranceActions));
+		EntranceLoopCoroutine = StartCoroutine(ActionLoop(EntranceActions));
+		yield return EntranceLoopCoroutine;
 		// Reached only when the entrance list finishes; if an escape stopped this coroutine, the
 		// escape starts the loop instead.
 		StartContinuousActions ();
@@ -258,6 +260,8 @@ public class BossController : MonoBehaviour {
 		InterruptContinuousLoop = true;
 		if (EntranceCoroutine != null)
 			StopCoroutine(EntranceCoroutine);
+		if (EntranceLoopCoroutine != null)
+			StopCoroutine(EntranceLoopCoroutine);
 
 		// The event timer is paused while the boss is away and resumed once the escape list ends.
 		MissionManager.Instance.ToggleEventTimer(false);
@@ -265,10 +269,16 @@ public class BossController : MonoBehaviour {
 
 		yield return StartCoroutine(ActionLoop(EscapeActions));
 
+		if (health <= 0)
+			yield break;
+
 		MissionManager.Instance.ToggleEventTimer(true);
 
 		bossSounds.PlaySound (BossSounds.BossSound.Return);
 
+		if (ContinuosCoroutine != null)
+			StopCoroutine(ContinuosCoroutine);
+		InterruptContinuousLoop = false;
 		StartContinuousActions ();
 	}
 
@@ -298,6 +308,8 @@ public class BossController : MonoBehaviour {
 		InterruptContinuousLoop = true;
 		if (EntranceCoroutine != null)
 			StopCoroutine(EntranceCoroutine);
+		if (EntranceLoopCoroutine != null)
+			StopCoroutine(EntranceLoopCoroutine);
 	}
 
 	private void SetPlayerImmunity(bool immunity) {
@@ -363,6 +375,8 @@ public class BossController : MonoBehaviour {
 					yield break;
 				}
 			}
+			if (loops)
+				yield return null;
 		}
 	}
 
