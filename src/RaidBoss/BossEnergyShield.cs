@@ -20,7 +20,7 @@ public class BossEnergyShield : BossComponent {
 		bossSounds = GetComponent<BossSounds> ();
 	}
 
-	public void Activate() {
+	public override void Activate() {
 		energyShieldObject.SetActive (true);
 		ToggleEffect (true);
 	}
@@ -32,6 +32,10 @@ public class BossEnergyShield : BossComponent {
 	public void DeActivate() {
 		energyShieldObject.SetActive (false);
 		ToggleEffect (false);
+	}
+
+	public override void Deactivate() {
+		DeActivate ();
 	}
 
 	/// <summary>

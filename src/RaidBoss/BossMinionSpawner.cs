@@ -13,6 +13,10 @@ public class BossMinionSpawner : BossComponent {
 		SpawnMinions (true);
 	}
 
+	public override void Deactivate() {
+		DeActivate ();
+	}
+
 	public void DeActivate() {
 		base.Deactivate ();
 		SpawnMinions (false);

@@ -53,6 +53,10 @@ public class BossMultiThruster : BossComponent {
 		StartRocketParticleEffect ();
 	}
 
+	public override void Deactivate() {
+		DeActivate ();
+	}
+
 	public void DeActivate() {
 		base.Deactivate ();
 		StopRocketParticleEffect ();

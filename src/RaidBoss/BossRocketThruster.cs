@@ -53,6 +53,11 @@ namespace RaidBoss
 			StartRocketParticleEffect();
 		}
 
+		public override void Deactivate()
+		{
+			DeActivate();
+		}
+
 		public void DeActivate()
 		{
 			base.Deactivate();
