@@ -121,14 +121,14 @@ namespace RaidBoss
 					// SpawnLocations must hold at least one point, or this index throws. With 2
 					// locations and SpawnAmount 3, blades go to locations 0, 1, 0.
 					spawnVector = (Vector3)locationsToSpawnTo[i];
+					int locationIndex = i;
 					i++;
 					if ( i >= locationsToSpawnTo.Count )
 						i = 0;
 
 					GameObject temp = (GameObject)GameObject.Instantiate( BossSawBlade, (Vector3)spawnVector, Quaternion.identity );
-					// Here i already points at the next location, so flipped and rotation are read
-					// at that index. For location 0 of 2, the entry at 1 is used.
-					if ( flipped.Count > i && flipped[i] )
+					// flipped and rotation are read at the index of the location just used.
+					if ( flipped.Count > locationIndex && flipped[locationIndex] )
 					{
 						Vector3 theScale = temp.transform.localScale;
 						theScale.x *= -1;
@@ -136,9 +136,9 @@ namespace RaidBoss
 					}
 
 					// A random entry is used when useRotationsRandomly is set or rotation has no
-					// entry at i. An empty list leaves the blade unrotated.
-					if ( !useRotationsRandomly && rotation.Count > i )
-						temp.transform.Rotate( new Vector3( 0, 0, rotation[i] ) );
+					// entry at locationIndex. An empty list leaves the blade unrotated.
+					if ( !useRotationsRandomly && rotation.Count > locationIndex )
+						temp.transform.Rotate( new Vector3( 0, 0, rotation[locationIndex] ) );
 					else if ( rotation.Count > 0 )
 						temp.transform.Rotate( new Vector3( 0, 0, rotation[UnityEngine.Random.Range( 0, rotation.Count )] ) );
 
