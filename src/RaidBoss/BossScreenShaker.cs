@@ -18,7 +18,7 @@ namespace RaidBoss
 		[SerializeField]
 		private float length = 0.5f;
 
-		public virtual void Activate()
+		public override void Activate()
 		{
 			Camera.main.transform.GetComponent<CameraPerlinShake>().shakeScreenWithCustomCurve( length, speed, strength, curve );
 		}
