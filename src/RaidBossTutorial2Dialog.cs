@@ -34,14 +34,26 @@ public class RaidBossTutorial2Dialog : Popup
     [SerializeField]
     private Sprite LegendaryShineSprite;
 
+    private Sprite _carDefaultShine;
+    private Sprite _helmetDefaultShine;
+    private bool _shineDefaultsCached;
+
     protected override void OnEnable()
     {
         // Popup's own enable behaviour runs first, before the fields are filled.
         base.OnEnable();
 
+        if (!_shineDefaultsCached)
+        {
+            _carDefaultShine = _carShine.sprite;
+            _helmetDefaultShine = _helmetShine.sprite;
+            _shineDefaultsCached = true;
+        }
+
         RaidBossInfo info = SingletonBase<PlayerDataManager>.Instance.RaidBossInfo;
         if (info.LootCar > 0)
         {
+            carSlot.SetActive(true);
             CarContentInfoScriptable carContentInfo = SingletonBase<ResourceManagerMono>.Instance.GetCarContentInfo(info.LootCar);
             _carImage.sprite = carContentInfo.Thumb;
             // Only the car image is resized, to 1.5 times the sprite's bounds. For example, bounds
@@ -49,22 +61,25 @@ public class RaidBossTutorial2Dialog : Popup
             _carImage.GetComponent<RectTransform>().sizeDelta = carContentInfo.Thumb.bounds.size * 1.5f;
             _carText.text = SingletonBase<LocalizationManager>.Instance.GetString(carContentInfo.NameKey);
             _carRarity.text = HelperMethods.GetRarityString(carContentInfo.Rarity);
-            // A non-legendary car keeps the shine sprite already assigned, because the sprite is
-            // only ever replaced here, never reset.
+            // A non-legendary car gets back the shine sprite it had when first enabled.
             if (carContentInfo.Rarity == Rarity.Legendary)
             {
                 _carShine.sprite = LegendaryShineSprite;
             }
+            else
+            {
+                _carShine.sprite = _carDefaultShine;
+            }
         }
         else
         {
-            // Nothing here reactivates a hidden slot, so it stays hidden if the popup is enabled
-            // again.
+            // The slot is reactivated above whenever a loot car is set.
             carSlot.SetActive(false);
         }
 
         if (info.LootHelmet > 0)
         {
+            helmetSlot.SetActive(true);
             HelmetContentInfoScriptable helmetContentInfo = SingletonBase<ResourceManagerMono>.Instance.GetHelmetContentInfo(info.LootHelmet);
             _helmetImage.sprite = helmetContentInfo.Thumb;
             _helmetText.text = SingletonBase<LocalizationManager>.Instance.GetString(helmetContentInfo.NameKey);
@@ -72,6 +87,10 @@ public class RaidBossTutorial2Dialog : Popup
             if (helmetContentInfo.Rarity == Rarity.Legendary)
             {
                 _helmetShine.sprite = LegendaryShineSprite;
+            }
+            else
+            {
+                _helmetShine.sprite = _helmetDefaultShine;
             }
         }
         else
