@@ -54,7 +54,7 @@ public class RandomRotator : MonoBehaviour
                     t.rotation = Quaternion.Euler(rot);
                 }
                 //Swap torque direction
-                if (t.GetComponent<Torquetor>())
+                if (swapDirectionOnNonZeroValues && t.GetComponent<Torquetor>())
                 {
                     t.GetComponent<Torquetor>().angularVelocity = -t.GetComponent<Torquetor>().angularVelocity;
                 }
