@@ -74,7 +74,7 @@ public class RemoteEventTimer : MonoBehaviour
 					
 					if (occuring)
 					{
-						_timer.text = HelperMethods.GetTimer(SingletonBase<GameManager>.Instance.GetRawServerTime(),
+						_timer.text = HelperMethods.GetTimer(now,
 							info.endTime);
 					}
 					else if (now < info.startTime)
