@@ -968,8 +968,8 @@ public class RemoteSettingsManager : SingletonBase<RemoteSettingsManager>
             string[] pair = entries[i].Split('_');
             if (pair.Length == 2 && !string.IsNullOrEmpty(pair[0]) && !string.IsNullOrEmpty(pair[1]))
             {
-                // Dictionary.Add throws on a language code that appears twice in the string.
-                result.Add(pair[0], pair[1]);
+                // A language code that appears twice in the string keeps its last text.
+                result[pair[0]] = pair[1];
             }
             else
             {
@@ -1048,9 +1048,17 @@ public class RemoteSettingsManager : SingletonBase<RemoteSettingsManager>
                 DateTime key_date;
                 if (DateTime.TryParseExact(pair[0], "yyyy/MM/dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out key_date))
                 {
-                    // int.Parse throws on a non-numeric amount, and Add throws if the same date
-                    // appears twice; neither is caught here.
-                    result.Add(key_date, int.Parse(pair[1]));
+                    // A non-numeric amount is logged and skipped, and a date that appears twice
+                    // keeps its last amount.
+                    int amount;
+                    if (int.TryParse(pair[1], out amount))
+                    {
+                        result[key_date] = amount;
+                    }
+                    else
+                    {
+                        Debug.LogError("#RemoteSettings: Invalid amount found at RemoteStringToDailyRewardDict()");
+                    }
                 }
                 else
                 {
@@ -1079,11 +1087,11 @@ public class RemoteSettingsManager : SingletonBase<RemoteSettingsManager>
         for (int i = 0; i < entries.Length; ++i)
         {
             // Entries are two comma-separated fields separated by ';'. The first field becomes the
-            // key and the second the value, so a repeated first field makes Add throw.
+            // key and the second the value, so a repeated first field keeps its last value.
             string[] pair = entries[i].Split(',');
             if (pair.Length == 2 && !string.IsNullOrEmpty(pair[0]) && !string.IsNullOrEmpty(pair[1]))
             {
-                result.Add(pair[0], pair[1]);
+                result[pair[0]] = pair[1];
             }
             else
             {
