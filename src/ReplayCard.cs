@@ -115,6 +115,7 @@ public partial class ReplayCard : MonoBehaviour {
 			if(_savedReplays[mission.Id].isCompleted){
 				StartCoroutine(ChangeThumbnail(_savedReplays[mission.Id].fetcher.Texture));
 				recordHolder.text = _savedReplays[mission.Id].fetcher.Username;
+				GetComponentInChildren<SoundButton>().enabled = true;
 			}
 		} else {
 			ShowDownloadImage();
@@ -174,8 +175,10 @@ public partial class ReplayCard : MonoBehaviour {
 	}
 
 	public void FetcherCallbackFailed(int missionId){
-		ShowDownloadImage();
-		LoadingSpinner.color = Color.clear;
+		if (_selectedReplay == missionId) {
+			ShowDownloadImage();
+			LoadingSpinner.color = Color.clear;
+		}
 		// Removing the entry means the next ShowMissionReplay for this mission starts a new fetch.
 		_savedReplays.Remove(missionId);
 	}
