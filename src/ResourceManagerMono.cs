@@ -288,7 +288,7 @@ public class ResourceManagerMono : SingletonBase<ResourceManagerMono> {
 				{
 					Debug.LogError("Already Contains: " + arenaBackgroundPrefabs[i].ArenaBackgroundID);
 				}
-				_arenaBackgroundLookUpTable.Add( arenaBackgroundPrefabs[i].ArenaBackgroundID, arenaBackgroundPrefabs[i].gameObject );
+				else _arenaBackgroundLookUpTable.Add( arenaBackgroundPrefabs[i].ArenaBackgroundID, arenaBackgroundPrefabs[i].gameObject );
 			}
 		}
 		else Debug.LogError("Content info reference asset not set!");
@@ -552,7 +552,7 @@ public class ResourceManagerMono : SingletonBase<ResourceManagerMono> {
 		int count = 0;
 		foreach( KeyValuePair<int,HelmetContentInfoScriptable> helmetInfo in HelmetContentInfo )
 		{
-			count++;
+			if(!IsRestrictedItem(Utils.ItemType.Helmet, helmetInfo.Key)) count++;
 		}
 		return count;
 	}
@@ -1384,7 +1384,7 @@ public class ResourceManagerMono : SingletonBase<ResourceManagerMono> {
 		{
 		case Utils.ItemType.Car:
 		{
-			RestrictedCarEntry[] carRestrictions = CarContentInfo[id].RegionRestrictions;
+			RestrictedCarEntry[] carRestrictions = CarContentInfo.ContainsKey(id) ? CarContentInfo[id].RegionRestrictions : null;
 			if(carRestrictions != null)
 				for(int restrictionIndex = 0; restrictionIndex < carRestrictions.Length; restrictionIndex++)
 					if(carRestrictions[restrictionIndex].CountryCode == playerRegion)
@@ -1396,7 +1396,7 @@ public class ResourceManagerMono : SingletonBase<ResourceManagerMono> {
 		}
 		case Utils.ItemType.Helmet:
 		{
-			RestrictedHelmetEntry[] helmetRestrictions = HelmetContentInfo[id].RegionRestrictions;
+			RestrictedHelmetEntry[] helmetRestrictions = HelmetContentInfo.ContainsKey(id) ? HelmetContentInfo[id].RegionRestrictions : null;
 			if(helmetRestrictions != null)
 				for(int restrictionIndex = 0; restrictionIndex < helmetRestrictions.Length; restrictionIndex++)
 					if(helmetRestrictions[restrictionIndex].CountryCode == playerRegion)
@@ -1408,7 +1408,7 @@ public class ResourceManagerMono : SingletonBase<ResourceManagerMono> {
 		}
 		case Utils.ItemType.Level:
 		{
-			RestrictedArenaEntry[] arenaRestrictions = ArenaContentInfo[id].RegionRestrictions;
+			RestrictedArenaEntry[] arenaRestrictions = ArenaContentInfo.ContainsKey(id) ? ArenaContentInfo[id].RegionRestrictions : null;
 			if(arenaRestrictions != null)
 				for(int restrictionIndex = 0; restrictionIndex < arenaRestrictions.Length; restrictionIndex++)
 					if(arenaRestrictions[restrictionIndex].CountryCode == playerRegion)
