@@ -29,8 +29,12 @@ public class RocketThrust : MonoBehaviour
 
     public void StartRocketThrust(bool comeBack = true)
     {
-        // Only the latest coroutine handle is kept, so StopRocketThrust stops only the coroutine
-        // from the most recent call.
+        // A coroutine from an earlier call is stopped first, so only one runs at a time and
+        // StopRocketThrust can stop it.
+        if (thrust != null)
+        {
+            StopCoroutine(thrust);
+        }
         thrust = StartCoroutine(GiveForceToPart(comeBack));
         StartRocketParticleEffect();
     }
