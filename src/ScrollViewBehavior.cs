@@ -458,7 +458,9 @@ public abstract class ScrollViewBehavior : TouchArea
             // speed (factor 30 instead of 60). Otherwise the overshoot past an end becomes a delta
             // of overshoot / spring × 60, so an overshoot of one full spring gives 60, and
             // ReturningSpring takes over. Inside the bounds, the state returns to Sliding.
-            if ((_currentPosition - _scrollMaxPosition > _swipingDelta / MAX_SCROLL_SWIPING_DELTA * _springLength && _swipingDelta < 0) || (_currentPosition - _scrollMinPosition < _swipingDelta / MAX_SCROLL_SWIPING_DELTA * _springLength && _swipingDelta > 0)) {
+            float drift = _swipingDelta / MAX_SCROLL_SWIPING_DELTA * _springLength;
+            if ((_currentPosition - _scrollMaxPosition > drift && _swipingDelta < 0) || (_currentPosition - _scrollMinPosition < drift && _swipingDelta > 0)
+                || (_currentPosition > _scrollMaxPosition && _currentPosition - _scrollMaxPosition < drift) || (_currentPosition < _scrollMinPosition && _currentPosition - _scrollMinPosition > drift)) {
                 _swipingDelta -= _swipingDelta * Time.deltaTime * 3;
                 _currentPosition += _swipingDelta * Time.deltaTime * 30;
             } else if (_currentPosition > _scrollMaxPosition) {
@@ -718,6 +720,8 @@ public abstract class ScrollViewBehavior : TouchArea
         _swipeLastPosition = _swipeStartPosition;
         _swipeStartListPosition = _currentPosition;
         _fingerIdleCounter = 0;
+        _deltaDataCount = 0;
+        _swipingDelta = 0;
 
         _scrollState = ScrollState.None;
         _fingerIdleCounterEnabled = true;
