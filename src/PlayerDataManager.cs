@@ -747,7 +747,7 @@ public class PlayerDataManager : SingletonBase<PlayerDataManager>
         {
             new KeyValuePair<string, object>("xp_gained", xp.ToString()),
             new KeyValuePair<string, object>("special_event_item", string.Empty),
-            new KeyValuePair<string, object>("amount_spent", amount * -1),
+            new KeyValuePair<string, object>("amount_spent", amount),
             new KeyValuePair<string, object>("type_currency", "Bolts"),
             new KeyValuePair<string, object>("item_name", itemName),
             new KeyValuePair<string, object>("item_rarity", itemRarity.ToString()),

@@ -399,7 +399,7 @@ namespace Serializer
                     {
                         { new KeyValuePair<string, object>("xp_gained", xpGained.ToString()) },
                         { new KeyValuePair<string, object>("special_event_item", string.Empty) },
-                        { new KeyValuePair<string, object>("amount_spent", amount * -1) },
+                        { new KeyValuePair<string, object>("amount_spent", amount) },
                         { new KeyValuePair<string, object>("type_currency", "HotBolts") },
                         { new KeyValuePair<string, object>("item_name", itemName) },
                         { new KeyValuePair<string, object>("item_rarity", itemRarity.ToString()) },
