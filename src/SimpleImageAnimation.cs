@@ -16,6 +16,7 @@ public class SimpleImageAnimation : MonoBehaviour {
  
   void OnEnable () {
     _image = GetComponent<Image>();
+    if (_disableAtTheEndOfAnimation) _image.enabled = true;
     // Clearing coroutines first keeps two frame loops from running if the object is enabled again.
     StopAllCoroutines();
     StartCoroutine(frameAnimation());
