@@ -60,12 +60,12 @@ public partial class SliderPanel : MonoBehaviour
 
         float canvasHeight = canvasObj.GetComponent<RectTransform>().sizeDelta.y;
 
-        // For a canvas 1000 units tall: posY1 is 300, posY5 is 900 and yGap is 400. That gives
-        // position1 300, position3 700, position5 1100, position2 500, position4 900, and
-        // position0 300 - 200*1.5 = 0.
+        // For a canvas 1000 units tall: posY1 is 300, posY5 is 900 and yGap is 300. That gives
+        // position1 300, position3 600, position5 900, position2 450, position4 750, and
+        // position0 300 - 150*1.5 = 75.
         float posY1 = canvasHeight * 0.3f;
         float posY5 = canvasHeight * 0.9f;
-        float yGap = (posY5-posY1) / 1.5f;
+        float yGap = (posY5-posY1) / 2.0f;
 
         position1 = new Vector2(0.0f, posY1);
         position3 = new Vector2(0.0f, posY1 + yGap);
