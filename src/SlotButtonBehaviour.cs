@@ -75,6 +75,7 @@ public class SlotButtonBehaviour : MonoBehaviour
 					else
 					{
 						this._iconImage.sprite = slotButtonSet.iconSpriteChina;
+						this._iconImage.gameObject.SetActive(true);
 					}
 				}
 				else if (slotButtonSet.iconSprite == null)
@@ -84,6 +85,7 @@ public class SlotButtonBehaviour : MonoBehaviour
 				else
 				{
 					this._iconImage.sprite = slotButtonSet.iconSprite;
+					this._iconImage.gameObject.SetActive(true);
 				}
 				this._buttonImage.sprite = slotButtonSet.buttonUpSprite;
 				this._button.spriteState = new SpriteState
@@ -96,8 +98,8 @@ public class SlotButtonBehaviour : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Hides the label and icon and blocks clicks. A later RefreshSlotButton restores only
-	/// interactability.
+	/// Hides the label and icon and blocks clicks. A later RefreshSlotButton restores
+	/// interactability and, when a matching set has an icon, the icon, but not the label.
 	/// </summary>
 	public void DisableButton()
 	{
