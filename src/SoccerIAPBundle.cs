@@ -51,6 +51,7 @@ public class SoccerIAPBundle : MonoBehaviour
     {
       // The handler is subscribed just before BuyItem, so the conversion check is tied to this
       // purchase attempt.
+      AnalyticsController.IapBought -= HandleSoccerPackIapAnalytics;
       AnalyticsController.IapBought += HandleSoccerPackIapAnalytics;
       IAPManager.PurchaseEventActive = true;
       SingletonBase<GameManager>.Instance.IAPManager.BuyItem(soccerPackSKU);
