@@ -81,7 +81,10 @@ public class StadiumManager
     public RuntimeMission[] GetStadiumMissions(MissionPoolType StadiumType)
     {
         if (!_StadiumsByType.ContainsKey(StadiumType))
+        {
             Debug.LogError("Stadium of type " + StadiumType.ToString() + " not found!");
+            return new RuntimeMission[0];
+        }
 
         List<RuntimeMission> StadiumMissions = new List<RuntimeMission>();
         // Every call builds fresh RuntimeMission objects, so separate calls never share mission
