@@ -83,7 +83,7 @@ public class TentaKrampusHelmetBehaviour : HelmetBehavior
             
             // In mission version 10 the boss tries a short hop every 8 s, first at 12 s; SmallJump
             // itself skips the hop when conditions are wrong.
-            if (SingletonBase<MissionManager>.Instance.Mission.MissionVersion == 10)
+            if (SingletonBase<MissionManager>.Instance.Mission != null && SingletonBase<MissionManager>.Instance.Mission.MissionVersion == 10)
             {
                 InvokeRepeating("DoSmallJump", 12f, 8f);
             }
@@ -206,6 +206,11 @@ public class TentaKrampusHelmetBehaviour : HelmetBehavior
         }
         Coroutine thrust = StartCoroutine(RocketThrust());
         yield return new WaitForSeconds(0.8f);
+        if (_hp <= 0)
+        {
+            StopCoroutine(thrust);
+            yield break;
+        }
         foreach (ParticleSystem p in thrusters)
         {
             ParticleSystem.EmissionModule emi = p.emission;
