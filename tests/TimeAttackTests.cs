@@ -58,6 +58,24 @@ public class TimeAttackTests
 	}
 
 	[Fact]
+	public void ARunThatEndsWhileTheNextPhaseIsPreparedStaysFinished()
+	{
+		var output = new StringWriter();
+		var scene = StartRun(output);
+		Commands.Run("wait 3", output);
+		string enemy = UnityEngine.Object.FindObjectsOfType<CarBehavior>().Single(c => c.AIControlled).name;
+		string player = UnityEngine.Object.FindObjectsOfType<CarBehavior>().Single(c => !c.AIControlled).name;
+		Commands.Run("hit " + enemy + "/Helmet " + player + "/Body", output);
+		Commands.Run("wait 0.1", output);
+		Assert.Equal("PreparingNextPhase", Get(scene, "state").ToString());
+
+		Set(scene, "energy", 0f);
+		Commands.Run("wait 2", output);
+		Assert.Equal("", output.ToString());
+		Assert.Equal("TimeAttackFinished", Get(scene, "state").ToString());
+	}
+
+	[Fact]
 	public void ARunWhoseCarTakesFuelPickupsOutlastsTheStartEnergyAndAFullTankStartsTheStreak()
 	{
 		var output = new StringWriter();

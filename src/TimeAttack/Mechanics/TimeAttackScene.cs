@@ -364,7 +364,7 @@ namespace TimeAttack.Mechanics
 			{
 				EnergyUpdate();
 				// Counts every frame until the round ends; doStreak copies it into firstStreakTime
-				// each time a streak ends.
+				// when the first streak ends.
 				firstStreakTimer += Time.deltaTime;
 				if (streakActive)
 				{
@@ -882,9 +882,12 @@ namespace TimeAttack.Mechanics
 			yield return new WaitForSeconds(1.2f);
 			p1Car.Helmet.GetComponent<HelmetBehavior>().SetImmunity(value: false);
 			streakActive = false;
-			// Set at every streak end, so this holds the elapsed time at the most recent streak's
+			// Set only at the first streak's end, so this holds the elapsed time at that streak's
 			// end.
-			firstStreakTime = firstStreakTimer;
+			if (streakActivatedCount == 0)
+			{
+				firstStreakTime = firstStreakTimer;
+			}
 			streakActivatedCount++;
 			streakActivatedCountLastStage++;
 			collectibleCoroutine = StartCoroutine(PlaceCollectible());
@@ -919,6 +922,7 @@ namespace TimeAttack.Mechanics
 			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Level Items/PlayerDeathShockWave"), p1Car.Helmet.transform.position, Quaternion.identity);
 			gameObject.transform.parent = Level.transform;
 			state = State.TimeAttackFinished;
+			StopCoroutines();
 			if (streakActive)
 			{
 				forceStopStreak();
