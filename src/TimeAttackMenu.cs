@@ -234,6 +234,7 @@ public class TimeAttackMenu : MenuScreenBase
 		CheckRewardsFromRemote();
 
 		UpdateMenuSettings();
+		OnHotTicketsChanged(0);
 		UpdateBackgroundScene();
 
 		//Special TimeAttack - Turn a Next Week Prize popup on next time we open the menu.
