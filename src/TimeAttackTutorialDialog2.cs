@@ -28,6 +28,10 @@ public class TimeAttackTutorialDialog2 : Popup
 
     [SerializeField] Sprite LegendaryShineSprite;
 
+    bool _shineDefaultsStored;
+    Sprite _carShineDefault;
+    Sprite _helmetShineDefault;
+
     /// <summary>
     /// Only stores the event. The new value shows up at the next OnEnable, not on an already
     /// visible popup.
@@ -46,6 +50,13 @@ public class TimeAttackTutorialDialog2 : Popup
         bool isCar = false;
         bool isHelmet = false;
 
+        if (!_shineDefaultsStored)
+        {
+            _carShineDefault = _carShine.sprite;
+            _helmetShineDefault = _helmetShine.sprite;
+            _shineDefaultsStored = true;
+        }
+
         // If two rewards share a type, the later one wins, since both write to the same widgets.
         foreach (var reward in rewards)
         {
@@ -60,11 +71,15 @@ public class TimeAttackTutorialDialog2 : Popup
                 _carText.text = SingletonBase<LocalizationManager>.Instance.GetString(data.NameKey);
                 _carRarity.text = data.Rarity.ToString().ToUpper();
 
-                // The shine sprite is only replaced for legendary items. Other rarities keep
-                // whatever sprite the image already has, including one set on an earlier enable.
+                // The shine sprite is only replaced for legendary items. Other rarities get
+                // the sprite the image had before the first enable.
                 if (data.Rarity == Rarity.Legendary)
                 {
                     _carShine.sprite = LegendaryShineSprite;
+                }
+                else
+                {
+                    _carShine.sprite = _carShineDefault;
                 }
             }
             else if (reward.rewardType == TimeAttackRewardType.Helmet)
@@ -79,19 +94,30 @@ public class TimeAttackTutorialDialog2 : Popup
                 {
                     _helmetShine.sprite = LegendaryShineSprite;
                 }
+                else
+                {
+                    _helmetShine.sprite = _helmetShineDefault;
+                }
             }
         }
 
-        // Nothing in this class reactivates a slot, so a slot hidden here stays hidden on later
-        // enables.
+        // Each enable shows a slot only when it has a matching reward.
         if (isCar == false)
         {
             carSlot.SetActive(false);
+        }
+        else
+        {
+            carSlot.SetActive(true);
         }
 
         if (isHelmet == false)
         {
             helmetSlot.SetActive(false);
+        }
+        else
+        {
+            helmetSlot.SetActive(true);
         }
     }
 }
