@@ -183,6 +183,10 @@ public class TimeAttackUI : MonoBehaviour
     {
         BaseScene.GameStateChanged -= GameStateChanged;
         AnalyticsController.IapBought -= HandleEventCurrencyIapAnalytics;
+        if (streakParticleEffect != null)
+        {
+            Destroy(streakParticleEffect);
+        }
     }
 
     /// <summary>
@@ -237,11 +241,11 @@ public class TimeAttackUI : MonoBehaviour
         while (t < 1)
         {
             t += Time.deltaTime / animationTime;
-            // The "######" pattern prints whole numbers with no separators or decimals.
-            scoreCounter.text = (start + diff * scoreCurve.Evaluate(t)).ToString("######");
+            // The "0" pattern prints whole numbers with no separators or decimals.
+            scoreCounter.text = (start + diff * scoreCurve.Evaluate(t)).ToString("0");
             yield return null;
         }
-        scoreCounter.text = target.ToString("######");
+        scoreCounter.text = target.ToString("0");
     }
 
     /// <summary>
@@ -420,7 +424,8 @@ public class TimeAttackUI : MonoBehaviour
         backButton.StartCounter();
 
         ProgressBarBehaviour.SetProgressBarLocation(totalScore);
-        totalScoreCounter.text = totalScore.ToString("######");
+        totalScoreCounter.text = totalScore.ToString("0");
+        UpdateNextRewardText((int) totalScore);
         bigYourScoreCounter.text = smallYourScoreCounter.text = ((int)currentScore) + "";
         smallHighScoreCounter.text = SingletonBase<PlayerDataManager>.Instance.GetUpdatedTimeAttackInfo(type).bestScore + "";
 
@@ -798,7 +803,7 @@ public class TimeAttackUI : MonoBehaviour
             // The number follows scoreCurve while the bar marker follows endMarkerCurve, so the
             // two can ease differently toward start + amount.
             float currentTotalScore = start + amount * scoreCurve.Evaluate(t);
-            totalScoreCounter.text = currentTotalScore.ToString("######");
+            totalScoreCounter.text = currentTotalScore.ToString("0");
             
             // Pulses the counter between 0.23 and 0.29. At t = 0.5, PingPong(2.5, 0.06) gives
             // 0.02, for a scale of 0.25.
