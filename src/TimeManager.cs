@@ -101,7 +101,7 @@ public class TimeManager
 
         long currentTime = GetUptimeInMillis();
         
-        if (!this._lastServerTime.Equals(DateTime.MinValue))
+        if (!this._lastServerTime.Equals(DateTime.MinValue) && this._lastSuccessfulNetworkTimePoll <= currentTime)
         {
             lock (_lock)
             {
@@ -152,10 +152,9 @@ public class TimeManager
             if ( !networkTime.Equals(DateTime.MinValue) ) {
                 // A success waits 60 seconds before polling again; a failure retries after 3
                 // seconds.
-                this._lastSuccessfulNetworkTimePoll = GetUptimeInMillis();
-                
                 lock (_lock)
                 {
+                    this._lastSuccessfulNetworkTimePoll = GetUptimeInMillis();
                     this._lastServerTime = networkTime;
 
                     if (!NetworkTimeAquired)
