@@ -19,7 +19,7 @@ public class TutorialAIController : ICarController
 		if(timer <= 0)
 		{
 			timer = Random.Range(0.5f,3);
-			dir = Random.Range(-1,1);
+			dir = Random.Range(-1f,1f);
 		}
 		dir = Mathf.Lerp(dir,0,0.5f);
 		if(dir < 0.01f && dir > -0.01f)
