@@ -405,7 +405,7 @@ public class TyreBehaviour : MonoBehaviour
         // Tyres tagged InvisibleTyre never detach, and no tyre detaches in Football mode.
         if (!this.gameObject.CompareTag("InvisibleTyre") && SingletonBase<MatchSettings>.Instance.gameMode != GameMode.Football)
         {
-            if (!this._makeJointBreakable)
+            if (!this._makeJointBreakable || this._isDetached)
             {
                 return;
             }
@@ -467,6 +467,6 @@ public class TyreBehaviour : MonoBehaviour
 
     private void ToggleCollisionDetectionMode()
     {
-        this.GetComponent<Rigidbody2D>().collisionDetectionMode = CollisionDetectionMode2D.Continuous;
+        this.GetComponent<Rigidbody2D>().collisionDetectionMode = CollisionDetectionMode2D.Discrete;
     }
 }
