@@ -20,6 +20,7 @@ public class UnscaledParticleTime : MonoBehaviour {
 		
 		if (Time.timeScale < 0.95f && count > 0) {
 			_particleSystem.Simulate(Time.unscaledDeltaTime - Time.deltaTime, true, false);
+			_particleSystem.Play(true);
 		}
 	}
 }
