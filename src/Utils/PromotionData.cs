@@ -94,6 +94,7 @@ namespace Utils
                 i.id = 20;
                 i.dismissable = false;
                 i.textKeys = new string[] { "checkout_this_cool_video" };
+                string[] defaultReplaceStrings = i.promotionItemDescriptionReplaceStrings;
                 // 15*60 evaluates to 900.
                 i.minTimeBetweenShows = 15*60;
                 i.priority = 10094; 
@@ -161,6 +162,11 @@ namespace Utils
                                     {
                                         i.textKeys = new string[] { "check_out_cool_video_by_x" };
                                         i.promotionItemDescriptionReplaceStrings = new string[] { entry.Value };
+                                    }
+                                    else
+                                    {
+                                        i.textKeys = new string[] { "checkout_this_cool_video" };
+                                        i.promotionItemDescriptionReplaceStrings = defaultReplaceStrings;
                                     }
                                     canShowItem = true;
                                     break;
