@@ -74,6 +74,7 @@ namespace ZENBERA.Game
 
             // Each enable restarts the intro, which lets the same panel be reused for a later
             // match.
+            _introFinished = false;
             StartCoroutine(RunIntroSequence());
         }
 
@@ -184,6 +185,8 @@ namespace ZENBERA.Game
                 car.transform.position = Vector3.Lerp(startPos, endPos, t * (2 - t));
                 yield return null;
             }
+
+            car.transform.position = endPos;
         }
 
         private void GameStateChanged(GameStateEvent gameStateEvent)
