@@ -104,8 +104,8 @@ namespace ZENBERA.Menu {
 			foreach (Transform child in transform) {
 				Destroy (child.gameObject);
 			}
-			// Integer division, so 10 items in 4 columns make 2 rows.
-			itemCount = _content.Count / _columns;
+			// Rounded up, so 10 items in 4 columns make 3 rows, the last one partial.
+			itemCount = (_content.Count + _columns - 1) / _columns;
 			ItemCountChanged ();
 			// Starting at the maximum position shows row 0 first, because ObjectAtIndex maps the
 			// highest scroll index to row 0.
@@ -184,7 +184,8 @@ namespace ZENBERA.Menu {
 
 		private GameObject CreateRow( int row ) {
 			GameObject holder = new GameObject( "Row " + row );
-			// Row r covers content indices r*_columns through r*_columns+_columns-1.
+			// Row r covers content indices r*_columns through r*_columns+_columns-1, or up to the
+			// last item for the final row.
 			int startItem = row * _columns;
 			holder.transform.SetParent (transform);
 			RectTransform holderRect = holder.AddComponent<RectTransform> ();
@@ -195,7 +196,7 @@ namespace ZENBERA.Menu {
 
 			SetupLayout (holder);
 
-			for (int i = 0; i < _columns; i++) {
+			for (int i = 0; i < _columns && startItem + i < _content.Count; i++) {
 				CreateItem( holder.transform, _content [startItem + i] );
 			}
 			return holder;
