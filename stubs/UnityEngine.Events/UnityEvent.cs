@@ -55,6 +55,7 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { m_Calls = Delegate.Combine(m_Calls, call); }
+		public void RemoveListener(UnityAction call) { m_Calls = Delegate.RemoveAll(m_Calls, call); }
 
 		public void Invoke()
 		{

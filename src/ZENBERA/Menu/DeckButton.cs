@@ -150,6 +150,10 @@ namespace ZENBERA.Menu
                     {
                         _decorationBorder.gameObject.SetActive(true);
                     }
+                    else
+                    {
+                        _decorationBorder.gameObject.SetActive(false);
+                    }
                 }
             }
         }
@@ -178,6 +182,7 @@ namespace ZENBERA.Menu
         private void Setup(ContentInfoScriptable startItem = null)
         {
             SoundButton button = GetComponent<SoundButton>();
+            button.onClick.RemoveListener(OnPressButton);
             button.onClick.AddListener(OnPressButton);
 
             // With no start item this runs the empty branch of the Item setter, so the frame
