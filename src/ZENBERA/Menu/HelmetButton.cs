@@ -16,6 +16,7 @@ namespace ZENBERA.Menu
         [SerializeField] private Image _helmetThumb;
         
         private ContentInfoScriptable _currentItem;
+        private Vector3? _thumbScale;
 
         #region MonoBehaviour Lifecycle
 
@@ -61,6 +62,7 @@ namespace ZENBERA.Menu
 
                     _helmetThumb.enabled = true;
                     _helmetThumb.sprite = _currentItem.Thumb;
+                    if (_thumbScale == null) _thumbScale = _helmetThumb.transform.localScale;
                     // Setting an item through this setter also scales the thumbnail to 2.
                     _helmetThumb.transform.localScale = new Vector3(2f, 2f, 2f);
                 }
@@ -71,9 +73,12 @@ namespace ZENBERA.Menu
         private void Setup()
         {
             SoundButton button = GetComponent<SoundButton>();
+            button.onClick.RemoveListener(OnPressButton);
             button.onClick.AddListener(OnPressButton);
 
             _currentItem = SingletonBase<ResourceManagerMono>.Instance.GetHelmetContentInfo(1);
+            _helmetThumb.enabled = true;
+            if (_thumbScale.HasValue) _helmetThumb.transform.localScale = _thumbScale.Value;
             _helmetThumb.sprite = _currentItem.Thumb;
             // Resetting before Play runs the door animation from its start each time the button is
             // enabled.
@@ -90,6 +95,7 @@ namespace ZENBERA.Menu
             
             ItemListOverlay.Show(filter, (item) =>
             {
+                _helmetThumb.enabled = true;
                 _helmetThumb.sprite = item.Thumb;
                 _currentItem = item;
             }, false);
