@@ -26,8 +26,9 @@ public class fireworkTurret : MonoBehaviour {
 
 	void OnEnable () {
 		this._transform = transform;
-		// A new pool is built on every enable.
-		_bulletPool = new Utils.DynamicGameObjectPool(this.bullet, 10, 1, _transform);
+		// The pool is built on the first enable and reused afterwards.
+		if (_bulletPool == null)
+			_bulletPool = new Utils.DynamicGameObjectPool(this.bullet, 10, 1, _transform);
 
 		StartCoroutine(FireBullet());
 	}
