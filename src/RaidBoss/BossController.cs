@@ -90,8 +90,8 @@ public class BossController : MonoBehaviour {
 	int HitsBetweenEscapes = 3;
 
 	/// <summary>
-	/// Handles of started coroutines; only EntranceCoroutine is ever stopped, by stopActions and
-	/// DoEscapeActions.
+	/// Handles of started coroutines. stopActions and DoEscapeActions stop the entrance and its
+	/// action loop; DoEscapeActions stops the old continuous loop before starting a new one.
 	/// </summary>
 	protected Coroutine EntranceCoroutine;
 	private Coroutine EntranceLoopCoroutine;
