@@ -1,9 +1,10 @@
 /*
  * Runs the personal data request form. The player picks retrieval or erasure, enters an email and
  * ticks the acknowledgement, and SendRequest checks all three before asking the platform for the
- * advertising identifier. That callback starts Upload, which posts the request type, email,
- * identifier, a ukai value and the game name as a form. On success it records in
- * DataCollectionSettings whether an erasure is now pending and hides the popup. That flag makes
+ * advertising identifier. That callback (or SendRequest itself where the platform can't ask) starts
+ * Upload, which posts the request type, email, identifier, a ukai value and the game name as a
+ * form. On success of an erasure or its cancelling it records in DataCollectionSettings whether an
+ * erasure is now pending, and any success hides the popup. That flag makes
  * Start and the erasure option offer cancelling instead of erasing.
  */
 using System.Collections;
@@ -71,9 +72,9 @@ public class GDPRDataRequest : MonoBehaviour
             return;
         }
 
-        // Upload starts only from this callback, so the form is sent only after the identifier
-        // request answers.
-        Application.RequestAdvertisingIdentifierAsync(
+        // Upload starts from this callback, so the form is sent after the identifier request
+        // answers; where the platform can't ask for it, it starts at once with no identifier.
+        if (!Application.RequestAdvertisingIdentifierAsync(
             (string advertisingId, bool trackingEnabled, string error) =>
             {
                 adId = advertisingId;
@@ -81,7 +82,10 @@ public class GDPRDataRequest : MonoBehaviour
                     trackingEnabled + " " + error);
                 StartCoroutine(Upload());
             }
-        );
+        ))
+        {
+            StartCoroutine(Upload());
+        }
     }
 
     public bool IsEmail()
@@ -147,9 +151,12 @@ public class GDPRDataRequest : MonoBehaviour
             {
                 Debug.Log("Form upload complete!");
 
-                // Only a successful erasure sets the flag; a successful retrieve or cancelErasure
-                // clears it.
-                DataCollectionSettings.IsDataRemovalRequested = requestType == "erasure";
+                // Only a successful erasure sets the flag and a successful cancelErasure clears it;
+                // a retrieve leaves it as it was.
+                if (requestType != "retrieve")
+                {
+                    DataCollectionSettings.IsDataRemovalRequested = requestType == "erasure";
+                }
 
                 GetComponent<Popup>().Hide();
             }

@@ -233,6 +233,5 @@ public class IAPCardComplex : IAPCard
         RectTransform imgRectTransform = image.GetComponent<RectTransform>();
         imgRectTransform.sizeDelta = new Vector2(buttonRect.rect.width, buttonRect.rect.height);
         imgRectTransform.localScale = new Vector2(1f, 1f);
-        imgRectTransform.sizeDelta = new Vector2(1f, 1f);
     }
 }

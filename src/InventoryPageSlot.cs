@@ -39,7 +39,7 @@ public class InventoryPageSlot : MonoBehaviour {
 	#region Private functionality
 
 	Image[] _slotImages;
-	float _dim;
+	float _dim = 0.5f;
 	bool _hasContent;
 	#endregion
 	

@@ -131,7 +131,7 @@ public class KrampusTurretBehaviour : MonoBehaviour
                 newBulletBehaviour.NetworkoriginalRotation = newBullet.transform.rotation.z;
                 newBulletBehaviour.NetworkoriginalVelocity = bulletVel;
 
-                UnityEngine.Networking.ClientScene.RegisterPrefab(newBullet, UnityEngine.Networking.NetworkHash128.Parse("BlueBullet"));
+                UnityEngine.Networking.ClientScene.RegisterPrefab(newBullet, UnityEngine.Networking.NetworkHash128.Parse(_transform.localScale.x > 0 ? "BlueBullet" : "RedBullet"));
                 UnityEngine.Networking.NetworkServer.Spawn(newBullet);
             }
 

@@ -570,7 +570,14 @@ public class PlayerDataManager : SingletonBase<PlayerDataManager>
             FileStream file = File.Open(Application.persistentDataPath + "/" + saveFileName, FileMode.Open);
 
             // save file exists at new format, deserialize it to PlayerDataObject class
-            PlayerData = (Serializer.PlayerDataObject)bf.Deserialize(file);
+            try
+            {
+                PlayerData = (Serializer.PlayerDataObject)bf.Deserialize(file);
+            }
+            catch (Exception ex)
+            {
+                Debug.LogError("Save file load failed: " + ex.Message);
+            }
             file.Close();
             _loadingSaveFileIsInProgress = false;
             _saveFileIsLoaded = true;

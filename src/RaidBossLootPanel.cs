@@ -66,9 +66,9 @@ public class RaidBossLootPanel : MonoBehaviour
         // pays coins again.
         SingletonBase<PlayerDataManager>.Instance.PlayerData.AddCoins(info.LootCoins, Utils.CoinSinkOrSource.BossRaidReward, string.Empty);
         GiveItemRewards(info);
+        info.LootCollected = true;
         SingletonBase<PlayerDataManager>.Instance.SaveGame();
 
-        info.LootCollected = true;
         // DelayedOpen gets the same info object, so LootCollected is already true when its final
         // Refresh runs, and that call takes the collected branch.
         StartCoroutine(DelayedOpen(info));

@@ -134,9 +134,9 @@ public class TurretBehaviour : MonoBehaviour
                 bullet.NetworkoriginalPosition = bulletObject.transform.position;
                 bullet.NetworkoriginalRotation = bulletObject.transform.rotation.z;
                 bullet.NetworkoriginalVelocity = bulletVel;
-                // The pooled object is registered under a fixed asset hash before
+                // The pooled object is registered under its colour's asset hash before
                 // NetworkServer.Spawn.
-                ClientScene.RegisterPrefab(bulletObject, NetworkHash128.Parse("BlueBullet"));
+                ClientScene.RegisterPrefab(bulletObject, NetworkHash128.Parse(_transform.localScale.x > 0.0f ? "BlueBullet" : "RedBullet"));
                 NetworkServer.Spawn(bulletObject);
             }
 

@@ -170,6 +170,8 @@ public class EventsTests
 			int coins = Data.coins;
 			Play("click raidBossWinPopup(Clone)/button1Obj", "wait 5");
 			Assert.True(PlayerDataManager.Instance.RaidBossInfo.LootCollected);
+			using (FileStream save = File.OpenRead(Path.Combine(Application.persistentDataPath, PlayerDataManager.saveFileName)))
+				Assert.True(((Serializer.PlayerDataObject)new Utils.Binary.AheadBinaryFormatter().Deserialize(save)).RaidBossInfo.LootCollected);
 			Assert.Equal(coins + 5000, Data.coins);
 			Assert.True(PlayerDataManager.Instance.PlayerHasCar(19));
 			Assert.Equal("", output.ToString());

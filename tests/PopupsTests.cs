@@ -195,6 +195,8 @@ public class PopupsTests : IDisposable
 		Assert.Contains("dataRequestPopup(Clone)/errorMessage: invalid_email", Screen());
 		Assert.Equal(received, DataRequestService.Received.Count);
 
+		// A retrieval leaves a pending erasure as it is.
+		DataCollectionSettings.IsDataRemovalRequested = true;
 		Assert.Equal("", Play("type dataRequestPopup(Clone)/emailText player@mail.com", "click dataRequestPopup(Clone)/SendRequest", "wait 0.5"));
 		var form = DataRequestService.Received.Skip(received).Single();
 		Assert.Equal("retrieve", form["type"]);
@@ -202,7 +204,7 @@ public class PopupsTests : IDisposable
 		Assert.Equal(PlayerPrefs.GetString("CleverTap.UKAI"), form["ukai"]);
 		Assert.Equal("driveahead!", form["gameName"]);
 		Assert.Null(GameObject.Find("dataRequestPopup(Clone)"));
-		Assert.False(DataCollectionSettings.IsDataRemovalRequested);
+		Assert.True(DataCollectionSettings.IsDataRemovalRequested);
 		AssertNoException();
 	}
 

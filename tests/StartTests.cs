@@ -31,4 +31,18 @@ public class StartTests
 		Assert.Contains("button /Canvas/MainMenu/ModeSelection", Boot().ToString());
 		Assert.Equal(1234, PlayerDataManager.Instance.PlayerData.coins);
 	}
+
+	[Fact]
+	public void ACorruptSaveFileBootsANewPlayerWhoseSavesLand()
+	{
+		string folder = Directory.CreateTempSubdirectory().FullName;
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder);
+		File.WriteAllText(Path.Combine(folder, "gamedatau"), "not a save file");
+		Assert.Contains("button /Canvas/MainMenu/ModeSelection", Boot().ToString());
+		PlayerDataManager.Instance.PlayerData.coins = 1234;
+		PlayerDataManager.Instance.SaveGame();
+
+		Boot();
+		Assert.Equal(1234, PlayerDataManager.Instance.PlayerData.coins);
+	}
 }
